@@ -1,6 +1,7 @@
 using UnityEngine;
 using DranoNo.Controllers.Private;
 using DranoNo.Controllers;
+using DranoNo.Controllers.Public;
 using UnityEngine.Events;
 
 /// <summary>
