@@ -33,9 +33,8 @@ namespace Host
         {
             this.realTime = realTime;
             Engine.Reset();
-            // The view service must be registered before any page view model exists. Enabled by the
-            // coordinator once /work/main/Tortaria.csproj compiles 006:
-            // Tortaria.Controls.ViewAbstraction.UnityViewServiceImpl.EnsureServiceInstance();
+            // The view service must be registered before any page view model exists.
+            Tortaria.Controls.ViewAbstraction.UnityViewServiceImpl.EnsureServiceInstance();
             Scene = new Scene();
             Frames();
         }

@@ -42,7 +42,7 @@ namespace Tortaria.Adapters
                     // did not, the selected value is dropped without error.
                     if (this.@this.selection != null)
                     {
-                        this.@this.selection.Select((ISimValueViewModel)args, args.isSelected.Value);
+                        this.@this.selection.Select(args, args.isSelected.Value);
                     }
                 }
             }
@@ -66,7 +66,7 @@ namespace Tortaria.Adapters
             {
                 // Both removals run whether or not the other succeeds; their results are ignored.
                 bool a = this.x.usedColors.Remove(this.color);
-                a = this.x.selectedSVMs.Remove((ISimValueViewModel)this.svvm);
+                a = this.x.selectedSVMs.Remove(this.svvm);
                 // The value's selected flag is cleared only when this graph's view is selected, so
                 // deselecting from an inactive graph leaves the flag that belongs to the active
                 // graph untouched.

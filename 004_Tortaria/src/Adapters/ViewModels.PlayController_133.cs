@@ -48,6 +48,12 @@ namespace Tortaria.Adapters
             public PlayController Controller;
             public IPlayable playable;
 
+            internal PlayableDetacher(PlayController controller, IPlayable playable)
+            {
+                this.Controller = controller;
+                this.playable = playable;
+            }
+
             void IDisposable.Dispose()
             {
                 bool detached = this.Controller.Detach(this.playable);
@@ -59,6 +65,11 @@ namespace Tortaria.Adapters
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public PlayController @this;
+
+            internal TickInvoker(PlayController @this)
+            {
+                this.@this = @this;
+            }
 
             public override Unit Invoke(Unit a)
             {

@@ -9,6 +9,9 @@ namespace Tortaria.Adapters {
     {
         internal static readonly WeakReference EmptyWeakReference;
 
+        /// <summary>How often the shared helper buffer was fetched.</summary>
+        internal static int AccessCount;
+
         static WeakReferenceHolder()
         {
             EmptyWeakReference = new WeakReference(null);

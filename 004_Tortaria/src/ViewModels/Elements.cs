@@ -4,7 +4,6 @@ using System.ComponentModel;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Linq;
-using System.Windows.Threading;
 using Tortaria.Adapters;
 using Tortaria.Common;
 using Tortaria.Solvers;
@@ -52,6 +51,21 @@ namespace Tortaria.ViewModels
 
         internal static object[] valueArgs = { null, new PropertyChangedEventArgs("Value") };
         internal static object[] normValueArgs = { null, new PropertyChangedEventArgs("NormValue") };
+        internal static int initStage;
+
+        /// <summary>
+        /// Starts without rounding (digits -1) and with strict norm clamping, which callers switch
+        /// off where a value may leave its norm range.
+        /// </summary>
+        protected BindingVariable(double value, double normMinValue, double normMaxValue)
+        {
+            this.value = value;
+            this.normMinValue = normMinValue;
+            this.normMaxValue = normMaxValue;
+            valueChanged = new FSharpEvent<double>();
+            digits = -1;
+            strictNorm = true;
+        }
 
         //---
 
@@ -224,6 +238,12 @@ namespace Tortaria.ViewModels
     {
         internal FSharpEvent<double> userValueChanged;
 
+        public BindingInputVariable(double value, double normMinValue, double normMaxValue)
+            : base(value, normMinValue, normMaxValue)
+        {
+            userValueChanged = new FSharpEvent<double>();
+        }
+
         public double Value
         {
             get { return GetValue(); }
@@ -266,6 +286,11 @@ namespace Tortaria.ViewModels
 
     public class BindingOutputVariable : BindingVariable
     {
+        public BindingOutputVariable(double value, double normMinValue, double normMaxValue)
+            : base(value, normMinValue, normMaxValue)
+        {
+        }
+
         public double Value
         {
             get { return GetValue(); }
@@ -283,6 +308,13 @@ namespace Tortaria.ViewModels
         internal FSharpEvent<bool> userValueChanged;
 
         internal static object[] args = { null, new PropertyChangedEventArgs("IsChecked") };
+        internal static int initStage;
+
+        public ToggleVariable(bool isChecked)
+        {
+            value = isChecked;
+            userValueChanged = new FSharpEvent<bool>();
+        }
 
         public bool IsChecked
         {
@@ -318,6 +350,7 @@ namespace Tortaria.ViewModels
         internal string stateName = default!;
 
         internal static object[] args = { null, new PropertyChangedEventArgs("StateName") };
+        internal static int initStage;
 
         public string StateName
         {

@@ -7,7 +7,6 @@ using System.Diagnostics;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Linq;
-using System.Windows.Threading;
 using System.Threading;
 using Tortaria.Adapters;
 using Tortaria.Common;
@@ -160,7 +159,7 @@ public partial class PlayController
 
     //------------------------------------------
 
-    void report()
+    internal void report()
     {
         // Any comparison with NaN is false, so reaching here with an unset target also breaks into
         // the debugger.
@@ -274,7 +273,7 @@ public partial class PlayController
 
     //-------------------------------------------
 
-    void tickHandler()
+    internal void tickHandler()
     {
         // Reporting the previous target comes before planning the next one, because planning
         // advances from the time that was confirmed.
@@ -284,7 +283,7 @@ public partial class PlayController
 
     //-------------------------------------------
 
-    void run()
+    internal void run()
     {
         setRunning(true);
 
@@ -300,14 +299,14 @@ public partial class PlayController
 
     //-------------------------------------------
 
-    bool isStarted()
+    internal bool isStarted()
     {
         return 0.0 <= time;
     }
 
     //-------------------------------------------
 
-    void reset()
+    internal void reset()
     {
         // NaN marks the controller as not started; after this, isStarted is false and Attach is
         // allowed again.

@@ -1,4 +1,5 @@
 using Tortaria.Common;
+using Range = Tortaria.Common.Range;
 using Microsoft.FSharp.Core;
 
 using System;
@@ -24,6 +25,33 @@ namespace Tortaria.ViewModels
         /// Writing this field directly raises no change event.
         /// </summary>
         internal bool isVisible;
+
+        protected PointSourceTraitWithVisibility()
+        {
+            changed = new Microsoft.FSharp.Control.FSharpEvent<PointSourceChangeType>();
+            isVisible = true;
+        }
+
+        /// <summary>
+        /// Setting a different visibility raises VisibilityChanged.
+        /// </summary>
+        public override bool IsVisible
+        {
+            get { return isVisible; }
+            set
+            {
+                if (value != isVisible)
+                {
+                    isVisible = value;
+                    changed.Trigger(PointSourceChangeType.VisibilityChanged);
+                }
+            }
+        }
+
+        public override IObservable<PointSourceChangeType> PointChanged
+        {
+            get { return changed.Publish; }
+        }
     }
 
     /// <summary>

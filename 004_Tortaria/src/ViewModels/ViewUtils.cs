@@ -13,6 +13,12 @@ namespace Tortaria.ViewModels
       public Action<H> remove;
       public H handler;
 
+      public HandlerRemover(Action<H> remove, H handler)
+      {
+        this.remove = remove;
+        this.handler = handler;
+      }
+
       void IDisposable.Dispose()
       {
         // Passes back the exact handler instance that was added, so the remove command can find
@@ -28,6 +34,13 @@ namespace Tortaria.ViewModels
       public Action<H> add;
       public Action<H> remove;
       public Func<IObserver<Args>, H> createObserverHandler;
+
+      public AddRemoveObservable(Action<H> add, Action<H> remove, Func<IObserver<Args>, H> createObserverHandler)
+      {
+        this.add = add;
+        this.remove = remove;
+        this.createObserverHandler = createObserverHandler;
+      }
 
       IDisposable IObservable<Args>.Subscribe(IObserver<Args> observer)
       {
@@ -57,6 +70,11 @@ namespace Tortaria.ViewModels
       internal DelegateFunc(Func<T, TResult> f)
       {
         this.Function = f;
+      }
+
+      public override TResult Invoke(T arg)
+      {
+        return this.Function.Invoke(arg);
       }
     }
 

@@ -6,7 +6,7 @@ using System.Collections;
 
 using Microsoft.FSharp.Core;
 
-using Tortaria.Common.Utils;
+using static Tortaria.Common.Utils;
 
 using Tortaria.Solvers;
 

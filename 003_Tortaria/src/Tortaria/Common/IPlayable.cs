@@ -1,6 +1,5 @@
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
-using Light.NativeIDA;
 
 namespace Tortaria.Common
 {

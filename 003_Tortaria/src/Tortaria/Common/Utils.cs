@@ -11,7 +11,7 @@ using Microsoft.FSharp.Reflection;
 namespace Tortaria.Common
 {
     [AutoOpen]
-    public static class Utils
+    public static partial class Utils
     {
         /// <summary>
         /// Returns the curried printf continuation, so the text is written to the debug output only

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Microsoft.FSharp.Core;
-using Tortaria.Common.Utils;
+using static Tortaria.Common.Utils;
 
 using PFS = Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.Unit>>>, Microsoft.FSharp.Core.Unit, string, Microsoft.FSharp.Core.Unit, System.Tuple<int, string, string>>;
 using PFSi = Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<double, Microsoft.FSharp.Core.Unit>>>;

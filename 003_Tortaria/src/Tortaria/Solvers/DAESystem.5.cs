@@ -480,6 +480,22 @@ namespace Tortaria.Solvers
 
         public virtual void FunZeroCrossing(double t, double[] xx, double[] xd, double[] zeroCrossings)
         {
+            // The model's zero-crossing functions at (t, xx), evaluated as FunResidual evaluates
+            // the ODE: xx is put in place of the states for the call.
+            double oldTime = currentTime;
+            try
+            {
+                this.states = xx;
+                currentTime = t;
+                this.FunODE();
+                this.FunAlgebraics();
+                this.FunZeroCrossings(t, zeroCrossings);
+            }
+            finally
+            {
+                this.states = this.statesBackup;
+                this.currentTime = oldTime;
+            }
         }
 
         public virtual void FunDAEOutput()
@@ -814,7 +830,7 @@ namespace Tortaria.Solvers
         {
             get
             {
-                return FunResidual;
+                return new SolverHelpers.ResidualInvoker(this).Invoke;
             }
         }
 
@@ -822,7 +838,7 @@ namespace Tortaria.Solvers
         {
             get
             {
-                return FunZeroCrossing;
+                return new SolverHelpers.ZeroCrossingInvoker(this).Invoke;
             }
         }
 
@@ -836,7 +852,6 @@ namespace Tortaria.Solvers
         /// <summary>
         /// Takes the variable index with it's v-Type and extracts real value.
         /// </summary>
-        [System.Runtime.CompilerServices.IndexerName("Value")]
         public double this[int varIndex]
         {
             get
@@ -947,7 +962,6 @@ namespace Tortaria.Solvers
         /// <summary>
         /// Takes the variable info with it's v-Type and extracts real value.
         /// </summary>
-        [System.Runtime.CompilerServices.IndexerName("Value")]
         public double this[SimVarInfo info]
         {
             get

@@ -15,6 +15,12 @@ namespace Tortaria.Solvers
         internal double[] xs;
         internal double timeValue;
 
+        public ExtrapolationData(double time, double[] xs)
+        {
+            this.timeValue = time;
+            this.xs = xs;
+        }
+
         public double Time
         {
             get

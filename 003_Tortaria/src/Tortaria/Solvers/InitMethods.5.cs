@@ -2,7 +2,7 @@ using System;
 using Microsoft.FSharp.Core;
 
 using Microsoft.FSharp.Collections;
-using Tortaria.Common.Utils;
+using static Tortaria.Common.Utils;
 
 
 

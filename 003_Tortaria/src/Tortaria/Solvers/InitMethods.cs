@@ -132,6 +132,7 @@ namespace Tortaria.Solvers
             {
                 u[k.contents - 1] = 0.0;
                 nullty.contents = nullty.contents + 1;
+                j.contents = j.contents + iCol;
                 ProcessCholeskyColumn(A, n, u, r, rsq, iFault, nullty, rMax, j, k, i, w, iCol + 1);
                 return;
             }

@@ -1,6 +1,3 @@
-using Light;
-using Light.NativeIDA;
-
 using System;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
@@ -24,7 +21,7 @@ namespace Tortaria.Solvers
         /// </summary>
         DummyState = 0, // Meaningful for IDA dense jacobian and AD
         State = 1,
-        StateDer = 2,
+        StateDeriv = 2,
         Algebraic = 3,   // Multireal vars contains algebraics after
         Parameter = 4,
         AlgebraicInt = 5,
@@ -50,7 +47,7 @@ namespace Tortaria.Solvers
     [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
     [Serializable()]
     [AbstractClass()]
-    public abstract class DAESystemMetadata : SystemMetadata
+    public abstract partial class DAESystemMetadata : SystemMetadata
     {
         #region open properties
         // number of discrete zero crossing variables
@@ -150,7 +147,7 @@ namespace Tortaria.Solvers
     [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]    
     [Serializable()]
     [AbstractClass()]
-    public abstract class InputValue
+    public abstract partial class InputValue
     {
         internal int varIndex;
         internal double value;
@@ -199,7 +196,7 @@ namespace Tortaria.Solvers
 
     [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]    
     [Serializable()]
-    public class AliasValueHeader : SimValueHeader
+    public partial class AliasValueHeader : SimValueHeader
     {
         // index of main variable the alias is connected to
         internal int varIndex;

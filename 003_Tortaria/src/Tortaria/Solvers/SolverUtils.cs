@@ -1,7 +1,7 @@
 using System;
 using App.Ordering;
 using System.Diagnostics;
-using Tortaria.Common.Utils;
+using static Tortaria.Common.Utils;
 using Microsoft.FSharp.Core;
 using hF=Microsoft.FSharp.Core.PrintfModule;
 namespace Tortaria.Solvers
@@ -22,6 +22,11 @@ namespace Tortaria.Solvers
             {
                 this.slvFailType = slvFailType;
                 this.fName = fName;
+            }
+
+            public override b Invoke(string msg)
+            {
+                throw new SolverFailure(msg, slvFailType, fName);
             }
         }
 

@@ -216,7 +216,7 @@ namespace Tortaria.Solvers
             if (!object.ReferenceEquals(timeCursor.timeLine, timeLine))
                 System.Diagnostics.Debugger.Break();
             simVarInfo.EnsureSameMetaData(metaData);
-            return new ValueCursor { valueHeader = GetValueHeader(simVarInfo.varIndex), timeCursor = timeCursor };
+            return new ValueCursor { valueHeader = GetValueHeader(simVarInfo.varIndex), timeCursor = timeCursor, valueTimeIndex = -1 };
         }
     }
 
@@ -313,7 +313,7 @@ namespace Tortaria.Solvers
     /// empty.
     /// </summary>
     [Serializable]
-    public class EventQueue
+    public partial class EventQueue
     {
         internal int length;
         internal int[] queue;
@@ -414,7 +414,7 @@ namespace Tortaria.Solvers
     }
 
     [Serializable]
-    public class SampleHeap
+    public partial class SampleHeap
     {
         internal OneSample[] sampleArray;
         internal double nextTime;

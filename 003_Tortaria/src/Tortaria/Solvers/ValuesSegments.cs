@@ -7,7 +7,7 @@ namespace Tortaria.Solvers
 {
 	[Serializable]
 	[AllowNullLiteral]
-	public class SameValue : ValueSegment
+	public partial class SameValue : ValueSegment
 	{
 		/// <summary>
 		/// One value standing for every step in the segment.
@@ -17,7 +17,7 @@ namespace Tortaria.Solvers
 
 	[Serializable]
 	[AllowNullLiteral]
-	public class TimeAlignedValues : ValueSegment
+	public partial class TimeAlignedValues : ValueSegment
 	{
 		internal double[] valueArray;
 		/// <summary>

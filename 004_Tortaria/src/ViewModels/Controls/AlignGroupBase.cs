@@ -2,6 +2,7 @@ using Microsoft.FSharp.Core;
 using System;
 using System.Collections.Generic;
 using Tortaria.Common;
+using Range = Tortaria.Common.Range;
 
 namespace Tortaria.ViewModels.Controls
 {
@@ -16,6 +17,22 @@ namespace Tortaria.ViewModels.Controls
         internal bool isAligningX;
 
         internal List<PlotComposition> plotCompositions;
+
+        public AlignGroupBase()
+        {
+            this.plotCompositions = new List<PlotComposition>();
+            this.plotRectRangeX = new Range(double.PositiveInfinity, double.NegativeInfinity);
+        }
+
+        /// <summary>
+        /// The group keeps its X range while members remain; the last one leaving empties it.
+        /// </summary>
+        public void Unregister(PlotComposition pc)
+        {
+            this.plotCompositions.Remove(pc);
+            if (this.plotCompositions.Count == 0)
+                this.plotRectRangeX = new Range(double.PositiveInfinity, double.NegativeInfinity);
+        }
 
 		public void Register(PlotComposition pc)
         {

@@ -2,6 +2,7 @@ using System;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Tortaria.Common;
+using Range = Tortaria.Common.Range;
 
 namespace Tortaria.ViewModels.Controls
 {

@@ -5,6 +5,7 @@ namespace Tortaria.ViewModels.Controls
     using System.Collections.Generic;
     using System.Diagnostics;
     using Tortaria.Common;
+    using Range = Tortaria.Common.Range;
     using Microsoft.FSharp.Core;
 
     internal static partial class CurveImpl
@@ -782,6 +783,27 @@ namespace Tortaria.ViewModels.Controls
             internal CurveSplice sweepSplice;
             internal Range prevVisibleTimeRange;
             internal Range sweepTimeRange;
+
+            /// <summary>Thickness of a curve whose stroke was never set.</summary>
+            internal const double DefaultStrokeThickness = 1.0;
+
+            internal SplicedCurve(DrawCanvas drawCanvas)
+            {
+                this.drawCanvas = drawCanvas;
+                this.strokeThickness = DefaultStrokeThickness;
+                this.splices = new LinkedList<CurveSplice>();
+                this.prevVisibleTimeRange = new Range(double.PositiveInfinity, double.NegativeInfinity);
+                this.sweepTimeRange = new Range(double.PositiveInfinity, double.NegativeInfinity);
+            }
+
+            /// <summary>A new path on the canvas, in this curve's stroke.</summary>
+            internal DrawPath AddPath()
+            {
+                DrawPath path = this.drawCanvas.AddPath();
+                path.Stroke = this.strokeBrush;
+                path.StrokeThickness = this.strokeThickness;
+                return path;
+            }
 
             internal double xfScale;
             internal double RenderedXf

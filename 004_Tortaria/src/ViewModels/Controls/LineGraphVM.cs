@@ -3,6 +3,7 @@ using System;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 using Tortaria.Common;
+using Range = Tortaria.Common.Range;
 using Tortaria.Adapters;
 
 namespace Tortaria.ViewModels.Controls

@@ -17,6 +17,8 @@ namespace Tortaria.ViewModels.Controls
     Bottom = 2,
     Left   = 3,
     Right  = 4,
+    /// <summary>The central area, where an element takes no border slot.</summary>
+    InCentralArea = Center,
   }
 
   [CompilationMapping(SourceConstructFlags.ObjectType)]
@@ -41,5 +43,18 @@ namespace Tortaria.ViewModels.Controls
     /// Holds the current navigation subscription so it can be disposed later.
     /// </summary>
     internal IDisposable navigationSubscription;
+
+    /// <summary>Replaces the navigation subscription, disposing the previous one.</summary>
+    public void Subscribe(IDisposable subscription)
+    {
+      navigationSubscription?.Dispose();
+      navigationSubscription = subscription;
+    }
+
+    public override void OnUnloaded()
+    {
+      Subscribe(null);
+      base.OnUnloaded();
+    }
   }
 }

@@ -1,7 +1,6 @@
+using System;
 using Tortaria.Common;
-using Tortaria.Simulation;
 using Tortaria.Solvers;
-using Tortaria.ViewModels.Drawing;
 
 namespace Tortaria.ViewModels.Controls;
 public abstract class PlotAxisBaseVM : PlotPanelVM<IPlotAxisBase>, IPlotRectAwareElement
@@ -23,6 +22,18 @@ public abstract class PlotAxisBaseVM : PlotPanelVM<IPlotAxisBase>, IPlotRectAwar
         base.OnUnloaded();
         c.UnregisterPlotRectAwareElement(this);
     }
+
+    /// <summary>A log axis shows decades of the (log10) plot range; the view holds the switch.</summary>
+    public bool IsLog { get { return view.IsLog; } set { view.IsLog = value; InvalidatePlotCompositionLayout(); } }
+
+    /// <summary>An axis shows the plot range and brings no data of its own.</summary>
+    Range2D IPlotRectAwareElement.DataBounds { get { return Range2D.Empty; } }
+
+    /// <summary>New ranges mean new labels.</summary>
+    public override void OnPlotRectChanged()
+    {
+        InvalidatePlotCompositionLayout();
+    }
 }
 /// <summary>
 /// Horizontal axis: its layout height is kept in myHeight and offered as the slot size when the
@@ -33,6 +44,15 @@ public class PlotAxisXVM : PlotAxisBaseVM
     internal DrawCanvas drawCanvas = default!;
     internal double myHeight; //remember current desired layout height
     internal DrawPath drawPath = default!;
+
+    /// <summary>The labels hang half a line below the axis line: 1.5 text lines high.</summary>
+    public PlotAxisXVM(IPlotAxisBase view, DrawCanvas drawCanvas)
+    {
+        this.view = view;
+        this.drawCanvas = drawCanvas;
+        this.drawPath = drawCanvas.AddPath();
+        this.myHeight = Math.Ceiling(1.5 * drawCanvas.ZeroHeight);
+    }
     public override void MeasurePlot(PlotElementPlacement myPlacement, int mySlotIndex)
     {
         base.MeasurePlot(myPlacement, mySlotIndex);
@@ -80,6 +100,13 @@ public class PlotAxisYVM : PlotAxisBaseVM
     internal DrawCanvas drawCanvas = default!;
     internal DrawPath drawPath = default!;
     internal double mySlotWidth;
+
+    public PlotAxisYVM(IPlotAxisBase view, DrawCanvas drawCanvas)
+    {
+        this.view = view;
+        this.drawCanvas = drawCanvas;
+        this.drawPath = drawCanvas.AddPath();
+    }
 
     public override void MeasurePlot(PlotElementPlacement myPlacement, int mySlotIndex)
     {

@@ -6,8 +6,8 @@ using System.Windows;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 
-using Tortaria.Simulation;
 using Tortaria.Common;
+using Range = Tortaria.Common.Range;
 using Tortaria.Adapters;
 
 namespace Tortaria.ViewModels.Controls
@@ -328,5 +328,86 @@ namespace Tortaria.ViewModels.Controls
             }
             return result;
         }
+
+        /// <summary>
+        /// The size a zero-width axis is widened to (setPlotRect), in data units.
+        /// </summary>
+        internal static readonly Area DefaultEmptyPlotSize = new Area(1.0, 1.0);
+
+        public PlotComposition(IPlotCompositionProvider owner)
+        {
+            this.owner = owner;
+            this.testIDDate = DateTime.Now;
+            this.emptyPlotSize = DefaultEmptyPlotSize;
+            this.xTimeWindowStepRatio = 1.0;
+            this.isAligningDataX = true;
+            this.plotRect = Range2D.Empty;
+            this.defaultPlotRectangle = Range2D.Empty;
+            this.plotRectChangedEvent = new FSharpEvent<Range2D>();
+            this.plotRectAwareElements = new List<IPlotRectAwareElement>();
+            this.plotLayout = new PlotLayout();
+            this.layoutUIElements = new List<PlotPanelVM>();
+        }
+
+        public Range2D PlotRect { get { return this.plotRect; } }
+
+        public PlotLayout PlotLayout { get { return this.plotLayout; } }
+
+        /// <summary>
+        /// Moving to another group leaves the old one first; joining a group with an X range takes
+        /// that range.
+        /// </summary>
+        public AlignGroupBase AlignGroupX
+        {
+            get { return this.alignGroupX; }
+            set
+            {
+                if (object.ReferenceEquals(this.alignGroupX, value))
+                    return;
+                if (this.alignGroupX != null)
+                    this.alignGroupX.Unregister(this);
+                this.alignGroupX = value;
+                if (value != null)
+                    value.Register(this);
+            }
+        }
+
+        public void UnregisterPlotRectAwareElement(IPlotRectAwareElement element)
+        {
+            this.plotRectAwareElements.Remove(element);
+        }
+
+        /// <summary>
+        /// Dragging moves the data with the pointer; a scale above 1 zooms in around the
+        /// manipulation's position. The central navigation panel lies over the central area; the
+        /// axis navigation panels lie in border slots, which span the whole panel (panel
+        /// coordinates).
+        /// </summary>
+        internal void manipulate(IManipulationDelta d, bool onX, bool onY, bool overCentralArea)
+        {
+            SimPoint t = d.Translation;
+            if ((onX && t.X != 0.0) || (onY && t.Y != 0.0))
+                this.Pan(onX ? -t.X : 0.0, onY ? -t.Y : 0.0);
+            double scale = d.Scale;
+            if (scale > 0.0 && scale != 1.0)
+            {
+                SimPoint p = d.Position;
+                var pa = this.plotLayout.plotCentralScreenRect;
+                var ca = this.plotLayout.centralScreenRect;
+                if (!pa.IsEmptyInADimension)
+                    p = overCentralArea
+                        ? new SimPoint(p.X - pa.RangeX.minValue, p.Y - pa.RangeY.minValue)
+                        : new SimPoint(p.X - ca.RangeX.minValue - pa.RangeX.minValue, p.Y - ca.RangeY.minValue - pa.RangeY.minValue);
+                this.Zoom(p, onX ? 1.0 / scale : 1.0, onY ? 1.0 / scale : 1.0);
+            }
+        }
+
+        public void ManipulateBoth(IManipulationDelta d) { this.manipulate(d, true, true, true); }
+        public void ManipulateX(IManipulationDelta d) { this.manipulate(d, true, false, false); }
+        public void ManipulateY(IManipulationDelta d) { this.manipulate(d, false, true, false); }
+
+        public void AutoBoth(SimPoint p) { this.Rescale(); }
+        public void AutoX(SimPoint p) { this.RescaleX(); }
+        public void AutoY(SimPoint p) { this.RescaleY(); }
     }
 }

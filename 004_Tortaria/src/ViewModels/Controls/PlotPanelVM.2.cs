@@ -11,5 +11,9 @@ namespace Tortaria.ViewModels.Controls
     /// The view is typed through V, constrained to IPanel.
     /// </summary>
     internal V view;
+
+    public V View { get { return view; } set { view = value; } }
+
+    public override IPanel MyPanel { get { return view; } }
   }
 }

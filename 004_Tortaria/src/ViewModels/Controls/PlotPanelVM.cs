@@ -3,7 +3,6 @@ using Microsoft.FSharp.Control;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tortaria.Simulation;
 using Tortaria.Common;
 using Tortaria.Adapters;
 

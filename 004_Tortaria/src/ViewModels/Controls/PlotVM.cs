@@ -10,7 +10,7 @@ namespace Tortaria.ViewModels.Controls
     /// Abstract plot panel. When it is the top plot panel, its X alignment settings are also copied
     /// into plotComposition, so the two copies must stay equal.
     /// </summary>
-    public abstract class PlotVM : PlotPanelVM<IPanel>
+    public abstract partial class PlotVM : PlotPanelVM<IPanel>
     {
         internal List<int> measuredSlotIdxs;
 

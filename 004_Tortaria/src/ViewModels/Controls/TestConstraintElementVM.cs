@@ -7,7 +7,7 @@ namespace Tortaria.ViewModels.Controls
     /// the rectangle's location and size, and a constraint padding around, measured relatively to the
     /// rectangle size. This is primarily used for testing, and later maybe as an annotation element,
     /// or as an arbitrary UI element constrained to the plot area.
-    public class TestConstraintElementVM : PlotPanelVM<IPanel>
+    public partial class TestConstraintElementVM : PlotPanelVM<IPanel>
     {
         internal DrawCanvas drawCanvas;
 

@@ -4,12 +4,11 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Linq;
 
-using Tortaria.Simulation;
 using Tortaria.Solvers;
 
 namespace Tortaria.ViewModels.SimulationBrowser
 {
-    public class SimValueViewModel
+    public class SimValueViewModel : SimValueTreeNode
     {
         internal int varIndex;
         internal SimStore sim;

@@ -7,7 +7,7 @@ namespace Tortaria.ViewModels.SimulationBrowser
 
   [Serializable]
   [CompilationMapping(SourceConstructFlags.ObjectType)]
-  public class SimNameSpaceViewModel
+  public class SimNameSpaceViewModel : SimValueTreeNode
   {
     /// <summary>
     /// The full path of this namespace node. lastPart holds its final segment for display.

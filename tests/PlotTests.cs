@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Tortaria.Common;
+using Tortaria.ViewModels;
+using Tortaria.ViewModels.Controls;
+using Xunit;
+using Range = Tortaria.Common.Range;
+
+namespace Tests
+{
+    public class PlotLayoutTests
+    {
+        const BindingFlags Internal = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+        static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, Internal).GetValue(o);
+
+        static MethodInfo AxesMethod(string name) =>
+            typeof(PlotComposition).Assembly.GetType("Tortaria.ViewModels.Controls.axesImpl").GetMethod(name, Internal);
+
+        [Fact]
+        public void LayoutPlacesPlotAreaInsideSlotsPaddingAndConstraints()
+        {
+            var pl = new PlotLayout();
+            pl.StartNewMeasure(new Area(500, 300));
+            pl.PlaceInSlot(PlotElementPlacement.Left, 0, 30);
+            pl.PlaceInSlot(PlotElementPlacement.Left, 0, 40);   // a slot is as wide as its widest element
+            pl.PlaceInSlot(PlotElementPlacement.Right, 0, 10);
+            pl.PlaceInSlot(PlotElementPlacement.Bottom, 0, 20);
+            Assert.Equal(20, pl.TopBottomHeightSoFar());
+            pl.RequirePlotAreaPadding(new Padding(2));
+            pl.RequirePlotAreaPadding(new Padding(1));            // the larger padding stays
+            pl.SolvePlotRect(-1, -1);
+
+            Assert.Equal(new Range2D(40, 490, 0, 280), Field<Range2D>(pl, "centralScreenRect"));
+            Assert.Equal(new Range2D(2, 448, 2, 278), Field<Range2D>(pl, "plotCentralScreenRect"));
+            Assert.Equal(new Range2D(0, 450, 0, 280), Field<Range2D>(pl, "plotCentralScreenRectWithPadding"));
+            Assert.Equal(446, pl.PlotCentralScreenSize.Width);
+
+            // The right edge of the plot plus 30 px must stay inside the central area; a point at
+            // the middle reaching 250 px left can only fit by shrinking and moving right.
+            pl.StartNewMeasure(new Area(500, 300));
+            pl.PlaceInSlot(PlotElementPlacement.Left, 0, 40);
+            pl.PlaceInSlot(PlotElementPlacement.Right, 0, 10);
+            Field<List<PlotAreaConstraint>>(pl, "horizConss").Add(new PlotAreaConstraint(1.0, 30));
+            Field<List<PlotAreaConstraint>>(pl, "horizConss").Add(new PlotAreaConstraint(0.5, -250));
+            pl.SolvePlotRect(-1, -1);
+            var plot = Field<Range2D>(pl, "plotCentralScreenRect").RangeX;
+            Assert.Equal(new Range(80, 420), plot);                 // 80 + 0.5*340 - 250 = 0, 420 + 30 = 450
+            Assert.Equal(40 + 80, Field<double>(pl, "plotAreaOffsetX"));
+
+            // An align group imposes its left edge (panel coordinates) and width.
+            pl.SolvePlotRect(100, 300);
+            Assert.Equal(new Range(60, 360), Field<Range2D>(pl, "plotCentralScreenRect").RangeX);
+            Assert.Equal(120, Field<double>(pl, "plotAreaOffsetX")); // the unaligned edge, for the group's check
+        }
+
+        [Fact]
+        public void ZoomKeepsThePointUnderTheCursorAndStopsAtInsignificantRanges()
+        {
+            var pc = new PlotComposition(null);
+            pc.DefaultPlotRectangle = new Range2D(0, 1, 0, 1);
+            pc.PlotLayout.StartNewMeasure(new Area(100, 100));
+            pc.PlotLayout.SolvePlotRect(-1, -1);
+            pc.Zoom(new SimPoint(50, 50), 0.5, 1);
+            Assert.Equal(new Range2D(0.25, 0.75, 0, 1), pc.PlotRect);
+            pc.Zoom(new SimPoint(50, 50), 1e-12, 1);              // too narrow to label: ignored
+            Assert.Equal(new Range2D(0.25, 0.75, 0, 1), pc.PlotRect);
+        }
+
+        [Fact]
+        public void LinearXAxisStepsGrowUntilLabelsFit()
+        {
+            // 0..10 over 500 px with 7 px characters: 0.1, 0.2 and 0.5 steps are too narrow for
+            // their labels, a step of 1 (50 px) fits "10" with its padding.
+            var args = new object[] { 0.0, 10.0, 500.0, 0.0, 7.0 };
+            double delta = (double)AxesMethod("findIdealDeltaX").Invoke(null, args);
+            Assert.Equal(1.0, delta, 12);
+            Assert.Equal(1.0, (double)args[3], 12);
+        }
+
+        [Fact]
+        public void LogAxisLabelsDecadesAndThinsThemWhenDense()
+        {
+            var canvas = new RecordingCanvas();
+            var path = (RecordingPath)canvas.AddPath();
+            var pc = new PlotComposition(null);
+            pc.DefaultPlotRectangle = new Range2D(0, 1, -9, -5);    // 1e-9 .. 1e-5 on a log10 Y axis
+            pc.PlotLayout.StartNewMeasure(new Area(400, 400));
+            pc.PlotLayout.SolvePlotRect(-1, -1);
+            var render = AxesMethod("renderAxisLog");
+
+            // 100 px a decade: every decade, 2 and 5 labelled, short ticks at 2..9.
+            double width = (double)render.Invoke(null, new object[] { path, pc, 400.0, 4.0, false, 60.0, false });
+            Assert.Equal(5, path.Lines.Count(l => l == 5.0));
+            Assert.Equal(4 * 8, path.Lines.Count(l => l == 2.0));
+            Assert.Contains("2×10", canvas.Texts);
+            Assert.Equal(new[] { "-9", "-8", "-7", "-6", "-5" }, canvas.Texts.Where(t => t.StartsWith("-")).Distinct());
+            Assert.Equal(6 * RecordingCanvas.CharWidth, width);      // "2×10" and "-9"
+
+            // 40 decades in 400 px: labels every second decade, no short ticks.
+            typeof(PlotComposition).GetMethod("setPlotRect", Internal).Invoke(pc, new object[] { new Range2D(0, 1, -20, 20) });
+            render.Invoke(null, new object[] { path, pc, 400.0, 40.0, false, 60.0, false });
+            Assert.Equal(21, path.Lines.Count);                     // -20, -18, ..., 20
+            Assert.DoesNotContain(2.0, path.Lines);
+            Assert.Contains("-20", canvas.Texts);
+            Assert.DoesNotContain("-19", canvas.Texts);
+        }
+
+        sealed class RecordingCanvas : DrawCanvas
+        {
+            public const double CharWidth = 7, CharHeight = 12;
+            public readonly List<string> Texts = new List<string>();
+            public override Range2D Clip { get; set; }
+            public override DrawPath AddPath() => new RecordingPath(this);
+            public override void AddRectangle(Range2D rect, DrawBrush fill, DrawBrush stroke) { }
+            public override object AddText(string text) { Texts.Add(text); return text; }
+            public override double TextWidth(object txt) => ((string)txt).Length * CharWidth;
+            public override double TextHeight(object txt) => CharHeight;
+            public override void MoveTextTo(object txt, double left, double top) { }
+            public override void SetTextFontSize(object txt, double size) { }
+            public override void Clear() => Texts.Clear();
+            public override DrawBrush GetSolidBrush(ARGB argb) => null;
+            public override double ZeroWidth => CharWidth;
+            public override double ZeroHeight => CharHeight;
+            public override void MeasureCanvas() { }
+        }
+
+        sealed class RecordingPath : DrawPath
+        {
+            readonly DrawCanvas canvas;
+            /// <summary>Length of each line added.</summary>
+            public readonly List<double> Lines = new List<double>();
+            public RecordingPath(DrawCanvas canvas) { this.canvas = canvas; }
+            public override DrawCanvas Canvas => canvas;
+            public override DrawBrush Stroke { get; set; }
+            public override double StrokeThickness { get; set; }
+            public override double OffsetX { get; set; }
+            public override double OffsetY { get; set; }
+            public override void SetOffset(double x, double y) { }
+            public override void Remove() { }
+            public override void StartFigure(double x, double y) { }
+            public override void AddLineSegmentToFigure(double x, double y) { }
+            public override void AddPolyLineSegmentToFigure(SimPoint[] points, int startIndex, int count) { }
+            public override void AddBezierSegmentToFigure(double a, double b, double c, double d, double e, double f) { }
+            public override void AddLine(double x0, double y0, double x1, double y1) =>
+                Lines.Add(Math.Abs(x1 - x0) + Math.Abs(y1 - y0));
+            public override Range2D Clip { get; set; }
+            public override void Clear() => Lines.Clear();
+            public override void TakeBitmapSnapshotAndClear() { }
+            public override void TurnOnBitmapChaching() { }
+        }
+    }
+}
