@@ -7,6 +7,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
+// The Unity stand-in, the view service and its rendering tick are static: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// The front end's jobs, driven through the host's commands on 005's own controllers. The Unity
 /// stand-in is one static scene, so every test class that builds one belongs to this collection.

@@ -78,6 +78,11 @@ namespace Tests
             double delta = (double)AxesMethod("findIdealDeltaX").Invoke(null, args);
             Assert.Equal(1.0, delta, 12);
             Assert.Equal(1.0, (double)args[3], 12);
+
+            // Labels are multiples of the rounding step without binary noise or a negative zero.
+            var numStrRound = AxesMethod("numStrRound");
+            Assert.Equal("0.7", numStrRound.Invoke(null, new object[] { 0.7, 0.1 }));
+            Assert.Equal("0", numStrRound.Invoke(null, new object[] { -0.04, 0.1 }));
         }
 
         [Fact]

@@ -5,7 +5,7 @@ using Tortaria.ViewModels;
 namespace Tortaria.Presentation.Acidbase
 {
   [Serializable]
-  public class ABSimulationCenterVM
+  public partial class ABSimulationCenterVM
   {
     internal SimulationBrowserViewModel em;
     /// <summary>

@@ -10,7 +10,7 @@ namespace Tortaria.Presentation.Acidbase;
 /// </summary>
 [Serializable]
 [CompilationMapping(SourceConstructFlags.ObjectType)]
-public class BufferSimulationProperties
+public partial class BufferSimulationProperties
 {
   /// <summary>
   /// These fields are numbered rather than named, so their order is the only way to tell them
@@ -38,7 +38,7 @@ public class BufferSimulationProperties
 /// </summary>
 [Serializable]
 [CompilationMapping(SourceConstructFlags.ObjectType)]
-internal class CircularElement
+internal partial class CircularElement
 {
   /// <summary>
   /// Holds this control's on/off state.

@@ -7,7 +7,7 @@ namespace Tortaria.Presentation.Acidbase
     /// Viewmodel for adding to AcidBase solution
     /// </summary>
     [Serializable]
-    public class AddAcidBaseViewModel
+    public partial class AddAcidBaseViewModel
     {
         /// <summary>
         /// These fields are internal and have no setters here, so they must be assigned within the

@@ -7,7 +7,7 @@ using Microsoft.FSharp.Core;
 
 namespace Tortaria.Presentation.Acidbase {
     [Serializable()]
-    class CircularQueue {
+    partial class CircularQueue {
         internal int length;
         internal List<CircularElement> list;
 

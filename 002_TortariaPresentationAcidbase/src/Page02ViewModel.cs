@@ -11,7 +11,7 @@ using Microsoft.FSharp.Control;
 namespace Tortaria.Presentation.Acidbase
 {
    [Serializable]
-   public class Page02ViewModel
+   public partial class Page02ViewModel
    {
       internal ToggleVariable axisPhOhToggle;
       internal CircularQueue cic;
@@ -97,7 +97,7 @@ namespace Tortaria.Presentation.Acidbase
         
       public ToggleVariable ShowBeta { get { return bnd_beta; } }
         
-      public FSharpFunc<T, Unit> Reset<T>() { return new Closures.ResetGraphs<T>(); }
+      public FSharpFunc<T, Unit> Reset<T>() { return new Closures.ResetGraphs<T>(this); }
         
       public BindingOutputVariable Time { get { return bnd_time; } }
         
@@ -118,9 +118,8 @@ namespace Tortaria.Presentation.Acidbase
       public IPlotCompositionController BuffersPlotPcc { get { return plotCompositionController; } }
         
       /// <summary>
-      /// The plot is rescaled before the toggle is set. Setting IsChecked directly is not the
-      /// UserValueChanged path, so the per-curve mappings subscribed in BufferSimulationBuilder are
-      /// not switched here.
+      /// The plot is rescaled before the toggle is set. Setting IsChecked raises UserValueChanged
+      /// too, so the per-curve mappings subscribed in BufferSimulationBuilder switch with it.
       /// </summary>
       public void SetAxisPhOh(){
          setPlotComposition(true);
@@ -299,15 +298,15 @@ namespace Tortaria.Presentation.Acidbase
       {
          ReplaceableTimePointsData gr = new ReplaceableTimePointsData();
          DAESystem dae = systemBufM.NewSystem();
+         // Ka and total buffer are written before creation, which initialises the system from
+         // them, so these parameters come from the caller rather than from the system defaults.
+         dae.set_Value(svi_Ka,k);
+         dae.set_Value(svi_tbuff,at);
          DAESimulation simulation = ViewModelUtils.createSimulation(dae, double.PositiveInfinity, 0.01d, 1e-06, new SimVarInfo[] { svi_ph,svi_phb,svi_acid,svi_base,svi_tbuff,svi_hbuff,svi_buff,svi_x,svi_y,svi_cb,svi_cBb,svi_hspeed, svi_ohspeed,svi_h2ospeed});
          // Each simulation gets the shared speed at construction; later changes to simulationSpeed
          // do not reach simulations that are already built.
          simulation.VirtualTimeSpeed = simulationSpeed;
         
-         // Ka and total buffer are written after creation, so these parameters come from the
-         // caller rather than from the system defaults.
-         dae.set_Value(svi_Ka,k);
-         dae.set_Value(svi_tbuff,at);
 
         ReplaceablePointSource sourceForGraphAC = RepPointSrcFromSim(simulation, svi_cb, svi_ph);
         ReplaceablePointSource sourceForlinechartBou = RepPointSrcFromSim(simulation, svi_cBb, svi_phb);

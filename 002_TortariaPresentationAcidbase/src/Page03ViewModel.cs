@@ -10,7 +10,7 @@ namespace Tortaria.Presentation.Acidbase {
     /// View model for the page #3; acidbase disturbances.
     /// </summary>
     [Serializable()]
-    public class Page03ViewModel {
+    public partial class Page03ViewModel {
 
         // UI information.
         internal ToggleVariable addAcidbaseWindowVisible;
@@ -42,8 +42,8 @@ namespace Tortaria.Presentation.Acidbase {
 
         public BindingOutputVariable H { get { return this.bnd_h_l; } }
         public BindingOutputVariable OH { get { return this.bnd_oh_l; } }
-        public BindingOutputVariable CO2 { get { return this.bnd_b; } }
-        public BindingOutputVariable HCO3 { get { return this.bnd_hb; } }
+        public BindingOutputVariable CO2 { get { return this.bnd_hb; } }
+        public BindingOutputVariable HCO3 { get { return this.bnd_b; } }
         public double GasCo2In { get { return metabolismCO2; } }   
         public double GasCo2Out { get { return metabolismCO2; } }
 

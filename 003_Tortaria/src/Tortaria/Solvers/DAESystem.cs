@@ -8,8 +8,8 @@ namespace Tortaria.Solvers
     public partial class DAESystem
     {
         /// <summary>
-        /// Solves A * x = b in place: on return b holds x. A is read as an n x n row-major array,
-        /// so A[(i-1)*n + (j-1)] is row i, column j (1-based). The system is solved twice, banded
+        /// Solves A * x = b in place: on return b holds x. A is read as an n x n column-major array,
+        /// so A[(j-1)*n + (i-1)] is row i, column j (1-based). The system is solved twice, banded
         /// and dense, and an exception is thrown if the two results are not exactly equal.
         /// </summary>
         public static void SolveLinearSystem(double[] A, double[] b, int n, int id)
@@ -28,7 +28,7 @@ namespace Tortaria.Solvers
             {
                 for (int jj = 1; jj != n + 1; ++jj)
                 {
-                    // Maps row ii, column jj of A into band storage at offset (ii-1)*(ldab+n) +
+                    // Maps row jj, column ii of A into band storage at offset (ii-1)*(ldab+n) +
                     // ldab + (jj-ii). For n = 3, the diagonal element (2,2) lands at 5 + 2 = 7.
                     a[(ii-1) * (ldab + n) + jj + ldab - ii] = A[jj + (ii-1) * n - 1];
                 }

@@ -388,9 +388,9 @@ namespace Tortaria.Solvers
                     int next = i + 1;
                     for (int j = 1; j <= nop; j++)
                     {
-                        // a[i-1] holds functn at row 1 plus row i+1 of g. The bMat loops below
-                        // read these values before a is rewritten.
-                        pStar[j - 1] = g[1 + j * 21 - 21 - 1] + g[next + j * 21 - 21 - 1];
+                        // a[i-1] holds functn at the midpoint of rows 1 and i+1 of g. The bMat
+                        // loops below read these values before a is rewritten.
+                        pStar[j - 1] = (g[1 + j * 21 - 21 - 1] + g[next + j * 21 - 21 - 1]) * 0.5;
                     }
                     a[i - 1] = functn.Invoke(pStar);
                     quadEvals.contents = quadEvals.contents + 1;

@@ -429,8 +429,7 @@ namespace Tortaria.Solvers
                         g[i + j * 21 - 21 - 1] = 2.0 * g[i + j * 21 - 21 - 1] - p[j - 1];
                     }
 
-                    // pStst is written at indices 1 to nop, so it needs at least nop + 1 entries.
-                    pStst[j] = g[i + j * 21 - 21 - 1];
+                    pStst[j - 1] = g[i + j * 21 - 21 - 1];
                 }
 
                 h[i - 1] = functn.Invoke(pStst);

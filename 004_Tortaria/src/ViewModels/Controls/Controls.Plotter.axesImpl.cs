@@ -30,7 +30,9 @@ namespace Tortaria.ViewModels.Controls
         internal static string numStrRound(double x, double rd)
         {
             // Rounds x to a multiple of rd; for x = 1.2345 and rd = 0.01 the label is "1.23".
-            return (rd * Math.Round(x / rd)).ToString(CultureInfo.InvariantCulture);
+            // 15 significant digits hide the product's binary noise (0.1*7 is 0.7000000000000001),
+            // and + 0.0 turns -0 into 0.
+            return (rd * Math.Round(x / rd) + 0.0).ToString("G15", CultureInfo.InvariantCulture);
         }
 
         [CompilationArgumentCounts(new int[] { 1, 1, 1, 1, 1, 1, 1 })]

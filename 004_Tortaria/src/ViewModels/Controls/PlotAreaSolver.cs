@@ -20,21 +20,19 @@ namespace Tortaria.ViewModels.Controls
         internal const double MinRelativeRangeWidth = 1e-9;
 
         /// <summary>
-        /// The nearest enclosing visual that provides a composition gives it; an enclosing plot
-        /// panel also becomes the parent plot panel. Without one, the panel owns a composition:
-        /// the one it had before unloading, or a new one.
+        /// The nearest enclosing visual that provides a composition (a plot panel's view does)
+        /// gives it, and the composition's top-level panel becomes the parent plot panel. Without
+        /// one, the panel owns a composition: the one it had before unloading, or a new one.
         /// </summary>
         public static PlotComposition FindPlotComposition(PlotPanelVM me, IUIElement parentVisual)
         {
             for (var v = parentVisual; v != null; v = v.ParentVisual)
             {
-                if (v is PlotPanelVM parentPanel)
+                if (v is IPlotCompositionProvider provider && provider.PlotComposition is PlotComposition pc)
                 {
-                    me.parentPlotPanel = parentPanel;
-                    return ((IPlotCompositionProvider)parentPanel).PlotComposition;
+                    me.parentPlotPanel = provider as PlotPanelVM ?? pc.topLevelPlotPanel;
+                    return pc;
                 }
-                if (v is IPlotCompositionProvider provider)
-                    return provider.PlotComposition;
             }
             return me.unloadedComposition ?? new PlotComposition(me);
         }

@@ -124,7 +124,11 @@ public class PlotAxisYVM : PlotAxisBaseVM
             var plotRangeY = plotRange.RangeY;
             var plotRangeSizeY = plotRangeY.maxValue - plotRangeY.minValue;
             double maxLabelWidth = 0.0;
-            if (IsLog)
+            // As in MeasureOverride: no labels for an empty plot range or no height (the step
+            // search would not end).
+            if (!(centralHeight > 0.0 && plotRangeSizeY > 0.0))
+                maxLabelWidth = 0.0;
+            else if (IsLog)
             {
                 maxLabelWidth = axesImpl.renderAxisLog(drawPath, pc, centralHeight, plotRangeSizeY, false, 0.0, true);
             }

@@ -144,7 +144,6 @@ namespace Tortaria.ViewModels.Controls
             plotCentralScreenRectWithPadding = new Range2D(
                 plotCentralScreenRect.RangeX.minValue - p.Left, plotCentralScreenRect.RangeX.maxValue + p.Right,
                 plotCentralScreenRect.RangeY.minValue - p.Top, plotCentralScreenRect.RangeY.maxValue + p.Bottom);
-            isValid = true;
         }
 
         /// <summary>What the slots leave of a finite size; an unbounded size leaves nothing.</summary>

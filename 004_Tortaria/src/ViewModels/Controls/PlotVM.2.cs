@@ -40,7 +40,8 @@ namespace Tortaria.ViewModels.Controls
 
         /// <summary>
         /// Measures each child in the size of its rectangle: the central area, or its slot across
-        /// the whole panel. The top level then checks the layout alignment of its group.
+        /// the whole panel. The top level ends the layout pass: the layout is valid again (asks
+        /// to invalidate it during the pass did nothing), and the group's alignment is checked.
         /// </summary>
         public void MeasureThisLevel(Area availableSize, bool isTopLevel)
         {
@@ -51,6 +52,8 @@ namespace Tortaria.ViewModels.Controls
                                    : new Range2D(0.0, availableSize.du, 0.0, availableSize.dv);
                 MeasureChild(c, r.IsEmptyInADimension ? default(Area) : new Area(r.RangeX.Duration, r.RangeY.Duration));
             }
+            if (isTopLevel)
+                pl.isValid = true;
             var alX = AlignGroupX;
             if (isTopLevel && alX != null && isAligningLayoutX && !alX.isCheckedLayoutArrange)
             {

@@ -57,17 +57,21 @@ namespace Tortaria.ViewModels.SimulationBrowser
         }
 
         /// <summary>
-        /// The tree's selection flags show the new selection's values; while they are set, the
-        /// selection handler ignores them.
+        /// The tree's selection flags change from the old selection's values to the new one's;
+        /// others keep theirs (a value just ticked with no graph yet goes into the graph made for
+        /// it). While they are set, the selection handler ignores them.
         /// </summary>
         internal void setSelectedSVMs(ISimValueViewModelsSelection sel)
         {
             isReselecting = true;
             try
             {
-                var selected = sel == null ? new HashSet<SimValueViewModel>() : new HashSet<SimValueViewModel>(sel.SelectedVMs);
-                foreach (var leaf in leaves(children))
-                    leaf.isSelected.Value = selected.Contains(leaf);
+                if (selection != null)
+                    foreach (var v in selection.SelectedVMs.ToList())
+                        v.isSelected.Value = false;
+                if (sel != null)
+                    foreach (var v in sel.SelectedVMs.ToList())
+                        v.isSelected.Value = true;
             }
             finally
             {
