@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using Tortaria.Presentation.Acidbase;
 using Tortaria.Common;
 using Tortaria.Controls.ViewAbstraction;
+using Tortaria.ViewModels;
 using DranoNo.CustomContent.AcidBase;
 
 namespace DranoNo.CustomContent.AcidBase
