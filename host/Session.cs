@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -17,7 +18,7 @@ namespace Host
     /// </summary>
     public class Session
     {
-        /// <summary>Frames per second while time passes with wait.</summary>
+        /// <summary>Frames per second: in real time a frame starts no sooner than 1/60 s after the one before.</summary>
         const int FramesPerSecond = 60;
 
         readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
@@ -28,7 +29,7 @@ namespace Host
 
         readonly bool realTime;
 
-        /// <summary>With realTime false every frame lasts 1/60 s, so a script gives the same screen every run.</summary>
+        /// <summary>With realTime false every frame lasts 1/60 s and none waits for the clock, so a script gives the same screen every run.</summary>
         public Session(bool realTime = true)
         {
             this.realTime = realTime;
@@ -36,6 +37,7 @@ namespace Host
             // The view service must be registered before any page view model exists.
             Tortaria.Controls.ViewAbstraction.UnityViewServiceImpl.EnsureServiceInstance();
             Scene = new Scene();
+            foreach (GameObject root in Engine.Roots) RecordWidths((RectTransform)root.transform);
             Frames();
         }
 
@@ -59,6 +61,8 @@ namespace Host
 
         void Frame()
         {
+            double early = lastFrame + 1.0 / FramesPerSecond - clock.Elapsed.TotalSeconds;
+            if (realTime && early > 0) Thread.Sleep(TimeSpan.FromSeconds(early));
             double now = clock.Elapsed.TotalSeconds;
             Engine.RunFrame(realTime ? (float)(now - lastFrame) : 1f / FramesPerSecond);
             lastFrame = now;
@@ -91,8 +95,11 @@ namespace Host
                 case "link": return Link(arg);
                 case "resize": if (w.Length < 3) return "usage: resize W H"; Engine.SetScreenSize((int)Number(arg), (int)Number(w[2])); return "";
                 case "wait":
+                    // In real time frames run until the time is up (the frame after the command comes just after);
+                    // otherwise as many frames as the time holds.
+                    double end = clock.Elapsed.TotalSeconds + Number(arg);
                     int frames = (int)Math.Round(Number(arg) * FramesPerSecond);
-                    for (int i = 0; i < frames; i++) { Engine.RunFrame(1f / FramesPerSecond); lastFrame = clock.Elapsed.TotalSeconds; }
+                    for (int i = 0; realTime ? lastFrame + 1.0 / FramesPerSecond <= end : i < frames; i++) Frame();
                     return "";
                 default: return "unknown command: " + w[0] + " (show, click, drag, type, key escape, swipe, link, resize, wait, quit)";
             }
@@ -100,14 +107,28 @@ namespace Host
 
         static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-        /// <summary>The object at a path of names from the root, '/'-separated; null if none.</summary>
+        /// <summary>The object at a path of names from the root, '/'-separated, "Name#n" the n-th (1-based) of that name; null if none.</summary>
         public static GameObject Find(string path)
         {
-            string[] parts = path.Split('/', 2);
-            foreach (GameObject root in Engine.Roots)
-                if (root.name == parts[0])
-                    return parts.Length == 1 ? root : root.transform.Find(parts[1])?.gameObject;
-            return null;
+            IEnumerable<Transform> level = Engine.Roots.Select(r => r.transform);
+            Transform at = null;
+            foreach (string part in path.Split('/'))
+            {
+                int hash = part.LastIndexOf('#'), n = 1;
+                string name = hash > 0 && int.TryParse(part.Substring(hash + 1), out n) ? part.Substring(0, hash) : part;
+                at = level.Where(t => t.gameObject.name == name).Skip(Math.Max(n, 1) - 1).FirstOrDefault();
+                if (at == null) return null;
+                level = Enumerable.Range(0, at.childCount).Select(at.GetChild);
+            }
+            return at.gameObject;
+        }
+
+        /// <summary>An object's step in a path: its name, with "#n" (1-based) when siblings share the name.</summary>
+        static string Step(Transform t)
+        {
+            IEnumerable<Transform> siblings = t.parent == null ? Engine.Roots.Select(r => r.transform) : Enumerable.Range(0, t.parent.childCount).Select(t.parent.GetChild);
+            List<Transform> same = siblings.Where(x => x.gameObject.name == t.gameObject.name).ToList();
+            return same.Count > 1 ? t.gameObject.name + "#" + (same.IndexOf(t) + 1) : t.gameObject.name;
         }
 
         /// <summary>The control at path when a user can act on it now; otherwise why not.</summary>
@@ -187,11 +208,11 @@ namespace Host
         {
             var sb = new StringBuilder();
             sb.Append("screen ").Append(Screen.width).Append('x').Append(Screen.height).Append(' ').Append(Screen.orientation);
-            foreach (GameObject root in Engine.Roots) Show(root, root.name, sb);
+            foreach (GameObject root in Engine.Roots) Show(root, Step(root.transform), sb);
             return sb.ToString();
         }
 
-        static void Show(GameObject go, string path, StringBuilder sb)
+        void Show(GameObject go, string path, StringBuilder sb)
         {
             if (!go.activeInHierarchy) return;
             CanvasGroup group = go.GetComponent<CanvasGroup>();
@@ -207,20 +228,26 @@ namespace Host
             {
                 GameObject child = go.transform.GetChild(i).gameObject;
                 if (labelled && child.GetComponent<Text>() != null) continue;
-                Show(child, path + "/" + child.name, sb);
+                Show(child, path + "/" + Step(child.transform), sb);
             }
         }
 
-        static string Describe(Component c)
+        /// <summary>The widths the scene was built with; show prints a width changed since.</summary>
+        readonly Dictionary<RectTransform, float> builtWidths = new Dictionary<RectTransform, float>();
+
+        void RecordWidths(RectTransform r) { builtWidths[r] = r.rect.width; for (int i = 0; i < r.childCount; i++) RecordWidths((RectTransform)r.GetChild(i)); }
+
+        string Describe(Component c)
         {
             switch (c)
             {
+                case RectTransform r: return builtWidths.TryGetValue(r, out float w) && w != r.rect.width ? "width " + r.rect.width.ToString(CultureInfo.InvariantCulture) : null;
                 case Text t: return t.enabled ? Quote(t.text) : null;
                 case Button b: return "button " + Quote(LabelOf(b)) + (b.enabled && b.interactable ? "" : " (cannot be clicked)");
                 case Toggle t: return "toggle " + Quote(LabelOf(t)) + (t.isOn ? " on" : " off") + (t.enabled && t.interactable ? "" : " (locked)");
                 case Slider s: return string.Format(CultureInfo.InvariantCulture, "slider {0:G4} in [{1:G4}, {2:G4}]{3}", s.value, s.minValue, s.maxValue, s.interactable ? "" : " (locked)");
                 case InputField f: return "input " + Quote(f.text) + " colour " + Hex(f.textComponent != null ? f.textComponent.color : Color.black);
-                case Image i: return "image " + (i.enabled ? "shown" : "hidden");
+                case Image i: return "image " + (i.enabled ? "shown" : "hidden") + (i.transform.localEulerAngles.z == 0 ? "" : string.Format(CultureInfo.InvariantCulture, " turned {0:G3}°", i.transform.localEulerAngles.z));
                 case RawImage r: return r.enabled ? "picture" + Picture(r.texture as Texture2D) : null;
                 case Animator a: return a.playing.Length > 0 ? "animation " + a.playing : null;
                 case HtmlControler h:

@@ -22,19 +22,23 @@ public class Page01Tests : IDisposable
 {
     const string Water = "Canvas/Contents/AcidBase/";
     const string Beakers = Water + "Beakers/";
-    const string HSlider = "Canvas/ParameterBars/LeftBar/InteractSliderSlot(Clone)/Slider";
+    const string HSlider = "Canvas/ParameterBars/LeftBar/InteractSliderSlot(Clone)#1/Slider";
+    const string OHSlider = "Canvas/ParameterBars/LeftBar/InteractSliderSlot(Clone)#2/Slider";
 
     readonly Session s = new Session();
 
     public Page01Tests()
     {
-        // As in the host: background runs complete on their worker, not on the test runner's context.
+        // The provider reads the curves at its first Update; in Unity the curve run ends well inside the
+        // frame that showed the content, here it may take longer the first time (compiling the solver),
+        // so this first run completes on its worker and the test waits for it. Later runs complete on
+        // the main thread's context (Engine.Reset installs it), at the start of a frame, as in Unity.
+        SynchronizationContext unity = SynchronizationContext.Current;
         SynchronizationContext.SetSynchronizationContext(null);
         s.Scene.Navigation.ShowContent(s.Scene.Content("AcidBase"), 0);
-        // The provider reads the curves at its first Update; in Unity the curve run ends well inside the
-        // frame that showed the content, here it may take longer the first time (compiling the solver).
         var clock = Stopwatch.StartNew();
         while (Vm.GraphH.TimeRange.IsEmpty && clock.Elapsed.TotalSeconds < 20) Thread.Sleep(5);
+        SynchronizationContext.SetSynchronizationContext(unity);
         s.Execute("wait 0");
     }
 
@@ -66,21 +70,20 @@ public class Page01Tests : IDisposable
         return string.Join("\n", lines.Skip(i + 1).TakeWhile(l => l.StartsWith("  |")));
     }
 
-    /// <summary>Frames, with real time passing, until done (the runs advance with real time).</summary>
+    /// <summary>Frames, with real time passing, until done (the runs advance with real time; frames come 1/60 s apart).</summary>
     void RunUntil(Func<bool> done)
     {
         var clock = Stopwatch.StartNew();
         while (!done())
         {
             Assert.True(clock.Elapsed.TotalSeconds < 20, "timed out");
-            Thread.Sleep(15);
             s.Execute("wait 0");
         }
     }
 
     void RunEnded() { RunUntil(() => SliderOf("H").interactable); }
 
-    /// <summary>A click on option n of a select slot (its buttons are copies with one name, so no path tells them apart).</summary>
+    /// <summary>A click on option n of a select slot.</summary>
     void Select(string variable, int option)
     {
         GameObject slot = Provider.GetVariable(variable).GetSlotComponent();
@@ -88,22 +91,11 @@ public class Page01Tests : IDisposable
         s.Execute("wait 0");
     }
 
-    /// <summary>The host's drag (value, drag events, a frame, end of drag) on a slider no path tells apart.</summary>
-    void Drag(Slider slider, float value)
-    {
-        slider.value = value;
-        var data = new PointerEventData { pointerDrag = slider.gameObject };
-        foreach (IDragHandler h in slider.GetComponents<IDragHandler>()) h.OnDrag(data);
-        s.Execute("wait 0");
-        foreach (IEndDragHandler h in slider.GetComponents<IEndDragHandler>()) h.OnEndDrag(data);
-        s.Execute("wait 0");
-    }
-
     [Fact]
     public void ReleasedSliderRunsTheReactionWithLockedSlidersAndUnlocksThemAtTheEndAmounts()
     {
-        Assert.Equal("slider 1E-06 in [0, 1E-06] (locked)", At(Beakers + "HBeaker/HLevel"));
-        Assert.Equal("image shown", At(Beakers + "HBeaker/HOverflow"));
+        // The run from the start amount (1E-06, the top) is under way, a frame (1/60 s) in: the level is locked.
+        Assert.EndsWith(" in [0, 1E-06] (locked)", At(Beakers + "HBeaker/HLevel"));
         RunEnded();
         Assert.Equal("image hidden", At(Beakers + "HBeaker/HOverflow"));
         float h0 = Value("H"), oh0 = Value("OH");
@@ -127,7 +119,7 @@ public class Page01Tests : IDisposable
         Assert.True(flows.Find("HFlow").localEulerAngles.z < 0);
         Assert.True(flows.Find("OHFlow").localEulerAngles.z > 0);
 
-        Drag(SliderOf("OH"), 5e-8f);
+        Assert.Equal("", s.Execute("drag " + OHSlider + " 5e-8"));
         Assert.Equal("slider 5E-08 in [0, 1E-06] (locked)", At(Beakers + "OHBeaker/OHLevel"));
         RunEnded();
         Assert.Equal(5e-8 - Value("OH"), h - Value("H"), 2e-10);
@@ -221,7 +213,7 @@ public class Page01Tests : IDisposable
         Assert.Equal("\"Water - Inputs\"", At("Canvas/ParameterBars/LeftBar/Header"));
         Assert.Equal("\"Water - Outputs\"", At("Canvas/ParameterBars/RightBar/Header"));
         Assert.Equal("\"Reaction:\"", At("Canvas/ParameterBars/RightBar/DisplayStringSlot(Clone)/Label"));
-        Assert.Equal("\"c(H):\"", At("Canvas/ParameterBars/LeftBar/InteractSliderSlot(Clone)/Label"));
+        Assert.Equal("\"c(H):\"", At("Canvas/ParameterBars/LeftBar/InteractSliderSlot(Clone)#1/Label"));
         s.Execute("click Canvas/CommandBar/MainBar/NextButton");
         Assert.Null(At("Canvas/ParameterBars/LeftBar/Header"));
         Assert.Null(At("Canvas/ParameterBars/RightBar/Header"));

@@ -1,8 +1,12 @@
 // Stands in for the Unity engine's player loop: the scene's roots, the frame (Start, Update, deferred
 // Destroy, per-frame input) and the hooks through which the host feeds input, time and the screen.
+// It also stands in for Unity's main-thread SynchronizationContext (UnitySynchronizationContext): work
+// posted to it (an await's continuation, a background run's completion) runs on the main thread at the
+// start of the next frame, before Start and Update; Send from the main thread runs at once.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -14,6 +18,37 @@ namespace UnityEngine
 
         /// <summary>Exceptions thrown by Start or Update; Unity logs them and goes on.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
+
+        /// <summary>The main thread's context: Post queues the work for the start of the next frame.</summary>
+        sealed class MainThreadContext : SynchronizationContext
+        {
+            internal readonly Thread main = Thread.CurrentThread;
+            internal readonly Queue<(SendOrPostCallback, object)> queue = new Queue<(SendOrPostCallback, object)>();
+
+            public override void Post(SendOrPostCallback d, object state) { lock (queue) queue.Enqueue((d, state)); }
+
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                if (Thread.CurrentThread == main) { d(state); return; }
+                using var done = new ManualResetEventSlim();
+                Post(s => { try { d(s); } finally { done.Set(); } }, state);
+                done.Wait();
+            }
+
+            public override SynchronizationContext CreateCopy() { return this; }
+
+            /// <summary>Runs the work queued before this call; work it queues waits for the next frame.</summary>
+            internal void RunQueued()
+            {
+                (SendOrPostCallback, object)[] work;
+                lock (queue) { work = queue.ToArray(); queue.Clear(); }
+                foreach (var (d, state) in work)
+                    try { d(state); }
+                    catch (Exception e) { Errors.Add(e); Console.Error.WriteLine("posted work: " + e); }
+            }
+        }
+
+        static MainThreadContext context;
 
         public static IReadOnlyList<string> ApplicationRequests { get { return Application.requests; } }
 
@@ -41,6 +76,8 @@ namespace UnityEngine
             Time.time = Time.deltaTime = 0f;
             Screen.width = 800; Screen.height = 600;
             Screen.orientation = ScreenOrientation.AutoRotation;
+            context = new MainThreadContext();
+            SynchronizationContext.SetSynchronizationContext(context);
         }
 
         /// <summary>Every object of the scene, depth-first in scene order.</summary>
@@ -73,10 +110,12 @@ namespace UnityEngine
         /// <summary>
         /// One frame: Start on every active, enabled behaviour not started yet (again until none is left),
         /// then Update on those started, then the deferred Destroys, then the per-frame input is cleared.
+        /// Work posted to the main thread's context runs first.
         /// </summary>
         public static void RunFrame(float deltaTime)
         {
             Time.deltaTime = deltaTime;
+            context?.RunQueued();
             for (bool any = true; any;)
             {
                 any = false;
