@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Reflection;
 using System.Threading;
 using Microsoft.FSharp.Core;
 using Tortaria.Common;
@@ -42,7 +41,7 @@ namespace Tests
         Page02ViewModel NewPage02()
         {
             var vm = new Page02ViewModel();
-            started.AddRange((DAESimulation[])typeof(Page02ViewModel).GetField("allSimulations", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(vm));
+            started.AddRange(vm.allSimulations);
             return vm;
         }
 
@@ -198,7 +197,7 @@ namespace Tests
         public void BicarbonateSitsAtPH74AtPCO2Of40AndFollowsTheCO2Slider()
         {
             var vm = new Page03ViewModel();
-            started.Add((DAESimulation)typeof(Page03ViewModel).GetField("simCont", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(vm));
+            started.Add(vm.simCont);
             Run(0.3);
             Assert.Equal(40.0, vm.SliderCO2.Value);
             Assert.Equal(7.40, vm.pH.Value, 2);                              // 6.1 + log10(24 mM / 1.2 mM)

@@ -158,9 +158,8 @@ namespace Tests
             // [[1,2,3],[2,4,6],[3,6,10]] packed lower: column 2 = 2 * column 1, so rank 2 with the
             // zero pivot before the last column
             double[] a = { 1, 2, 4, 3, 6, 10 };
-            var syminv = typeof(InitMethods).GetMethod("syminv", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
             var c = new double[6];
-            var r = (Tuple<int, int, double>)syminv.Invoke(null, new object[] { (double[])a.Clone(), 3, c, new double[3] });
+            var r = InitMethods.syminv((double[])a.Clone(), 3, c, new double[3]);
             Assert.Equal(1, r.Item1); // nullity
             Assert.Equal(0, r.Item2); // ifault
             Func<double[], int, int, double> at = (m, i, j) => i >= j ? m[i * (i + 1) / 2 + j] : m[j * (j + 1) / 2 + i];

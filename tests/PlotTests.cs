@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Tortaria.Common;
 using Tortaria.ViewModels;
 using Tortaria.ViewModels.Controls;
@@ -12,13 +11,6 @@ namespace Tests
 {
     public class PlotLayoutTests
     {
-        const BindingFlags Internal = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-
-        static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, Internal).GetValue(o);
-
-        static MethodInfo AxesMethod(string name) =>
-            typeof(PlotComposition).Assembly.GetType("Tortaria.ViewModels.Controls.axesImpl").GetMethod(name, Internal);
-
         [Fact]
         public void LayoutPlacesPlotAreaInsideSlotsPaddingAndConstraints()
         {
@@ -33,9 +25,9 @@ namespace Tests
             pl.RequirePlotAreaPadding(new Padding(1));            // the larger padding stays
             pl.SolvePlotRect(-1, -1);
 
-            Assert.Equal(new Range2D(40, 490, 0, 280), Field<Range2D>(pl, "centralScreenRect"));
-            Assert.Equal(new Range2D(2, 448, 2, 278), Field<Range2D>(pl, "plotCentralScreenRect"));
-            Assert.Equal(new Range2D(0, 450, 0, 280), Field<Range2D>(pl, "plotCentralScreenRectWithPadding"));
+            Assert.Equal(new Range2D(40, 490, 0, 280), pl.centralScreenRect);
+            Assert.Equal(new Range2D(2, 448, 2, 278), pl.plotCentralScreenRect);
+            Assert.Equal(new Range2D(0, 450, 0, 280), pl.plotCentralScreenRectWithPadding);
             Assert.Equal(446, pl.PlotCentralScreenSize.Width);
 
             // The right edge of the plot plus 30 px must stay inside the central area; a point at
@@ -43,17 +35,17 @@ namespace Tests
             pl.StartNewMeasure(new Area(500, 300));
             pl.PlaceInSlot(PlotElementPlacement.Left, 0, 40);
             pl.PlaceInSlot(PlotElementPlacement.Right, 0, 10);
-            Field<List<PlotAreaConstraint>>(pl, "horizConss").Add(new PlotAreaConstraint(1.0, 30));
-            Field<List<PlotAreaConstraint>>(pl, "horizConss").Add(new PlotAreaConstraint(0.5, -250));
+            pl.horizConss.Add(new PlotAreaConstraint(1.0, 30));
+            pl.horizConss.Add(new PlotAreaConstraint(0.5, -250));
             pl.SolvePlotRect(-1, -1);
-            var plot = Field<Range2D>(pl, "plotCentralScreenRect").RangeX;
+            var plot = pl.plotCentralScreenRect.RangeX;
             Assert.Equal(new Range(80, 420), plot);                 // 80 + 0.5*340 - 250 = 0, 420 + 30 = 450
-            Assert.Equal(40 + 80, Field<double>(pl, "plotAreaOffsetX"));
+            Assert.Equal(40 + 80, pl.plotAreaOffsetX);
 
             // An align group imposes its left edge (panel coordinates) and width.
             pl.SolvePlotRect(100, 300);
-            Assert.Equal(new Range(60, 360), Field<Range2D>(pl, "plotCentralScreenRect").RangeX);
-            Assert.Equal(120, Field<double>(pl, "plotAreaOffsetX")); // the unaligned edge, for the group's check
+            Assert.Equal(new Range(60, 360), pl.plotCentralScreenRect.RangeX);
+            Assert.Equal(120, pl.plotAreaOffsetX); // the unaligned edge, for the group's check
         }
 
         [Fact]
@@ -74,15 +66,14 @@ namespace Tests
         {
             // 0..10 over 500 px with 7 px characters: 0.1, 0.2 and 0.5 steps are too narrow for
             // their labels, a step of 1 (50 px) fits "10" with its padding.
-            var args = new object[] { 0.0, 10.0, 500.0, 0.0, 7.0 };
-            double delta = (double)AxesMethod("findIdealDeltaX").Invoke(null, args);
+            double rd = 0.0;
+            double delta = axesImpl.findIdealDeltaX(0.0, 10.0, 500.0, ref rd, 7.0);
             Assert.Equal(1.0, delta, 12);
-            Assert.Equal(1.0, (double)args[3], 12);
+            Assert.Equal(1.0, rd, 12);
 
             // Labels are multiples of the rounding step without binary noise or a negative zero.
-            var numStrRound = AxesMethod("numStrRound");
-            Assert.Equal("0.7", numStrRound.Invoke(null, new object[] { 0.7, 0.1 }));
-            Assert.Equal("0", numStrRound.Invoke(null, new object[] { -0.04, 0.1 }));
+            Assert.Equal("0.7", axesImpl.numStrRound(0.7, 0.1));
+            Assert.Equal("0", axesImpl.numStrRound(-0.04, 0.1));
         }
 
         [Fact]
@@ -94,10 +85,9 @@ namespace Tests
             pc.DefaultPlotRectangle = new Range2D(0, 1, -9, -5);    // 1e-9 .. 1e-5 on a log10 Y axis
             pc.PlotLayout.StartNewMeasure(new Area(400, 400));
             pc.PlotLayout.SolvePlotRect(-1, -1);
-            var render = AxesMethod("renderAxisLog");
 
             // 100 px a decade: every decade, 2 and 5 labelled, short ticks at 2..9.
-            double width = (double)render.Invoke(null, new object[] { path, pc, 400.0, 4.0, false, 60.0, false });
+            double width = axesImpl.renderAxisLog(path, pc, 400.0, 4.0, false, 60.0, false);
             Assert.Equal(5, path.Lines.Count(l => l == 5.0));
             Assert.Equal(4 * 8, path.Lines.Count(l => l == 2.0));
             Assert.Contains("2×10", canvas.Texts);
@@ -105,8 +95,8 @@ namespace Tests
             Assert.Equal(6 * RecordingCanvas.CharWidth, width);      // "2×10" and "-9"
 
             // 40 decades in 400 px: labels every second decade, no short ticks.
-            typeof(PlotComposition).GetMethod("setPlotRect", Internal).Invoke(pc, new object[] { new Range2D(0, 1, -20, 20) });
-            render.Invoke(null, new object[] { path, pc, 400.0, 40.0, false, 60.0, false });
+            pc.setPlotRect(new Range2D(0, 1, -20, 20));
+            axesImpl.renderAxisLog(path, pc, 400.0, 40.0, false, 60.0, false);
             Assert.Equal(21, path.Lines.Count);                     // -20, -18, ..., 20
             Assert.DoesNotContain(2.0, path.Lines);
             Assert.Contains("-20", canvas.Texts);

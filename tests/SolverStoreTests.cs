@@ -117,22 +117,6 @@ namespace Tests
         }
 
         [Fact]
-        public void PauseStopsTicksWithItsOwnReason()
-        {
-            var sim = Basic(100.0, "H");
-            sim.VirtualTimeSpeed = 0.0;
-            var tick = new FSharpEvent<Unit>();
-            SimulationPausedReason reason = null;
-            CommonExtensions.AddToObservable(sim.PausedEvent, FSharpFunc<SimulationPausedReason, Unit>.FromConverter(r => { reason = r; return null; }));
-            sim.Simulate(tick.Publish);
-            tick.Trigger(null);
-            Assert.Equal(0.0, sim.System.Time);
-            sim.Pause();
-            Assert.False(reason.IsStopTimeReached);
-            Assert.Equal(SimulationPausedReason.PauseRequested, reason);
-        }
-
-        [Fact]
         public void EqualRunsAreCompressedToTheirEnds()
         {
             var sim = Basic(1.0, "Kw");

@@ -22,8 +22,6 @@ namespace Tortaria.ViewModels
     public bool Equals(ARGB other) { return A == other.A && R == other.R && G == other.G && B == other.B; }
     public override bool Equals(object obj) { return obj is ARGB && Equals((ARGB)obj); }
     public override int GetHashCode() { return (A << 24) | (R << 16) | (G << 8) | B; }
-    public static bool operator ==(ARGB a, ARGB b) { return a.Equals(b); }
-    public static bool operator !=(ARGB a, ARGB b) { return !a.Equals(b); }
   }
 
   /// <summary>Space around an element, per side.</summary>

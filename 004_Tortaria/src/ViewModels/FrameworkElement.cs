@@ -15,6 +15,12 @@ namespace Tortaria.ViewModels
   }
 
   [AllowNullLiteral, CompilationMapping(SourceConstructFlags.ObjectType)]
+  public interface IName
+  {
+    string Name { get; }
+  }
+
+  [AllowNullLiteral, CompilationMapping(SourceConstructFlags.ObjectType)]
   public interface IUIElement
   {
     IObservable<MouseEventArgsVM> MouseLeftButtonDown { get; }

@@ -172,11 +172,5 @@ namespace Tortaria.Solvers
         public double epsNewt { get => tq; set => tq = value; }
         /// <summary>Number of steps taken.</summary>
         public int nst => ud.n;
-        /// <summary>Number of error test failures.</summary>
-        public int netf => ug.n;
-        /// <summary>Number of convergence failures.</summary>
-        public int ncfn => uf.n;
-        /// <summary>Order of the last step.</summary>
-        public int kused => ss;
     }
 }

@@ -124,15 +124,6 @@ namespace Tortaria.Solvers
         }
 
         /// <summary>
-        /// After solve returned ROOT_RETURN: per root function, +1 or -1 when it crossed zero
-        /// upwards or downwards, 0 otherwise.
-        /// </summary>
-        public static int[] get_root_info(IDA ida)
-        {
-            return ida.us == null ? new int[0] : (int[])ida.us.qn.Clone();
-        }
-
-        /// <summary>
         /// The initial y and y' the integration starts from, e.g. as corrected by
         /// IDAInitCond.calculate (IDAGetConsistentIC); valid before the first step.
         /// </summary>

@@ -11,7 +11,7 @@ namespace Tortaria.ViewModels.Controls
     /// </summary>
     [Microsoft.FSharp.Core.AllowNullLiteralAttribute()]
     [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-    public interface IPlotCompositionProvider : Tortaria.Common.IName
+    public interface IPlotCompositionProvider : IName
     {
         PlotComposition PlotComposition { get; }
     }
