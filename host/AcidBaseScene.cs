@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DranoNo.Controllers.Public;
 using DranoNo.CustomContent.AcidBase;
-using Tortaria.Controls.ViewAbstraction;
 
 namespace Host
 {
@@ -32,9 +31,6 @@ namespace Host
 
         static GameObject Water(Scene s)
         {
-            // The page view model starts its runs on the view service's rendering tick.
-            UnityViewServiceImpl.EnsureServiceInstance();
-
             // Unity updates behaviours in the order they were enabled: the content's provider before the
             // slots it makes. A slider slot's Update writes the provider's value into its slider, so the
             // provider must copy a dragged amount first; the stand-in's loop goes in scene order, so the

@@ -168,13 +168,7 @@ public class FrontEndTests : IDisposable
     [Fact]
     public void ObsoleteMainMenuAsksTheEngineToLoadAndQuit()
     {
-        var menu = new GameObject("MainMenu");
-#pragma warning disable CS0618
-        var controler = menu.AddComponent<MainMenuControler>();
-#pragma warning restore CS0618
-        Scene.Btn("Start", menu.transform, "Start", controler.StartButtonPressed);
-        Scene.Btn("Exit", menu.transform, "Exit", controler.ExitButtonPressed);
-        Do("click MainMenu/Start", "click MainMenu/Exit");
+        Do("click Canvas/MainMenu/StartButton", "click Canvas/MainMenu/ExitButton");
         Assert.Equal(new[] { "Application.LoadLevel(1)", "Application.Quit()" }, Engine.ApplicationRequests);
     }
 

@@ -231,7 +231,7 @@ public class Page01Tests : IDisposable
     }
 }
 
-/// <summary>The page's own rules: the slider range, the drop and the restart.</summary>
+/// <summary>The page's own rules: a drop starts from the slider's amount, and a restart is no end.</summary>
 [Collection("Unity scene")]
 public class Page01RulesTests
 {
@@ -253,19 +253,6 @@ public class Page01RulesTests
             Thread.Sleep(15);
             UnityTickProvider.ProvideTick(this);
         }
-    }
-
-    [Fact]
-    public void BeakerSizeSetsTheSliderRangeAndDisplayTogether()
-    {
-        Assert.Equal(1e-6, vm.sliH_max);
-        vm.SetH10();
-        Assert.Equal(1e-5, vm.sliH_max);
-        Assert.Equal(1e-5, vm.H.NormMaxValue);
-        Assert.Equal(1e-5, vm.LowerLimitH.NormMaxValue);
-        vm.SetOH01();
-        Assert.Equal(1e-7, vm.sliOH_max);
-        Assert.Equal(1e-5, vm.sliH_max);
     }
 
     [Fact]

@@ -38,10 +38,6 @@ namespace UnityEngine
             pixels = new Color32[width * height];
         }
 
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
-
-        public Color GetPixel(int x, int y) { return pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)]; }
-
         public void SetPixels32(Color32[] colors) { Array.Copy(colors, pixels, pixels.Length); }
 
         public Color32[] GetPixels32() { return (Color32[])pixels.Clone(); }
@@ -49,16 +45,13 @@ namespace UnityEngine
         public void Apply() { }
     }
 
-    /// <summary>Plays no animation: it records the state last played and its bool parameters.</summary>
+    /// <summary>Plays no animation: it records the state last played; bool parameters drive no transition here.</summary>
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-
         public string playing { get; private set; } = "";
 
         public void Play(string stateName) { playing = stateName; }
-        public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { return bools.TryGetValue(name, out bool b) && b; }
+        public void SetBool(string name, bool value) { }
     }
 
     public class CanvasGroup : Behaviour

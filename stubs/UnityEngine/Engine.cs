@@ -63,7 +63,7 @@ namespace UnityEngine
             return new GameObject(name, false) { factory = build };
         }
 
-        /// <summary>Empties the scene, the assets and the input; the clock and the screen start again.</summary>
+        /// <summary>Empties the scene, the assets and the input; the frame time and the screen start again.</summary>
         public static void Reset()
         {
             roots.Clear();
@@ -73,7 +73,7 @@ namespace UnityEngine
             Application.requests.Clear();
             Input.keysDown.Clear();
             Input.mouseHeld = Input.mouseDown = Input.mouseUp = false;
-            Time.time = Time.deltaTime = 0f;
+            Time.deltaTime = 0f;
             Screen.width = 800; Screen.height = 600;
             Screen.orientation = ScreenOrientation.AutoRotation;
             context = new MainThreadContext();
@@ -134,7 +134,6 @@ namespace UnityEngine
             pendingDestroys.Clear();
             Input.keysDown.Clear();
             Input.mouseDown = Input.mouseUp = false;
-            Time.time += deltaTime;
         }
 
         /// <summary>Whether an active, enabled behaviour waits for its Start (it was shown during the last frame).</summary>

@@ -59,8 +59,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
 
-        public static implicit operator bool(Object o) { return o != null; }
-
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
 
         public override int GetHashCode() { return base.GetHashCode(); }

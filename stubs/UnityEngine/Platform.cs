@@ -15,7 +15,6 @@ namespace UnityEngine
         /// <summary>Only the primary button (0), which is also a touch.</summary>
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
-        public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
 
         public static Vector3 mousePosition { get; internal set; }
     }
@@ -50,8 +49,5 @@ namespace UnityEngine
     {
         /// <summary>Seconds since the last frame.</summary>
         public static float deltaTime { get; internal set; }
-
-        /// <summary>Seconds since the start, at the beginning of this frame.</summary>
-        public static float time { get; internal set; }
     }
 }

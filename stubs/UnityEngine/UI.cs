@@ -35,11 +35,10 @@ namespace UnityEngine.UI
         public ColorBlock colors { get; set; } = new ColorBlock { normalColor = Color.white };
 
         /// <summary>Whether a user can act on it now: enabled, on an active object and interactable.</summary>
-        public virtual bool IsInteractable() { return interactable; }
-        protected bool CanAct() { return enabled && gameObject.activeInHierarchy && IsInteractable(); }
+        protected bool CanAct() { return enabled && gameObject.activeInHierarchy && interactable; }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         public class ButtonClickedEvent : UnityEvent { }
 
@@ -49,7 +48,7 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData) { if (CanAct()) onClick.Invoke(); }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
         public class ToggleEvent : UnityEvent<bool> { }
 
