@@ -127,6 +127,21 @@ public class Page01Tests : IDisposable
     }
 
     [Fact]
+    public void RunReachingExactRestEndsAndTheNextDragRunsAgain()
+    {
+        RunEnded();
+        Select("Hwidth", 0);
+        Select("OHwidth", 0);
+        // Near 1E-05 the reaction settles within the run until H·OH == Kw exactly, where derH is 0.
+        s.Execute("drag " + HSlider + " 9e-6");
+        RunEnded();
+        Assert.Equal(1e-14, (double)Value("H") * Value("OH"), 2e-16);
+        Assert.Equal("", s.Execute("drag " + HSlider + " 5e-6"));
+        RunEnded();
+        Assert.Equal(1e-14, (double)Value("H") * Value("OH"), 2e-16);
+    }
+
+    [Fact]
     public void GraphsShowTheCurvesAndThePointsMoveWithTheRun()
     {
         RunEnded();

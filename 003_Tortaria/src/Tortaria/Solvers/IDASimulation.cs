@@ -170,7 +170,10 @@ namespace Tortaria.Solvers
                 {
                     if (!atTout) Array.Copy(y, sys.States, y.Length);
                     sys.Time = tout;
-                    EvaluateContinuous();
+                    // All derivatives zero: the model can no longer change, its division checks may
+                    // refuse the algebraics, and the run ends at the stop time with the states reached.
+                    try { EvaluateContinuous(); }
+                    catch (DivideByZeroException) when (Array.TrueForAll(sys.StatesDerivatives, d => d == 0.0)) { sys.Time = f.stopTime; }
                     break;
                 }
                 // A zero crossing: the states at the crossing, event iteration, emit, restart.
