@@ -23,6 +23,8 @@ namespace Tests
         const double Kw = 1e-14;
         // The page's buffers: histidine (Ka 1e-6) at 1 and 2 mM.
         const double HisKa = 1e-6, Total1 = 1e-3, Total2 = 2e-3;
+        // and lactate (Ka 1.38e-4).
+        const double LacKa = 1.38e-4;
 
         readonly List<DAESimulation> started = new List<DAESimulation>();
 
@@ -183,6 +185,34 @@ namespace Tests
             vm.SetAxisOhPh();                                                // pH on y: the slope is 1/beta
             perPixel = (pc.PlotRect.Height / pc.PlotLayout.PlotCentralScreenSize.Height) / (pc.PlotRect.Width / pc.PlotLayout.PlotCentralScreenSize.Width);
             Assert.Equal(-90 + Math.Atan(beta * perPixel) * (180 / 3.14), vm.His1Beta.Value, 2);
+        }
+
+        [Fact]
+        public void SlopeIndicatorsShowOnceTheCurvesAreReadyAndFollowThePlotRectangle()
+        {
+            var vm = NewPage02();
+            var pc = new PlotComposition(null);
+            pc.PlotLayout.StartNewMeasure(new Area(400, 300));
+            pc.PlotLayout.SolvePlotRect(-1, -1);
+            ((IPlotCompositionController)vm.BuffersPlotPcc).OnCompositionResolved(new Provider(pc));
+            WaitFor(() => vm.GraphLac2.ReadPoints(vm.GraphLac2.TimeRange).Count == 1001 && vm.GraphWat.ReadPoints(vm.GraphWat.TimeRange).Count == 1001);
+            Run(0.1);
+            // Every beaker rests at pH 7; pH on y: the slope is 1/beta (Van Slyke, as above).
+            double h = 1e-7;
+            Func<double, double, double> angle = (ka, at) =>
+            {
+                double beta = Math.Log(10) * (h + Kw / h + (at == 0 ? 0 : at * ka * h / Math.Pow(ka + h, 2)));
+                double perPixel = (pc.PlotRect.Height / pc.PlotLayout.PlotCentralScreenSize.Height) / (pc.PlotRect.Width / pc.PlotLayout.PlotCentralScreenSize.Width);
+                return -90 + Math.Atan(beta * perPixel) * (180 / 3.14);
+            };
+            Assert.Equal(angle(0, 0), vm.WatBeta.Value, 2);
+            Assert.Equal(angle(HisKa, Total2), vm.His2Beta.Value, 2);
+            Assert.Equal(angle(LacKa, Total1), vm.Lac1Beta.Value, 2);
+            Range2D before = pc.PlotRect;
+            vm.CbLac2.IsChecked = true;                                      // the plot widens to the 2 mM total
+            Assert.NotEqual(before, pc.PlotRect);
+            Assert.Equal(angle(HisKa, Total1), vm.His1Beta.Value, 2);
+            Assert.Equal(angle(LacKa, Total2), vm.Lac2Beta.Value, 2);
         }
 
         sealed class Provider : IPlotCompositionProvider

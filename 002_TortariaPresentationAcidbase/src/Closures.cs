@@ -87,7 +87,8 @@ namespace Tortaria.Presentation.Acidbase
                 sys[startTime] = TitrationStartPH;
                 DAESimulation sim = ViewModelUtils.createSimulation(sys, TitrationEndPH - TitrationStartPH, TitrationStepPH, 1e-6, new SimVarInfo[] { pHn, cB, beta });
                 SimPoint[] curve = null;
-                CommonExtensions.AddToObservable(bou.PointChanged, FSharpFunc<PointSourceChangeType, Unit>.FromConverter(_ =>
+                // On the point's changes, at the end of the run and on every change of the plot rectangle.
+                Unit update()
                 {
                     if (curve == null)
                     {
@@ -103,7 +104,10 @@ namespace Tortaria.Presentation.Acidbase
                     if (i >= 0 && i < curve.Length)
                         angle.SetValue(page.betaAngle(curve[i].Y));
                     return null;
-                }));
+                }
+                CommonExtensions.AddToObservable(bou.PointChanged, FSharpFunc<PointSourceChangeType, Unit>.FromConverter(_ => update()));
+                CommonExtensions.AddToObservable(sim.PausedEvent, FSharpFunc<SimulationPausedReason, Unit>.FromConverter(_ => update()));
+                CommonExtensions.AddToObservable(page.plotRectChanged.Publish, FSharpFunc<Range2D, Unit>.FromConverter(_ => update()));
                 return sim;
             }
         }

@@ -27,6 +27,9 @@ namespace Tortaria.Presentation.Acidbase
       /// <summary>Curves shown at once; showing one more hides the one shown longest.</summary>
       const int ShownCurvesCount = 3;
 
+      /// <summary>The plot's rectangle, when the plot is handed in and on every change: the slope indicators follow it.</summary>
+      internal readonly FSharpEvent<Range2D> plotRectChanged = new FSharpEvent<Range2D>();
+
       /// <summary>Simulated seconds per real second of the beaker runs.</summary>
       const double SimulationSpeed = 1.0;
 
@@ -49,7 +52,9 @@ namespace Tortaria.Presentation.Acidbase
          pcc.setup = FSharpFunc<PlotComposition, Unit>.FromConverter(pc =>
          {
             myPcp = pc;
+            CommonExtensions.AddToObservable(pc.plotRectChangedEvent.Publish, FSharpFunc<Range2D, Unit>.FromConverter(r => { plotRectChanged.Trigger(r); return null; }));
             setPlotComposition(axisPhOhToggle.IsChecked);
+            plotRectChanged.Trigger(pc.PlotRect);
             return null;
          });
          plotCompositionController = pcc;
