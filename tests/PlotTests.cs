@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.FSharp.Core;
 using Tortaria.Common;
 using Tortaria.ViewModels;
 using Tortaria.ViewModels.Controls;
@@ -101,6 +103,127 @@ namespace Tests
             Assert.DoesNotContain(2.0, path.Lines);
             Assert.Contains("-20", canvas.Texts);
             Assert.DoesNotContain("-19", canvas.Texts);
+        }
+
+        [Theory]
+        [InlineData(1.0)]   // the default line: a 1.5 px padding
+        [InlineData(2.0)]   // a 2 px padding
+        public void AlignedPlotsShareThePlotAreaFromTheFirstLayoutAndFollowAPan(double lineWidth)
+        {
+            var group = new AlignGroupBase();
+            var (a, aLabels) = AlignedPlot(group, 10, lineWidth);
+            var (b, bLabels) = AlignedPlot(group, 20, lineWidth);
+            // Both join the group before the first layout, as when a view raises Loaded first.
+            a.Vm.EnsureComposition();
+            b.Vm.EnsureComposition();
+            View.Layout(new Area(300, 200), a, b);
+            PlotLayout la = a.Vm.PlotComposition.PlotLayout, lb = b.Vm.PlotComposition.PlotLayout;
+            Assert.True(la.PlotCentralScreenSize.Width > 100);
+            Assert.Equal(la.centralScreenRect.RangeX.minValue + la.plotCentralScreenRect.RangeX.minValue,
+                         lb.centralScreenRect.RangeX.minValue + lb.plotCentralScreenRect.RangeX.minValue);
+            Assert.Equal(la.PlotCentralScreenSize.Width, lb.PlotCentralScreenSize.Width);
+            Assert.Equal("0", bLabels.Texts[0]);
+            Assert.Equal("20", bLabels.Texts.Last());
+
+            a.Vm.PlotComposition.Pan(la.PlotCentralScreenSize.Width / 5, 0);   // a fifth of 0..10
+            View.Layout(new Area(300, 200), a, b);
+            Assert.Equal("2", aLabels.Texts[0]);
+            Assert.Equal(aLabels.Texts, bLabels.Texts);
+        }
+
+        /// <summary>A plot over x 0..xMax with an X axis below, a Y axis left and a line graph.</summary>
+        static (View, RecordingCanvas) AlignedPlot(AlignGroupBase group, double xMax, double lineWidth)
+        {
+            var plot = new Plot();
+            var root = new View(null) { Vm = plot };
+            plot.View = root;
+            var xLabels = new RecordingCanvas();
+            View x = new View(root), y = new View(root), line = new View(root);
+            plot.Place(x.Vm = new PlotAxisXVM(x, xLabels), PlotElementPlacement.Bottom);
+            plot.Place(y.Vm = new PlotAxisYVM(y, new RecordingCanvas()), PlotElementPlacement.Left);
+            plot.Place(line.Vm = new LineGraphVM(line, new RecordingCanvas()) { StrokeThickness = lineWidth }, PlotElementPlacement.Center);
+            plot.AlignGroupX = group;
+            plot.IsAligningLayoutX = true;
+            plot.PlotCompositionController = new SetupPlotCompositionController
+            {
+                setup = FSharpFunc<PlotComposition, Unit>.FromConverter(pc => { pc.DefaultPlotRectangle = new Range2D(0, xMax, 0, 1); return null; })
+            };
+            return (root, xLabels);
+        }
+
+        sealed class Plot : PlotVM
+        {
+            readonly Dictionary<object, PlotElementPlacement> placements = new Dictionary<object, PlotElementPlacement>();
+            public void Place(PlotPanelVM child, PlotElementPlacement placement)
+            {
+                placements[child] = placement;
+                ((View)MyPanel).children.Add(child);
+            }
+            public override PlotElementPlacement GetPlacement(object child) => placements[child];
+            public override int GetSlotIndex(object child) => 0;
+        }
+
+        /// <summary>
+        /// A view layer's panel, laid out as WPF does: a measure asked for while the panel measures
+        /// itself is dropped, the topmost panel asking is measured first, and a new desired size
+        /// asks the parent again. A plot panel's view provides its composition to the children.
+        /// </summary>
+        sealed class View : IPlotAxisBase, IPlotCompositionProvider
+        {
+            public PlotPanelVM Vm;
+            readonly View parent;
+            public readonly List<object> children = new List<object>();
+            bool dirty = true, measuring;
+            Area size, desired;
+
+            public View(View parent) { this.parent = parent; }
+
+            static View Of(object child) => (View)((PlotPanelVM)child).MyPanel;
+
+            public static void Layout(Area size, params View[] roots)
+            {
+                for (int i = 0; i < 100; i++)
+                {
+                    View next = roots.SelectMany(r => new[] { r }.Concat(r.children.Select(Of))).FirstOrDefault(v => v.dirty);
+                    if (next == null) break;
+                    next.Measure(next.parent == null ? size : next.size);
+                }
+                foreach (View r in roots) { Area s = size; r.Vm.ArrangeOverride(ref s); }
+            }
+
+            void Measure(Area available)
+            {
+                measuring = true;
+                Area s = available;
+                Vm.MeasureOverride(ref s);
+                measuring = false;
+                dirty = false;
+                size = available;
+                if (!s.Equals(desired) && parent != null && !parent.measuring) parent.dirty = true;
+                desired = s;
+            }
+
+            public void InvalidateMeasure() { if (!measuring) dirty = true; }
+            public void MeasureChild(object child, Area availableScreenSize) => Of(child).Measure(availableScreenSize);
+            public Area DesiredSizeOfChild(object child) => Of(child).desired;
+            public void ArrangeChild(object child, Range2D finalRect) { }
+            public IEnumerable Children => children;
+            public IUIElement ParentVisual => parent;
+            PlotComposition IPlotCompositionProvider.PlotComposition => parent == null ? ((IPlotCompositionProvider)Vm).PlotComposition : null;
+            public string Name => "plot";
+            public bool IsLog { get; set; }
+            public IObservable<Unit> Loaded => null;
+            public IObservable<Unit> Unloaded => null;
+            public IObservable<MouseEventArgsVM> MouseLeftButtonDown => null;
+            public IObservable<MouseEventArgsVM> MouseLeftButtonUp => null;
+            public IObservable<MouseEventArgsVM> MouseMove => null;
+            public IObservable<MouseWheelEventArgsVM> MouseWheel => null;
+            public IObservable<MouseEventArgsVM> LostMouseCapture => null;
+            public IObservable<MouseEventArgsVM> TryDoubleTap => null;
+            public bool CaptureMouse(MouseEventArgsVM args) => false;
+            public void ReleaseMouseCapture() { }
+            public IObservable<IManipulationDelta> TryManipulation(IUIElement reference) => null;
+            public void SetClip(Range2D clip) { }
         }
 
         sealed class RecordingCanvas : DrawCanvas

@@ -22,6 +22,9 @@ namespace Tortaria.ViewModels.Controls
         {
             this.plotCompositions = new List<PlotComposition>();
             this.plotRectRangeX = new Range(double.PositiveInfinity, double.NegativeInfinity);
+            // No alignment (PlotLayout.SolvePlotRect) until CheckLayoutAlignment has seen a layout.
+            this.maxPlotAreaOffsetX = -1.0;
+            this.minPlotAreaWidth = -1.0;
         }
 
         /// <summary>
@@ -104,6 +107,9 @@ namespace Tortaria.ViewModels.Controls
 
             foreach (var pc in this.plotCompositions)
             {
+                // A composition not laid out yet has no plot area to align to.
+                if (pc.plotLayout.centralScreenRect.IsEmpty)
+                    continue;
                 maxOffsetX = Math.Max(pc.plotLayout.plotAreaOffsetX, maxOffsetX);
                 minWidth = Math.Min(pc.plotLayout.plotAreaWidth, minWidth);
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Microsoft.FSharp.Core;
 using Tortaria.Common;
+using Range = Tortaria.Common.Range;
 
 namespace Tortaria.ViewModels.Controls
 {
@@ -130,8 +131,10 @@ namespace Tortaria.ViewModels.Controls
             PlotAreaSolver.SolveAxis(cw, plotAreaPadding.Left, plotAreaPadding.Right, horizConss, out ax, out w);
             PlotAreaSolver.SolveAxis(ch, plotAreaPadding.Top, plotAreaPadding.Bottom, vertConss, out ay, out h);
 
-            plotAreaOffsetX = centralScreenRect.RangeX.minValue + ax;
-            plotAreaWidth = w;
+            // As the plot rectangle is rounded, so that the group's check compares like with like.
+            var unaligned = ControlUtils.roundLayoutRange(new Range(ax, ax + w));
+            plotAreaOffsetX = centralScreenRect.RangeX.minValue + unaligned.minValue;
+            plotAreaWidth = unaligned.maxValue - unaligned.minValue;
             if (alignOffsetX >= 0.0 && alignWidth >= 0.0)
             {
                 ax = alignOffsetX - centralScreenRect.RangeX.minValue;
