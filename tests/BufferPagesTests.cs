@@ -150,10 +150,7 @@ namespace Tests
         public void ShowingOneCurveTooManyHidesTheOldestAndThePlotFitsTheShownOnes()
         {
             var vm = NewPage02();
-            var pc = new PlotComposition(null);
-            pc.PlotLayout.StartNewMeasure(new Area(400, 300));
-            pc.PlotLayout.SolvePlotRect(-1, -1);
-            ((IPlotCompositionController)vm.BuffersPlotPcc).OnCompositionResolved(new Provider(pc));
+            PlotComposition pc = PlotFor(vm);
             Assert.True(vm.CbWat.IsChecked && vm.CbHis1.IsChecked && vm.GraphWat.IsVisible && !vm.GraphLac1.IsVisible && !vm.PointLac1Bou.IsVisible);
             Assert.Equal(new Range2D(-2e-4, Total1 + 2e-4, 2, 12), pc.PlotRect);
 
@@ -171,10 +168,7 @@ namespace Tests
         public void SlopeIndicatorFollowsTheBufferCapacityAtTheBufferPoint()
         {
             var vm = NewPage02();
-            var pc = new PlotComposition(null);
-            pc.PlotLayout.StartNewMeasure(new Area(400, 300));
-            pc.PlotLayout.SolvePlotRect(-1, -1);
-            ((IPlotCompositionController)vm.BuffersPlotPcc).OnCompositionResolved(new Provider(pc));
+            PlotComposition pc = PlotFor(vm);
             WaitFor(() => vm.GraphHis1.ReadPoints(vm.GraphHis1.TimeRange).Count == 1001);
             Run(0.1);
             // Van Slyke: beta = ln10 (H + OH + At Ka H/(Ka+H)^2), at the buffer point, pH 7.
@@ -191,10 +185,7 @@ namespace Tests
         public void SlopeIndicatorsShowOnceTheCurvesAreReadyAndFollowThePlotRectangle()
         {
             var vm = NewPage02();
-            var pc = new PlotComposition(null);
-            pc.PlotLayout.StartNewMeasure(new Area(400, 300));
-            pc.PlotLayout.SolvePlotRect(-1, -1);
-            ((IPlotCompositionController)vm.BuffersPlotPcc).OnCompositionResolved(new Provider(pc));
+            PlotComposition pc = PlotFor(vm);
             WaitFor(() => vm.GraphLac2.ReadPoints(vm.GraphLac2.TimeRange).Count == 1001 && vm.GraphWat.ReadPoints(vm.GraphWat.TimeRange).Count == 1001);
             Run(0.1);
             // Every beaker rests at pH 7; pH on y: the slope is 1/beta (Van Slyke, as above).
@@ -213,6 +204,16 @@ namespace Tests
             Assert.NotEqual(before, pc.PlotRect);
             Assert.Equal(angle(HisKa, Total1), vm.His1Beta.Value, 2);
             Assert.Equal(angle(LacKa, Total2), vm.Lac2Beta.Value, 2);
+        }
+
+        /// <summary>A 400 x 300 plot, laid out, handed to the page as its view hands it.</summary>
+        static PlotComposition PlotFor(Page02ViewModel vm)
+        {
+            var pc = new PlotComposition(null);
+            pc.PlotLayout.StartNewMeasure(new Area(400, 300));
+            pc.PlotLayout.SolvePlotRect(-1, -1);
+            ((IPlotCompositionController)vm.BuffersPlotPcc).OnCompositionResolved(new Provider(pc));
+            return pc;
         }
 
         sealed class Provider : IPlotCompositionProvider
