@@ -111,14 +111,15 @@ namespace Tests
         public void AlignedPlotsShareThePlotAreaFromTheFirstLayoutAndFollowAPan(double lineWidth)
         {
             var group = new AlignGroupBase();
-            var (a, aLabels) = AlignedPlot(group, 10, lineWidth);
-            var (b, bLabels) = AlignedPlot(group, 20, lineWidth);
+            var (a, aLabels) = AlignedPlot(group, 10, 1, lineWidth);
+            var (b, bLabels) = AlignedPlot(group, 20, 100000, lineWidth);   // wider Y labels
             // Both join the group before the first layout, as when a view raises Loaded first.
             a.Vm.EnsureComposition();
             b.Vm.EnsureComposition();
             View.Layout(new Area(300, 200), a, b);
             PlotLayout la = a.Vm.PlotComposition.PlotLayout, lb = b.Vm.PlotComposition.PlotLayout;
             Assert.True(la.PlotCentralScreenSize.Width > 100);
+            Assert.Equal(Math.Max(la.plotAreaOffsetX, lb.plotAreaOffsetX), la.centralScreenRect.RangeX.minValue + la.plotCentralScreenRect.RangeX.minValue);
             Assert.Equal(la.centralScreenRect.RangeX.minValue + la.plotCentralScreenRect.RangeX.minValue,
                          lb.centralScreenRect.RangeX.minValue + lb.plotCentralScreenRect.RangeX.minValue);
             Assert.Equal(la.PlotCentralScreenSize.Width, lb.PlotCentralScreenSize.Width);
@@ -131,8 +132,8 @@ namespace Tests
             Assert.Equal(aLabels.Texts, bLabels.Texts);
         }
 
-        /// <summary>A plot over x 0..xMax with an X axis below, a Y axis left and a line graph.</summary>
-        static (View, RecordingCanvas) AlignedPlot(AlignGroupBase group, double xMax, double lineWidth)
+        /// <summary>A plot over x 0..xMax, y 0..yMax with an X axis below, a Y axis left and a line graph.</summary>
+        static (View, RecordingCanvas) AlignedPlot(AlignGroupBase group, double xMax, double yMax, double lineWidth)
         {
             var plot = new Plot();
             var root = new View(null) { Vm = plot };
@@ -146,7 +147,7 @@ namespace Tests
             plot.IsAligningLayoutX = true;
             plot.PlotCompositionController = new SetupPlotCompositionController
             {
-                setup = FSharpFunc<PlotComposition, Unit>.FromConverter(pc => { pc.DefaultPlotRectangle = new Range2D(0, xMax, 0, 1); return null; })
+                setup = FSharpFunc<PlotComposition, Unit>.FromConverter(pc => { pc.DefaultPlotRectangle = new Range2D(0, xMax, 0, yMax); return null; })
             };
             return (root, xLabels);
         }

@@ -59,6 +59,10 @@ namespace Tortaria.ViewModels.Controls
             {
                 alX.isCheckedLayoutArrange = true;
                 alX.CheckLayoutAlignment();
+                // A move of this composition by the check is measured now: the top panel asking
+                // to be measured again while it measures would be dropped.
+                if (!pl.isValid)
+                    TopLevelMeasure(availableSize);
             }
         }
 
