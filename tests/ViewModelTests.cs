@@ -193,12 +193,12 @@ namespace Tests
         [Fact]
         public void UserInputRestartsCurveRunAndReplacesRecordedCurve()
         {
-            SynchronizationContext.SetSynchronizationContext(null);     // completions run on the worker
+            var completions = new InlineContext();                      // completions run on the worker
+            SynchronizationContext.SetSynchronizationContext(completions);
             SimVarInfo x = GrM.SimVarInfo("axisX"), oh = GrM.SimVarInfo("OH"), kw = GrM.SimVarInfo("Kw");
             var bKw = new BindingInputVariable(1e-14, 1e-14, 2.5e-14);
             var graph = new ReplaceableTimePointsData();
             Assert.Equal(0, graph.ReadPoints(graph.TimeRange).Count); // nothing before the run ends
-            var done = new SemaphoreSlim(0);
             ViewModelUtils.manipulateDAESimulation(
                 FSharpFunc<Unit, DAESimulation>.FromConverter(_ =>
                 {
@@ -209,11 +209,10 @@ namespace Tests
                 FSharpFunc<DAESimulation, IDisposable>.FromConverter(sim =>
                 {
                     graph.TimePointsData = new SimulationTimePointsData(sim, x, oh);
-                    done.Release();
                     return Reactive.emptyDisposable;
                 }),
                 new[] { bKw });
-            Assert.True(done.Wait(30000));
+            Assert.True(completions.Done.Wait(30000));
             PointArray curve = graph.ReadPoints(graph.TimeRange);
             Assert.Equal(new Range(0, 4), graph.TimeRange);
             Assert.Equal(401, curve.Count);
@@ -222,9 +221,19 @@ namespace Tests
             Assert.Equal(1e-7, curve.Points[200].Y, 15);              // OH = Kw/H
 
             bKw.Value = 2.5e-14;                                       // the user picks 37 degrees
-            Assert.True(done.Wait(30000));
+            Assert.True(completions.Done.Wait(30000));
             curve = graph.ReadPoints(graph.TimeRange);
             Assert.Equal(2.5e-7, curve.Points[200].Y, 15);
+        }
+
+        /// <summary>
+        /// Runs a posted completion at once, on the worker, and tells its end: the first run's
+        /// completion subscribes to the inputs only after it has handed the graphics on.
+        /// </summary>
+        sealed class InlineContext : SynchronizationContext
+        {
+            public readonly SemaphoreSlim Done = new SemaphoreSlim(0);
+            public override void Post(SendOrPostCallback d, object state) { d(state); Done.Release(); }
         }
     }
 }
