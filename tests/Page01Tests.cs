@@ -8,6 +8,7 @@ using DranoNo.ModelInterface.ModelVariables;
 using Host;
 using Tortaria.Controls.ViewAbstraction;
 using Tortaria.Presentation.Acidbase;
+using Tortaria.ViewModels;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -180,12 +181,15 @@ public class Page01Tests : IDisposable
     public void TemperatureChangesTheIonProductAndKeepsThePreviousOHCurveInGrey()
     {
         RunEnded();
-        // The sliders stay free meanwhile: the run ends when the ion product reaches the new Kw.
+        // The sliders stay free meanwhile: the run ends when the ion product reaches the new Kw,
+        // and the curves are redrawn when their own run ends.
+        TimePointsData curve = Vm.GraphOH.TimePointsData;
         Select("Temperature", 1);
-        RunUntil(() => Math.Abs((double)Value("H") * Value("OH") - 2.5e-14) < 5e-16);
+        RunUntil(() => Math.Abs((double)Value("H") * Value("OH") - 2.5e-14) < 5e-16 && Vm.GraphOH.TimePointsData != curve);
         // Back at 25 °C the curve drawn at 37 °C stays, in grey.
+        curve = Vm.GraphOH.TimePointsData;
         Select("Temperature", 0);
-        RunUntil(() => Math.Abs((double)Value("H") * Value("OH") - 1e-14) < 2e-16);
+        RunUntil(() => Math.Abs((double)Value("H") * Value("OH") - 1e-14) < 2e-16 && Vm.GraphOH.TimePointsData != curve);
         string picture = PictureAt(Water + "TGraph/LineCanvasHolder/LineCanvas");
         Assert.True(picture.Contains('g'), picture);
     }
