@@ -47,6 +47,15 @@ public class IntegratorTests
     }
 
     [Fact]
+    public void BuffersTitc_InitialisesTheAcidFormOfTheBufferAtPH7()
+    {
+        var sys = new BuffersTitc();
+        new IDASimulationFactory(0.0, 1.0, 0.1, 1e-6).CreateInitializedSimulation(sys, Emit(() => { }));
+        // cHo = 1e-7 At / (Ka1 + 1e-7), at the defaults Ka1 = 1e-6 and At = 1 mM.
+        Assert.Equal(1e-7 * 1e-3 / (1e-6 + 1e-7), sys.get_Value(BuffersTitc.SystemMetadata.SimVarInfo("cHo")), 12);
+    }
+
+    [Fact]
     public void InitialCondition_CorrectsTheDerivative()
     {
         // y' = -y with y(0) = 2 given an inconsistent y'(0) = 0.

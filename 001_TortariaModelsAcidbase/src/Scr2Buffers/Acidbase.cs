@@ -56,7 +56,7 @@ const string _OMC_LIT4 = "Ka1 / (At + ((-Kw) / Hn + (Hn - cHn))) because At + ((
 const string _OMC_LIT5 = "-2.302585092994046 / 10.0 ^ pHn because 10.0 ^ pHn == 0: File: c:\\work\\acidbase\\AcidBase\\Acidbase_SimpleEducation.mo Line: 484"; 
 const string _OMC_LIT6 = "der(Hn) / Hn ^ 2.0 because Hn ^ 2.0 == 0: File: c:\\work\\acidbase\\AcidBase\\Acidbase_SimpleEducation.mo Line: 473"; 
 const string _OMC_LIT7 = "der(Hn) / (Ka1 + Hn) ^ 2.0 because (Ka1 + Hn) ^ 2.0 == 0: File: c:\\work\\acidbase\\AcidBase\\Acidbase_SimpleEducation.mo Line: 473"; 
-const string _OMC_LIT8 = "At / (1.0 + Ka1) because 1.0 + Ka1 == 0: File: c:\\work\\acidbase\\AcidBase\\Acidbase_SimpleEducation.mo Line: 426"; 
+const string _OMC_LIT8 = "1e-7 * At / (Ka1 + 1e-7) because Ka1 + 1e-7 == 0: File: c:\\work\\acidbase\\AcidBase\\Acidbase_SimpleEducation.mo Line: 426"; 
 
 /*
   The metadata about this DAESystem.
@@ -379,9 +379,9 @@ var MathEventsValuePre = this.MathEventsValuePre;
 bool[] relations = this.Relations;
 bool[] relationsHysteresisEnabled = this.RelationsHysteresisEnabled;
 double[] relationsZeroCrossing = this.RelationsZeroCrossing;
-// cHo = At / (1 + Ka1), from parameter slots 2 and 0. For example, At = 0.001 and Ka1 = 1e-6 give
-// cHo ≈ 9.99999e-4. The guard throws when Ka1 = -1, the only value that zeroes the divisor.
-if (!(1.0 + aliasParams[0] != 0.0)) throw new DivideByZeroException(_OMC_LIT8); aliasParams[4] = aliasParams[2] / (1.0 + aliasParams[0]);
+// cHo = 1e-7*At / (Ka1 + 1e-7), from parameter slots 2 and 0. For example, At = 0.001 and Ka1 = 1e-6
+// give cHo ≈ 9.09e-5. The guard throws when Ka1 = -1e-7, the only value that zeroes the divisor.
+if (!(aliasParams[0] + 1e-7 != 0.0)) throw new DivideByZeroException(_OMC_LIT8); aliasParams[4] = 1e-7 * aliasParams[2] / (aliasParams[0] + 1e-7);
             // pHn rises by exactly one unit per unit of simulated time, starting at startTime.
             // This is why der(pHn) is the constant 1. For example, startTime = 2 gives pHn = 2 at
             // Time 0 and 3 at Time 1.
@@ -437,7 +437,7 @@ var MathEventsValuePre = this.MathEventsValuePre;
 // Recomputes the fixed values that depend only on parameters. A changed Ka1 or At therefore shows
 // up in cHo before the run starts.
 Algebraics[7] = 1.0;
-if (!(1.0 + aliasParams[0] != 0.0)) throw new DivideByZeroException(_OMC_LIT8); aliasParams[4] = aliasParams[2] / (1.0 + aliasParams[0]);
+if (!(aliasParams[0] + 1e-7 != 0.0)) throw new DivideByZeroException(_OMC_LIT8); aliasParams[4] = 1e-7 * aliasParams[2] / (aliasParams[0] + 1e-7);
 }
 
 /*
