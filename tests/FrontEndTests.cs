@@ -1,6 +1,9 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using DranoNo.Controllers.Public;
+using DranoNo.CustomContent.AcidBase;
+using DranoNo.Utils.Graphs;
 using DranoNo.ModelInterface.ModelVariables;
 using Host;
 using UnityEngine;
@@ -188,5 +191,26 @@ public class FrontEndTests : IDisposable
         variable.GetSlotIntervalControler().ToggleIntegers(true);
         Assert.Equal((8f, 3), (slider.value, raised));
         Assert.Equal("2.000E+1", variable.GetSlotIntervalControler().GetValueText());
+    }
+    [Fact]
+    public void StaticGraphShowsASingleXLabelClearsWhenEmptyAndScalesByTheFirstSourceAfterAResize()
+    {
+        GameObject water = s.Scene.Content("AcidBase");
+        water.GetComponent<AcidBaseControler>().enabled = false;        // the graph gets only this test's sources
+        var graph = water.transform.Find("TGraph").GetComponent<StaticGraphControler>();
+        typeof(StaticGraphControler).GetField("xValueLabels", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(graph, new[] { "7" });
+        ShowContent("AcidBase");
+        Assert.Equal("\"7\"", At("Canvas/Contents/AcidBase/TGraph/LineCanvasHolder/XValueLabels/StaticGraphXAxisValueLabel(Clone)"));
+        graph.RemoveAllLines();
+        graph.RemoveAllPoints();
+        Do("wait 0.2", "resize 600 800", "wait 0.2");                    // the size is checked every 10 frames
+
+        graph.AddPoint(new StaticGraphDataSource(new[] { new StaticGraphPoint(0, 0) }, 0, 1, 0, 1, 1, Color.red));
+        graph.AddPoint(new StaticGraphDataSource(new[] { new StaticGraphPoint(1, 1) }, 0, 2, 0, 2, 1, Color.blue));
+        // In the first source's scale the second point is the top right corner, not the middle.
+        var texture = (Texture2D)water.transform.Find("TGraph/LineCanvasHolder/LineCanvas").GetComponent<RawImage>().texture;
+        Color32[] pixels = texture.GetPixels32();
+        Assert.Equal((Color32)Color.blue, pixels[texture.width * texture.height - 1]);
+        Assert.Equal((Color32)Color.clear, pixels[(texture.height - 1) / 2 * texture.width + (texture.width - 1) / 2]);
     }
 }

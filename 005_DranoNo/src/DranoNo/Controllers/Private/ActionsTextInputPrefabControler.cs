@@ -54,7 +54,7 @@ namespace DranoNo.Controllers.Private
             
             // Comparison is exact and case sensitive; a null or empty answer array means no text
             // is ever accepted.
-            foreach (string accepted in this.acceptedAnswers)
+            foreach (string accepted in this.acceptedAnswers ?? new string[0])
             {
                 // Any accepted answer restores the normal colour and shows the target; otherwise
                 // the loop falls through to red.
@@ -76,7 +76,7 @@ namespace DranoNo.Controllers.Private
             if (Object.FindObjectOfType<ContentController>().latestTextAnswer.Length > 0) 
             {
                 this.answerInput.text = Object.FindObjectOfType<ContentController>().latestTextAnswer;
-                foreach (string accepted in this.acceptedAnswers)
+                foreach (string accepted in this.acceptedAnswers ?? new string[0])
                 {
                     if (accepted == this.answerInput.text)
                     {

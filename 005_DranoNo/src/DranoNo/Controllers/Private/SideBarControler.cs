@@ -54,13 +54,14 @@ namespace DranoNo.Controllers.Private
         {
             if (slots != null)
             {
-                // Slots are only deactivated. They stay in the list and under this bar.
+                // Slots are deactivated and leave the list; they stay under this bar until added again.
                 foreach (GameObject slot in slots)
                 {
                     // deactivates the slots
                     slot.SetActive(false);
                    
                 }
+                slots.Clear();
 
             }
            

@@ -95,9 +95,10 @@ namespace DranoNo.Controllers.Public
                 if (scr_w > 0 && scr_h > 0)
                 {
                     // On a size change the grapher is rebuilt from the new rect size, using the
-                    // scale of the first added source, and then everything is redrawn.
+                    // scale of the first added source, and then everything is redrawn. Before any
+                    // source is added there is nothing to rebuild: the first source builds it.
                     bool changed = scr_w != Screen.width || scr_h != Screen.height;
-                    if (changed)
+                    if (changed && initialised)
                     {
                         InitializeGrapher(scaleSource);
                         RedrawAll(scaleSource);
@@ -189,6 +190,8 @@ namespace DranoNo.Controllers.Public
         /// </summary>
         public void RedrawAll(StaticGraphDataSource scaleSource)
         {
+            // Before the first source there is no grapher and nothing drawn.
+            if (!initialised) return;
             ClearGrapher();
             foreach (StaticGraphDataSource d in dataLineSources)
             {
@@ -228,11 +231,11 @@ namespace DranoNo.Controllers.Public
 
             // All labels except the last two use the plain prefab. The second-to-last builds one
             // primary label that holds both the last two, and the loop then stops. For example,
-            // {0,10,20,30} gives plain 0 and 10 and one primary with 20 and 30.
+            // {0,10,20,30} gives plain 0 and 10 and one primary with 20 and 30; a single label is plain.
             for (int i = 0; i < xValueLabels.Length; i++)
             {
                 GameObject to;
-                if (i < xValueLabels.Length - 2)
+                if (i < xValueLabels.Length - 2 || xValueLabels.Length == 1)
                 {
                     to = (GameObject)Instantiate(Resources.Load("UtilityPrefabs/StaticGraphXAxisValueLabel"));
                     to.GetComponent<Text>().text = xValueLabels[i];

@@ -87,13 +87,10 @@ namespace DranoNo.CustomContent.AcidBase
 			//graphs must be updated after they are ready
 			if (vp.graphsChanged && vp.graphsReady)
 			{
-				// Lines are cleared only after the points block has run at least once.
-				if (pointsDoneOnce)
-				{
-					TGraph.RemoveAllLines();
-					RGraph.RemoveAllLines();
-					LGraph.RemoveAllLines();
-				}
+				// The old lines go before the new ones are drawn.
+				TGraph.RemoveAllLines();
+				RGraph.RemoveAllLines();
+				LGraph.RemoveAllLines();
 
 				//plot DataSout to StaticGraphControler --> SetDS
 				TGraph.AddLinePlot(TortariaPointArrayToStaticGraphDS(vp.HGraphPointArray, 2, Color.red));

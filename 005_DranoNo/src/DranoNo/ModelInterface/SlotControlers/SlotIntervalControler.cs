@@ -113,8 +113,9 @@ namespace DranoNo.ModelInterface.SlotControlers
         /// <param name="direction"></param>
         public void AllowDirection(AllowedSliderDirections direction)
         {
-            // Each increment or decrement call adds another listener and leaves the other one in
-            // place. Only "both" removes them.
+            // A call replaces the restriction of the call before; "both" leaves none.
+            slider.onValueChanged.RemoveListener(AllowIncementOnly);
+            slider.onValueChanged.RemoveListener(AllowDecrementOnly);
             switch (direction)
             {
                 // only allow value increments
@@ -128,8 +129,6 @@ namespace DranoNo.ModelInterface.SlotControlers
                     break;
 
                 default:
-                    slider.onValueChanged.RemoveListener(AllowIncementOnly);
-                    slider.onValueChanged.RemoveListener(AllowDecrementOnly);
                     break;
             }
         }
