@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Microsoft.FSharp.Core;
 using Tortaria.Models.Acidbase.Scr2Buffers;
@@ -55,12 +56,14 @@ public class IntegratorTests
         Assert.Equal(1e-7 * 1e-3 / (1e-6 + 1e-7), sys.get_Value(BuffersTitc.SystemMetadata.SimVarInfo("cHo")), 12);
     }
 
-    [Fact]
-    public void InitialCondition_CorrectsTheDerivative()
+    [Theory]
+    [InlineData(1.0)]
+    [InlineData(-1.0)]   // toward an earlier time
+    public void InitialCondition_CorrectsTheDerivative(double tout1)
     {
         // y' = -y with y(0) = 2 given an inconsistent y'(0) = 0.
         var ida = Create((t, y, yp, d) => { d[0] = -y[0] - yp[0]; return Ok; }, new[] { 2.0 }, new[] { 0.0 });
-        IDAInitCond.calculate(ida, InitCondOpt.YA_YDP_Init, 1.0);
+        IDAInitCond.calculate(ida, InitCondOpt.YA_YDP_Init, tout1);
         double[] y0 = new double[1], yp0 = new double[1];
         IDAModule.get_consistent_ic(ida, y0, yp0);
         Assert.Equal(2.0, y0[0]);
@@ -97,6 +100,20 @@ public class IntegratorTests
         IDAModule.solve(ida, 1.0, out _, y, yp);
         Assert.True(ida.ug.n > 0);                      // netf: error test failures
         Assert.Equal(1.0 - Math.Exp(-0.5), y[0], 1e-4);
+    }
+
+    [Fact]
+    public void RootFindProblems_AreEqualOnlyWithEqualRootFunctionValues()
+    {
+        FunZeroCrossingDelegate g = p => { }, other = p => { };
+        var a = new RootFindProblem(g, 1);
+        var b = new RootFindProblem(g, 1);
+        IEqualityComparer comp = LanguagePrimitives.GenericEqualityComparer;
+        Assert.True(((IStructuralEquatable)a).Equals(b, comp));
+        Assert.Equal(a.GetHashCode(comp), b.GetHashCode(comp));
+        b.qo[0] = 1.0;                                           // g at tlo differs
+        Assert.False(((IStructuralEquatable)a).Equals(b, comp));
+        Assert.False(a.Equals(new RootFindProblem(other, 1)));   // other root functions
     }
 
     [Fact]

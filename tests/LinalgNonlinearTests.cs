@@ -150,6 +150,19 @@ namespace Tests
             Assert.Equal(bowl ? 0 : 1, r.Item1[0], 3);
             Assert.Equal(bowl ? 0 : 1, r.Item1[1], 3);
             Assert.Equal(bowl ? 1 : 0, r.Item2, 8);
+            // var: the diagonal of the inverse Hessian at the minimum, from the fitted quadratic surface
+            Assert.Equal(0.5, r.Item3[0], 0.05);
+            Assert.Equal(bowl ? 0.5 : 2.005, r.Item3[1], 0.05);
+        }
+
+        [Fact]
+        public void NVectorSumsOverThreeArraysAndMaskedNormsAgree()
+        {
+            var f = FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, int>>>.FromConverter(x => FSharpFunc<int, FSharpFunc<int, int>>.FromConverter(y => FSharpFunc<int, int>.FromConverter(z => x * y * z)));
+            Assert.Equal(1 * 3 * 5 + 2 * 4 * 6, NVector.sumBy3(f, new[] { 1, 2 }, new[] { 3, 4 }, new[] { 5, 6 }));
+            double[] v = { 3, -4, 7 }, w = { 2, 1, 5 }, id = { 1, 1, 0 };
+            Assert.Equal(Math.Sqrt((36 + 16) / 3.0), NVector.wrms_norm_mask_agg(v, w, id), 12);
+            Assert.Equal(NVector.wrms_norm_mask(v, w, id), NVector.wrms_norm_mask_agg(v, w, id), 12);
         }
 
         [Fact]

@@ -161,6 +161,23 @@ namespace Tests
         }
 
         [Fact]
+        public void TraceWritesNullsAmongItsValues()
+        {
+            var trace = new Tortaria.Common.Utils.Trace();
+            Tortaria.Common.Utils.Trace.TraceAll = true;
+            try
+            {
+                trace.Add<object>(null);
+                trace.Add(Tuple.Create(0.5, (object)null));
+                trace.Add(new object[] { null, 1.5 });
+            }
+            finally { Tortaria.Common.Utils.Trace.TraceAll = false; }
+            var sb = new System.Text.StringBuilder();
+            trace.AppendPreciseString(sb);
+            Assert.Equal(new[] { "<null>", "(0.5", "  ,<null>)", "[| <null>, 1.5 |]", "" }, sb.ToString().Split(Environment.NewLine));
+        }
+
+        [Fact]
         public void VariablesByInfoAndByNameBelongToOneModel()
         {
             var sys = new BasicpH();

@@ -272,15 +272,13 @@ namespace App.Ordering
         }
 
         /// <summary>
-        /// Takes an earlier comparison result n. A positive n is returned unchanged. Zero or a
-        /// negative n falls through to a full leading-then-trailing comparison of the two
-        /// descriptors.
+        /// Takes an earlier comparison result n. A nonzero n is returned unchanged. Zero falls
+        /// through to a full leading-then-trailing comparison of the two descriptors.
         /// </summary>
         internal static int CompareLeadingThenTrailing(Tortaria.Solvers.BandMat @this, Tortaria.Solvers.BandMat objTemp, int n, Microsoft.FSharp.Core.Unit unitVar)
         {
-            // Only a strictly positive n short-circuits. A negative n does not stop the field
-            // comparison below.
-            if (n > 0)
+            // An earlier field that already differs settles the order.
+            if (n != 0)
             {
                 return n;
             }

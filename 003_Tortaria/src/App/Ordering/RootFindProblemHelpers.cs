@@ -87,7 +87,7 @@ internal static class RootFindProblemHelpers
 
   /// <summary>
   /// Plain == on doubles makes a NaN in qr to qu compare unequal even to NaN on the other side.
-  /// Arrays, qm and ql are not compared here.
+  /// Arrays, qm and ql are compared last, the arrays and ql through comp, as ComputeHash folds them.
   /// </summary>
   internal static bool EqualsWithComparer(RootFindProblem @this, RootFindProblem that, IEqualityComparer comp, Unit unitVar)
 
@@ -121,7 +121,9 @@ internal static class RootFindProblemHelpers
 
                 {
 
-                  return @this.qy == that.qy;
+                  return @this.qy == that.qy && @this.qm == that.qm && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.ql, that.ql)
+                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.qn, that.qn) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.qo, that.qo)
+                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.qp, that.qp) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.qq, that.qq);
 
                 }
 
@@ -261,9 +263,9 @@ internal static class RootFindProblemHelpers
 
               {
 
-                // The remaining tolerances and flags are left to EqualsApprox, so qm and ql play
-                // no part in this equality.
-                return RootFindProblemHelpers.EqualsApprox(@this, obj, null);
+                // The remaining tolerances and flags are left to EqualsApprox; qm and ql, which
+                // the hash also folds, are compared here.
+                return RootFindProblemHelpers.EqualsApprox(@this, obj, null) && @this.qm == obj.qm && Equals(@this.ql, obj.ql);
 
               }
 

@@ -217,7 +217,7 @@ namespace Tortaria.Common
                                 new PrintfFormat<FSharpFunc<object, string>, Unit, string, string, object>("%A")).Invoke(v);
                     }
                 }
-                if (FSharpType.IsTuple(v.GetType()))
+                if (v != null && FSharpType.IsTuple(v.GetType()))
                 {
                     var fields = FSharpValue.GetTupleFields(v);
                     var parts = new string[fields.Length];

@@ -569,10 +569,10 @@ namespace Tortaria.Solvers
           IDAModule.initial_setup(ida);
           ida.icopt = icopt;
           // Verify t0 against tout1
-          double subi1=tout1-ida.tg;
-          // 2.220446049250313E-16 is double machine epsilon. tout1 must exceed tg by at least
-          // 2*eps*(|tg|+|tout1|); e.g. tg 0 and tout1 1 need a gap above about 4.4e-16. A tout1
-          // before tg gives a negative gap and is rejected here.
+          double subi1=Math.Abs(tout1-ida.tg);
+          // 2.220446049250313E-16 is double machine epsilon. tout1 must lie at least
+          // 2*eps*(|tg|+|tout1|) from tg, either way; e.g. tg 0 and tout1 1 need a gap above about
+          // 4.4e-16. A tout1 before tg integrates backward: the step below is negated.
           double error=2d*2.220446049250313E-16*(Math.Abs(ida.tg)+Math.Abs(tout1));
           if(subi1<error){
             Tortaria.Solvers.SolverFailType sft=Tortaria.Solvers.SolverFailType.Ill_input;

@@ -444,14 +444,14 @@ namespace Tortaria.Solvers
                 {
                     vector_1[i - 1] = g[1 + i * 21 - 21 - 1];
                 }
-                // Rows 2..np1 move up into 1..nap, so row l of g lines up with a[l-1] and bMat row
-                // l in the products that follow.
+                // Rows 2..np1, less the saved row 1, move up into 1..nap, so row l of g is the
+                // offset that lines up with a[l-1] and bMat row l in the products that follow.
                 for (int i = 1; i <= nap; i++)
                 {
                     int next = i + 1;
                     for (int j = 1; j <= nop; j++)
                     {
-                        g[i + j * 21 - 21 - 1] = g[next + j * 21 - 21 - 1];
+                        g[i + j * 21 - 21 - 1] = g[next + j * 21 - 21 - 1] - vector_1[j - 1];
                     }
                 }
 
@@ -538,7 +538,7 @@ namespace Tortaria.Solvers
 
             for (int j = 1; j <= nop; j++)
             {
-                vector_1[j - 1] = vector_1[j - 1] * pStst[j - 1];
+                vector_1[j - 1] = vector_1[j - 1] - pStst[j - 1];
             }
 
             if (iPrint >= 0)
@@ -556,6 +556,8 @@ namespace Tortaria.Solvers
                     h[l - 1] = 0.0;
                     for (int n = 1; n <= nap; n++)
                     {
+                        int pos = n > l ? n * (n - 1) / 2 + l : l * (l - 1) / 2 + n;
+                        h[l - 1] = h[l - 1] + bMat[pos - 1] * g[n + j * 21 - 21 - 1] * 0.5;
                         PrintfModule.PrintFormatToStringThen<Unit, FSharpFunc<double[], Unit>>(new DebugDumper(), new PrintfFormat<FSharpFunc<double[], Unit>, Unit, string, Unit, double[]>("(8) h je %A")).Invoke(h);
                     }
                 }

@@ -314,7 +314,7 @@ acc = acc_;
     /// <summary>
     /// Lengths must match, or an exception is thrown before f runs.
     /// </summary>
-    public static void sumBy3<t1, t2, t3>(FSharpFunc<t1, FSharpFunc<t2, FSharpFunc<t3, int>>> f, t1[] arr1, t2[] arr2, t3[] arr3) {
+    public static int sumBy3<t1, t2, t3>(FSharpFunc<t1, FSharpFunc<t2, FSharpFunc<t3, int>>> f, t1[] arr1, t2[] arr2, t3[] arr3) {
 	if (((arr1).Length != (arr2).Length) || ((arr1).Length != (arr3).Length)) {
 	    throw new System.Exception("all three arrayes must be of the same length in sumBy3");
 	  } else {
@@ -324,7 +324,7 @@ acc = acc_;
 var acc_ = acc + FSharpFunc<t1, t2>.InvokeFast<t3, int>(f, (arr1)[i], (arr2)[i], (arr3)[i]);
 acc = acc_;
     }
-	}
+	  return acc;}
       }
 
     /// <summary>
@@ -351,12 +351,12 @@ acc = acc_;
       }
 
     internal static double WeightedNormMaskStep(double[] id, int i, double acc, double vi, double wi) {
-	return ((id)[i] > 0.0) ? (acc + (((vi * wi) > 0.0) ? Math.Sqrt(vi * wi) : 0.0)) : acc;
+	return ((id)[i] > 0.0) ? (acc + (vi * wi) * (vi * wi)) : acc;
       }
 
     /// <summary>
-    /// Each unmasked entry adds sqrt(v[i]*w[i]) when that product is positive, and the total is
-    /// divided by the full length before the final square root.
+    /// Each unmasked entry adds (v[i]*w[i])^2, and the total is divided by the full length before
+    /// the final square root, as in wrms_norm_mask.
     /// </summary>
     public static double wrms_norm_mask_agg(double[] v, double[] weight, double[] id) {
 	var z = 0.0;

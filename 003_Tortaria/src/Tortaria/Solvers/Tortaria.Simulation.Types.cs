@@ -65,7 +65,6 @@ namespace Tortaria.Solvers
                 int currentTimePointTimeIndex = TimeLine.SimulationTimePointer.TimeIndex;
                 if (currentTimePointTimeIndex - firstStoredTimePointTimeIndex >= MaxStoredTimePoints)
                 {
-                    int startTimePointTimeIndex = TimeLine.StartTimePointer.TimeIndex;
                     foreach (RecordedValues[] rvss in recordedValues)
                     {
                         if (rvss != null && rvss.Length > 0)
@@ -73,9 +72,9 @@ namespace Tortaria.Solvers
                             foreach (RecordedValues rvs in rvss)
                             {
                                 // This drops leading value segments until the first one still
-                                // reaches past the time line start pointer. After that, no
-                                // recorded value refers to time points that are about to go.
-                                while (rvs.first != null && rvs.first.NextTimeIndex(currentTimePointTimeIndex) <= startTimePointTimeIndex)
+                                // reaches past the first time line segment. After that, no
+                                // recorded value lies wholly in time points that are about to go.
+                                while (rvs.first != null && rvs.first.NextTimeIndex(currentTimePointTimeIndex) <= firstStoredTimePointTimeIndex)
                                     rvs.RemoveFirst();
                             }
                         }
@@ -260,7 +259,10 @@ namespace Tortaria.Solvers
                 if (timePointerOpt != null)
                     tryGetValue(timePointerOpt.Value);
                 else
+                {
                     value = valueHeader.recordedValues.SimStore.metaData.GetStartValue(valueHeader.VarIndex);
+                    valueTimeIndex = -1;
+                }
                 return value;
             }
         }
@@ -277,7 +279,7 @@ namespace Tortaria.Solvers
 
         /// <summary>
         /// The value is cached per time index, so repeated reads at the same point skip the lookup.
-        /// valueTimeIndex is only updated on a successful read.
+        /// valueTimeIndex is only updated on a successful read, and cleared when the start value is read.
         /// </summary>
         internal bool tryGetValue(TimePointer tp)
         {
