@@ -132,6 +132,25 @@ namespace Tests
             Assert.Equal(aLabels.Texts, bLabels.Texts);
         }
 
+        [Fact]
+        public void LineGraphPannedPastTheStartOfItsDataAndBackDrawsItAgain()
+        {
+            var (root, _) = AlignedPlot(new AlignGroupBase(), 10, 10, 1.0);
+            var line = (LineGraphVM)root.children[2];
+            var data = new CollectionTimePointsData();
+            data.SetCollection(Enumerable.Range(0, 11).Select(i => new SimPoint(i, i % 2 * 10)).ToArray(), true);
+            line.TimePointsData = data;
+            View.Layout(new Area(300, 200), root);
+            var pc = root.Vm.PlotComposition;
+            double width = pc.PlotLayout.PlotCentralScreenSize.Width;
+            pc.Pan(-3 * width, 0);   // x -30..-20: the read range ends before the data
+            View.Layout(new Area(300, 200), root);
+            RecordingPath.Segments = 0;
+            pc.Pan(3 * width, 0);
+            View.Layout(new Area(300, 200), root);
+            Assert.Equal(10, RecordingPath.Segments);   // the zigzag through all 11 points
+        }
+
         /// <summary>A plot over x 0..xMax, y 0..yMax with an X axis below, a Y axis left and a line graph.</summary>
         static (View, RecordingCanvas) AlignedPlot(AlignGroupBase group, double xMax, double yMax, double lineWidth)
         {
@@ -261,7 +280,9 @@ namespace Tests
             public override void Remove() { }
             public override void StartFigure(double x, double y) { }
             public override void AddLineSegmentToFigure(double x, double y) { }
-            public override void AddPolyLineSegmentToFigure(SimPoint[] points, int startIndex, int count) { }
+            /// <summary>Segments of the last polyline added.</summary>
+            public static int Segments;
+            public override void AddPolyLineSegmentToFigure(SimPoint[] points, int startIndex, int count) => Segments = count;
             public override void AddBezierSegmentToFigure(double a, double b, double c, double d, double e, double f) { }
             public override void AddLine(double x0, double y0, double x1, double y1) =>
                 Lines.Add(Math.Abs(x1 - x0) + Math.Abs(y1 - y0));

@@ -251,11 +251,11 @@ namespace Tortaria.ViewModels
             {
                 double oldV = GetValue();
                 // An exact comparison is used; the user event fires with the stored value after
-                // rounding, which may differ from the value passed in.
+                // rounding, which may differ from the value passed in, and only if that moved.
                 if (value != oldV) // fast, this is supposed to be used by mouseevents
                 {
                     SetUserValueInternal(value);
-                    userValueChanged.Trigger(GetValue());
+                    if (GetValue() != oldV) userValueChanged.Trigger(GetValue());
                 }
             }
         }

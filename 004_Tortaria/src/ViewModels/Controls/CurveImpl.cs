@@ -1021,8 +1021,9 @@ namespace Tortaria.ViewModels.Controls
                     else if (first.Value.fromTime < readRange.minValue && visibleTimeRange.minValue < readRange.minValue)
                     {
                         double from = readRange.minValue;
+                        int count = first.Value.points.count;
                         first.Value.Invalidate();
-                        if (first.Value.points.count > maxCurveSpliceLoad * 2
+                        if (count > maxCurveSpliceLoad * 2
                             && from < (first.Value.fromTime + first.Value.toTime) * 0.5)
                         {
                             double middle = (from + first.Value.toTime) * 0.5;
@@ -1047,58 +1048,62 @@ namespace Tortaria.ViewModels.Controls
 
                     if (last == null)
                     {
-                        Debugger.Break();
-                    }
-
-                    bool extendEnd;
-                    if (last.Value.toTime < readRange.maxValue)
-                    {
-                        extendEnd = true;
-                    }
-                    else if (isEndTimeExpandedAndNotRendered)
-                    {
-                        // When the flag is set, a last splice ending exactly at the read end is
-                        // also extended and re-read.
-                        extendEnd = last.Value.toTime == readRange.maxValue;
+                        // The read range ends before every splice, so none is left to extend or draw.
+                        first = null;
                     }
                     else
                     {
-                        extendEnd = false;
-                    }
-
-                    if (extendEnd)
-                    {
-                        // As at the front, the end grows only while the gap reaches into the
-                        // visible time range.
-                        if (last.Value.toTime <= visibleTimeRange.maxValue)
+                        bool extendEnd;
+                        if (last.Value.toTime < readRange.maxValue)
                         {
-                            if (last.Value.points.count > maxCurveSpliceLoad)
-                            {
-                                last = this.splices.AddLast(
-                                    new CurveSplice { fromTime = last.Value.toTime, toTime = readRange.maxValue });
-                            }
-                            else
-                            {
-                                last.Value.Invalidate();
-                                last.Value.toTime = readRange.maxValue;
-                            }
+                            extendEnd = true;
                         }
-                    }
-                    else if (readRange.maxValue < last.Value.toTime && readRange.maxValue < visibleTimeRange.maxValue)
-                    {
-                        double to = readRange.maxValue;
-                        last.Value.Invalidate();
-                        if (last.Value.points.count > maxCurveSpliceLoad * 2
-                            && to > (last.Value.fromTime + last.Value.toTime) * 0.5)
+                        else if (isEndTimeExpandedAndNotRendered)
                         {
-                            double middle = (last.Value.fromTime + to) * 0.5;
-
-                            last.Value.toTime = middle;
-                            last = this.splices.AddLast(new CurveSplice { fromTime = middle, toTime = to });
+                            // When the flag is set, a last splice ending exactly at the read end is
+                            // also extended and re-read.
+                            extendEnd = last.Value.toTime == readRange.maxValue;
                         }
                         else
                         {
-                            last.Value.toTime = to;
+                            extendEnd = false;
+                        }
+
+                        if (extendEnd)
+                        {
+                            // As at the front, the end grows only while the gap reaches into the
+                            // visible time range.
+                            if (last.Value.toTime <= visibleTimeRange.maxValue)
+                            {
+                                if (last.Value.points.count > maxCurveSpliceLoad)
+                                {
+                                    last = this.splices.AddLast(
+                                        new CurveSplice { fromTime = last.Value.toTime, toTime = readRange.maxValue });
+                                }
+                                else
+                                {
+                                    last.Value.Invalidate();
+                                    last.Value.toTime = readRange.maxValue;
+                                }
+                            }
+                        }
+                        else if (readRange.maxValue < last.Value.toTime && readRange.maxValue < visibleTimeRange.maxValue)
+                        {
+                            double to = readRange.maxValue;
+                            int count = last.Value.points.count;
+                            last.Value.Invalidate();
+                            if (count > maxCurveSpliceLoad * 2
+                                && to > (last.Value.fromTime + last.Value.toTime) * 0.5)
+                            {
+                                double middle = (last.Value.fromTime + to) * 0.5;
+
+                                last.Value.toTime = middle;
+                                last = this.splices.AddLast(new CurveSplice { fromTime = middle, toTime = to });
+                            }
+                            else
+                            {
+                                last.Value.toTime = to;
+                            }
                         }
                     }
                 }
