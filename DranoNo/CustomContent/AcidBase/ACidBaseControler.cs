@@ -1,7 +1,4 @@
-using DranoNo.Utils.Math;
 using DranoNo.Utils.Graphs;
-using DranoNo.ViewModels.Selects;
-using UnityViewService.Dependency;
 using UnityEngine.Events;
 using Tortaria.Common;
 using UnityEngine;
