@@ -169,7 +169,7 @@ namespace DranoNo.CustomContent.AcidBase
 		private StaticGraphDataSource TortariaPointArrayToStaticGraphDS(Tortaria.Common.PointArray ptArray, int lineWidth, Color lineColor)
 		{
 			// Returns null when the array or its points are missing.
-			if ((object)ptArray == null || ptArray.Points == null)
+			if (ptArray == null || ptArray.Points == null)
 			{
 				return null;
 			}

@@ -212,7 +212,7 @@ namespace DranoNo.CustomContent.AcidBase
 		{
 			if ((Hvar.GetSlotControler() as SlotIntervalControler).slider.interactable == true)
 			{
-				vm.H.SetValue((double)value);
+				vm.H.SetValue(value);
 			}
 		}
 
@@ -221,7 +221,7 @@ namespace DranoNo.CustomContent.AcidBase
 
 			if ((OHvar.GetSlotControler() as SlotIntervalControler).slider.interactable == true)
 			{
-				vm.OH.SetValue((double)value);
+				vm.OH.SetValue(value);
 			}
 		}
 
@@ -461,13 +461,13 @@ namespace DranoNo.CustomContent.AcidBase
 
 		public override void dropped()
 		{
-			vm.bnd_sliOH_value = (float)v.GetFloatValue();
+			vm.bnd_sliOH_value = v.GetFloatValue();
 			vm.SliOHDrop();
 		}
 		public override void dragging()
 		{
 			vm.DragSliderOH.SetValue(v.GetFloatValue());
-			vm.bnd_sliOH_value = (float)v.GetFloatValue();
+			vm.bnd_sliOH_value = v.GetFloatValue();
 		}
 	}
 

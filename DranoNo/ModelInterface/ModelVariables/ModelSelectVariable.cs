@@ -28,7 +28,7 @@ namespace DranoNo.ModelInterface.ModelVariables
         /// <summary>
         /// The index is also given as a float, e.g. index 2 returns 2.0.
         /// </summary>
-        public override float GetFloatValue() { return (float)this.visualControler.selectedIndex; }
+        public override float GetFloatValue() { return this.visualControler.selectedIndex; }
 		public override SlotTextControler GetSlotControler() { return this.visualControler; }
 		public SlotSelectControler GetSlotSelectControler() { return this.visualControler; }
 	}
