@@ -65,7 +65,7 @@ namespace DranoNo.Controllers.Public
         /// Whether the grapher has been created
         /// </summary>
         bool initialised = false;
-        int a_ctr;
+        int frameCounter;
 
         void Start()
         {
@@ -88,9 +88,9 @@ namespace DranoNo.Controllers.Public
 
         void Update()
         {
-            // a_ctr starts at 0, so the first check runs on the 11th Update. After that a check
+            // frameCounter starts at 0, so the first check runs on the 11th Update. After that a check
             // runs every 10 frames.
-            if (a_ctr == REDRAW_RATE)
+            if (frameCounter == REDRAW_RATE)
             {
                 if (scr_w > 0 && scr_h > 0)
                 {
@@ -109,10 +109,10 @@ namespace DranoNo.Controllers.Public
                 // size.
                 scr_h = Screen.height;
                 scr_w = Screen.width;
-                a_ctr = 0;
+                frameCounter = 0;
             }
 
-            a_ctr++;
+            frameCounter++;
         }
 
         public void SetAxesNames(string Xname, string Yname)
