@@ -182,7 +182,7 @@ namespace Tests
         public void ThrowawaySimulationGivesStartValues()
         {
             DAESimulation sim = Beaker(0.001);
-            ViewModelUtils.__nf550a56580b1bb4220b2365f(sim);
+            ViewModelUtils.startWithoutTicks(sim);
             sim.Pause();
             var marker = new MutablePointSource(sim.System, AbM.SimVarInfo("pH"), AbM.SimVarInfo("H"));
             Assert.Equal(6.0, marker.Point.X, 9);

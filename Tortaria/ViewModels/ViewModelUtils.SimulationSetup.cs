@@ -43,7 +43,7 @@ namespace Tortaria.ViewModels
         /// constructor initialised and recorded (the time cursor points there): cursors and the
         /// system read defined start values. The caller pauses it next.
         /// </summary>
-        public static void __nf550a56580b1bb4220b2365f(DAESimulation sim)
+        public static void startWithoutTicks(DAESimulation sim)
         {
             sim.Simulate(Reactive.emptyObservable<Unit>());
         }

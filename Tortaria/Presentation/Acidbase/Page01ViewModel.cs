@@ -330,7 +330,7 @@ sysM.set_Value(((SimVarInfo)svi_AbKwT),((bnd_KwT).Value));
 DAESimulation sim=ViewModelUtils.createSimulationWithStart(((DAESystem)sysM),(0.0),(0.001),(0.001),(1.0),((IEnumerable<SimVarInfo>)(outputs)));
 // Advances the throwaway simulation just far enough that the point sources read defined values; it
 // is paused at once so the markers stay fixed at the initial state.
-ViewModelUtils.__nf550a56580b1bb4220b2365f(((DAESimulation)sim));
+ViewModelUtils.startWithoutTicks(((DAESimulation)sim));
 ((DAESimulation)sim).Pause();
 var mutsimSource=new Func<Tuple<DAESystem,SimVarInfo,SimVarInfo>,MutablePointSource>(createMutablePointSource);
 ReplaceablePointSource obj1=((ReplaceablePointSource)pointH);
