@@ -6,17 +6,17 @@ namespace Tortaria.Adapters
     {
         internal partial class StartCancellationHandler
         {
-            internal StartCancellationHandler(PlayController @this)
+            internal StartCancellationHandler(PlayController controller)
             {
-                this.@this = @this;
+                this.controller = controller;
             }
         }
 
         internal partial class AwaitCancellationToken
         {
-            internal AwaitCancellationToken(PlayController @this)
+            internal AwaitCancellationToken(PlayController controller)
             {
-                this.@this = @this;
+                this.controller = controller;
             }
         }
     }

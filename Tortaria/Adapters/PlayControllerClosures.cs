@@ -19,20 +19,20 @@ namespace Tortaria.Adapters
         internal class RunToggleChangeHandler : FSharpFunc<bool, Unit>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public PlayController @this;
+            public PlayController controller;
 
             public override Unit Invoke(bool v)
             {
                 // Skips the call while myRunToggleChange is set, so a toggle change the controller
                 // makes itself does not re-enter play or pause.
-                if (!this.@this.myRunToggleChange)
+                if (!this.controller.myRunToggleChange)
                 {
                     if (v)
                     {
-                        this.@this.play();
+                        this.controller.play();
                         return null;
                     }
-                    this.@this.pauseImpl();
+                    this.controller.pauseImpl();
                     return null;
                 }
                 return null;
@@ -56,7 +56,7 @@ namespace Tortaria.Adapters
 
             void IDisposable.Dispose()
             {
-                bool detached = this.Controller.Detach(this.playable);
+                this.Controller.Detach(this.playable);
             }
         }
 
@@ -64,16 +64,16 @@ namespace Tortaria.Adapters
         internal class TickInvoker : FSharpFunc<Unit, Unit>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public PlayController @this;
+            public PlayController controller;
 
-            internal TickInvoker(PlayController @this)
+            internal TickInvoker(PlayController controller)
             {
-                this.@this = @this;
+                this.controller = controller;
             }
 
             public override Unit Invoke(Unit a)
             {
-                this.@this.tickHandler();
+                this.controller.tickHandler();
                 return null;
             }
         }
@@ -128,7 +128,7 @@ namespace Tortaria.Adapters
         internal partial class StartCancellationHandler : FSharpFunc<CancellationToken, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public PlayController @this;
+            public PlayController controller;
 
             public override FSharpAsync<Unit> Invoke(CancellationToken token)
             {
@@ -137,24 +137,23 @@ namespace Tortaria.Adapters
                 {
                     // Clears the pending start before checking state, so a later start is not seen
                     // as still in progress.
-                    this.@this.startingCTS = null;
-                    bool notStarted = !this.@this.isStarted();
-                    if (!notStarted)
+                    this.controller.startingCTS = null;
+                    if (this.controller.isStarted())
                     {
                         // Breaks into the debugger when the controller already counts as started
                         // at this point.
                         Debugger.Break();
                     }
-                    this.@this.time = 0.0;
-                    this.@this.targetTime = this.@this.time;
+                    this.controller.time = 0.0;
+                    this.controller.targetTime = this.controller.time;
                     // NaN never equals a time, so the next report always goes out.
-                    this.@this.lastReportedTime = double.NaN;
-                    this.@this.report();
+                    this.controller.lastReportedTime = double.NaN;
+                    this.controller.report();
                     // Resumes ticking only if the run flag is still on after all playables
                     // started.
-                    if (this.@this.isRunning)
+                    if (this.controller.isRunning)
                     {
-                        this.@this.run();
+                        this.controller.run();
                         return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                     }
                     return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
@@ -167,11 +166,11 @@ namespace Tortaria.Adapters
         internal partial class AwaitCancellationToken : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public PlayController @this;
+            public PlayController controller;
 
             public override FSharpAsync<Unit> Invoke(Unit _arg1)
             {
-                return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<CancellationToken, Unit>(FSharpAsync.CancellationToken, new PlayControllerClosures.StartCancellationHandler(this.@this));
+                return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<CancellationToken, Unit>(FSharpAsync.CancellationToken, new PlayControllerClosures.StartCancellationHandler(this.controller));
             }
         }
 
@@ -179,7 +178,7 @@ namespace Tortaria.Adapters
         internal class ResetAndStartAll : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public PlayController @this;
+            public PlayController controller;
 
             /// <summary>
             /// Resets, starts every playable that returns an async, waits for all in parallel, then
@@ -187,8 +186,8 @@ namespace Tortaria.Adapters
             /// </summary>
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
-                this.@this.reset();
-                return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<Unit, Unit>(FSharpAsync.Ignore<Unit[]>(FSharpAsync.Parallel<Unit>(SeqModule.Map<FSharpOption<FSharpAsync<Unit>>, FSharpAsync<Unit>>(new PlayControllerClosures.UnwrapStartedAsync(), SeqModule.Filter<FSharpOption<FSharpAsync<Unit>>>(new PlayControllerClosures.HasStartedPredicate(), SeqModule.Map<IPlayable, FSharpOption<FSharpAsync<Unit>>>(new PlayControllerClosures.StartPlayable(), this.@this.myPlayables))))), new PlayControllerClosures.AwaitCancellationToken(this.@this));
+                this.controller.reset();
+                return ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<Unit, Unit>(FSharpAsync.Ignore<Unit[]>(FSharpAsync.Parallel<Unit>(SeqModule.Map<FSharpOption<FSharpAsync<Unit>>, FSharpAsync<Unit>>(new PlayControllerClosures.UnwrapStartedAsync(), SeqModule.Filter<FSharpOption<FSharpAsync<Unit>>>(new PlayControllerClosures.HasStartedPredicate(), SeqModule.Map<IPlayable, FSharpOption<FSharpAsync<Unit>>>(new PlayControllerClosures.StartPlayable(), this.controller.myPlayables))))), new PlayControllerClosures.AwaitCancellationToken(this.controller));
             }
         }
     }

@@ -29,7 +29,7 @@ public partial class PlayController
         speedRatio = 1.0;
         maxSpeedUpToCatchRealTime = DefaultMaxSpeedUpToCatchRealTime;
         runToggle = new ToggleVariable(false);
-        CommonExtensions.AddToObservable(runToggle.UserValueChanged, new PlayControllerClosures.RunToggleChangeHandler { @this = this });
+        CommonExtensions.AddToObservable(runToggle.UserValueChanged, new PlayControllerClosures.RunToggleChangeHandler { controller = this });
     }
 
     /// <summary>
@@ -40,7 +40,7 @@ public partial class PlayController
     {
         startingCTS = new CancellationTokenSource();
         FSharpAsync.StartImmediate(
-            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new PlayControllerClosures.ResetAndStartAll { @this = this }),
+            ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new PlayControllerClosures.ResetAndStartAll { controller = this }),
             FSharpOption<CancellationToken>.Some(startingCTS.Token));
     }
 }
