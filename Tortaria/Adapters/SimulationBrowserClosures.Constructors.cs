@@ -6,9 +6,9 @@ namespace Tortaria.Adapters
     {
         internal partial class AddNewSimGraphAction
         {
-            internal AddNewSimGraphAction(SimulationBrowserViewModel @this)
+            internal AddNewSimGraphAction(SimulationBrowserViewModel browser)
             {
-                this.@this = @this;
+                this.browser = browser;
             }
         }
     }

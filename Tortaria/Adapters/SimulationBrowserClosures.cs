@@ -13,36 +13,26 @@ namespace Tortaria.Adapters
         internal sealed class SimValueSelectionHandler
         {
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-            public SimModelViewModel @this;
+            public SimModelViewModel model;
 
             internal void Invoke(object sender, SimValueViewModel args)
             {
                 // Skipped while reselecting, so selection flags restored programmatically are not
                 // pushed back into the selection.
-                if (!this.@this.isReselecting)
+                if (!this.model.isReselecting)
                 {
-                    bool a;
-                    if (this.@this.selection == null)
-                    {
-                        a = this.@this.createSelectionFactoryOpt != null;
-                    }
-                    else
-                    {
-                        a = false;
-                    }
-
                     // The factory runs only when no selection exists yet, so an existing graph is
                     // reused rather than a new one being added for every selected value.
-                    if (a)
+                    if (this.model.selection == null && this.model.createSelectionFactoryOpt != null)
                     {
-                        this.@this.createSelectionFactoryOpt.Value.Invoke(null);
+                        this.model.createSelectionFactoryOpt.Value.Invoke(null);
                     }
 
                     // Checked again because the factory is expected to assign a selection; if it
                     // did not, the selected value is dropped without error.
-                    if (this.@this.selection != null)
+                    if (this.model.selection != null)
                     {
-                        this.@this.selection.Select(args, args.isSelected.Value);
+                        this.model.selection.Select(args, args.isSelected.Value);
                     }
                 }
             }
@@ -51,13 +41,13 @@ namespace Tortaria.Adapters
         [Serializable()]
         internal class DeselectSimValueAction : FSharpFunc<Unit, Unit>
         {
-            public SimGraphViewModel x;
+            public SimGraphViewModel graph;
             public SimValueViewModel svvm;
             public ARGB color;
 
-            internal DeselectSimValueAction(SimGraphViewModel x, SimValueViewModel svvm, ARGB color)
+            internal DeselectSimValueAction(SimGraphViewModel graph, SimValueViewModel svvm, ARGB color)
             {
-                this.x = x;
+                this.graph = graph;
                 this.svvm = svvm;
                 this.color = color;
             }
@@ -65,12 +55,12 @@ namespace Tortaria.Adapters
             public override Unit Invoke(Unit unitVar0)
             {
                 // Both removals run whether or not the other succeeds; their results are ignored.
-                bool a = this.x.usedColors.Remove(this.color);
-                a = this.x.selectedSVMs.Remove(this.svvm);
+                this.graph.usedColors.Remove(this.color);
+                this.graph.selectedSVMs.Remove(this.svvm);
                 // The value's selected flag is cleared only when this graph's view is selected, so
                 // deselecting from an inactive graph leaves the flag that belongs to the active
                 // graph untouched.
-                if (this.x.igv.IsSelected)
+                if (this.graph.igv.IsSelected)
                 {
                     this.svvm.isSelected.Value = false;
                     return null;
@@ -83,11 +73,11 @@ namespace Tortaria.Adapters
         [Serializable()]
         internal class ClearRootSelectionHandler : FSharpFunc<ISimGraphView, Unit>
         {
-            public SimGraphGroupViewModel x;
+            public SimGraphGroupViewModel group;
 
-            internal ClearRootSelectionHandler(SimGraphGroupViewModel x)
+            internal ClearRootSelectionHandler(SimGraphGroupViewModel group)
             {
-                this.x = x;
+                this.group = group;
             }
 
             public override Unit Invoke(ISimGraphView igsv)
@@ -96,7 +86,7 @@ namespace Tortaria.Adapters
                 // place.
                 if (igsv.IsSelected)
                 {
-                    this.x.root.SimValueViewModelsSelection = null;
+                    this.group.root.SimValueViewModelsSelection = null;
                     return null;
                 }
 
@@ -107,19 +97,19 @@ namespace Tortaria.Adapters
         [Serializable()]
         internal class AssignRootSelectionAction : FSharpFunc<Unit, Unit>
         {
-            public SimGraphGroupViewModel x;
+            public SimGraphGroupViewModel group;
             public ISimValueViewModelsSelection sgvm;
 
-            internal AssignRootSelectionAction(SimGraphGroupViewModel x, ISimValueViewModelsSelection sgvm)
+            internal AssignRootSelectionAction(SimGraphGroupViewModel group, ISimValueViewModelsSelection sgvm)
             {
-                this.x = x;
+                this.group = group;
                 this.sgvm = sgvm;
             }
 
             public override Unit Invoke(Unit unitVar0)
             {
                 // Makes this selection the one the root model routes new value selections to.
-                this.x.root.SimValueViewModelsSelection = this.sgvm;
+                this.group.root.SimValueViewModelsSelection = this.sgvm;
                 return null;
             }
         }
@@ -144,11 +134,11 @@ namespace Tortaria.Adapters
         internal partial class AddNewSimGraphAction : FSharpFunc<Unit, Unit>
         {
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-            public SimulationBrowserViewModel @this;
+            public SimulationBrowserViewModel browser;
 
             public override Unit Invoke(Unit unitVar0)
             {
-                this.@this.sggvmOpt.Value.AddNewSimGraph();
+                this.browser.sggvmOpt.Value.AddNewSimGraph();
                 return null;
             }
         }
@@ -157,16 +147,16 @@ namespace Tortaria.Adapters
         internal class CreateGraphGroupHandler : FSharpFunc<IGraphGroupView, Unit>
         {
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-            public SimulationBrowserViewModel @this;
+            public SimulationBrowserViewModel browser;
             public SimModelViewModel root;
 
             public override Unit Invoke(IGraphGroupView graphGroupView)
             {
                 // Must be assigned before the factory is registered, because AddNewSimGraphAction
                 // reads sggvmOpt.Value when it runs.
-                this.@this.sggvmOpt = FSharpOption<SimGraphGroupViewModel>.Some(new SimGraphGroupViewModel(graphGroupView,
+                this.browser.sggvmOpt = FSharpOption<SimGraphGroupViewModel>.Some(new SimGraphGroupViewModel(graphGroupView,
                     this.root));
-                this.root.SetCreateNewSelectionFactory(new AddNewSimGraphAction(this.@this));
+                this.root.SetCreateNewSelectionFactory(new AddNewSimGraphAction(this.browser));
                 return null;
             }
         }

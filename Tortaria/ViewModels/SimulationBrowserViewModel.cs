@@ -25,7 +25,7 @@ namespace Tortaria.ViewModels
         public void OnBinding(IGraphGroupView graphGroupView)
         {
             if (model != null)
-                new SimulationBrowserClosures.CreateGraphGroupHandler { @this = this, root = model }.Invoke(graphGroupView);
+                new SimulationBrowserClosures.CreateGraphGroupHandler { browser = this, root = model }.Invoke(graphGroupView);
             else
                 new SimulationBrowserClosures.IgnoreGraphGroupViewHandler().Invoke(graphGroupView);
         }

@@ -17,7 +17,7 @@ namespace Tortaria.ViewModels.SimulationBrowser
             this.sim = sim;
             this.path = "";
             this.lastPart = name;
-            var handler = new SimulationBrowserClosures.SimValueSelectionHandler { @this = this };
+            var handler = new SimulationBrowserClosures.SimValueSelectionHandler { model = this };
             this.children = buildNodes(sim, "", sim.SystemMetadata.allVarDictionary.Select(kv => Tuple.Create(kv.Key, kv.Key, kv.Value)), handler);
         }
 
