@@ -38,16 +38,16 @@ namespace Tortaria.Adapters
         [Serializable]
         internal class BindingValueSetter : FSharpFunc<double, Unit>
         {
-            public BindingVariable x;
+            public BindingVariable binding;
 
-            internal BindingValueSetter(BindingVariable x)
+            internal BindingValueSetter(BindingVariable binding)
             {
-                this.x = x;
+                this.binding = binding;
             }
 
             public override Unit Invoke(double value)
             {
-                this.x.SetValue(value);
+                this.binding.SetValue(value);
                 return null;
             }
         }
@@ -58,16 +58,16 @@ namespace Tortaria.Adapters
         [Serializable]
         internal class BindingValueSetterCopy : FSharpFunc<double, Unit>
         {
-            public BindingVariable x;
+            public BindingVariable binding;
 
-            internal BindingValueSetterCopy(BindingVariable x)
+            internal BindingValueSetterCopy(BindingVariable binding)
             {
-                this.x = x;
+                this.binding = binding;
             }
 
             public override Unit Invoke(double value)
             {
-                this.x.SetValue(value);
+                this.binding.SetValue(value);
                 return null;
             }
         }

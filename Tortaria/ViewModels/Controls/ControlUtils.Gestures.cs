@@ -28,10 +28,10 @@ namespace Tortaria.ViewModels.Controls
             public MouseDragSubscription(IUIElement myPanel, IObserver<SimPoint> observer)
             {
                 Subscription = Reactive.disposableSeq(new IDisposable[] {
-                    CommonExtensions.SubscribeToObservable(myPanel.MouseLeftButtonDown, new MouseDragStartHandler { @this = this, myPanel = myPanel }),
-                    CommonExtensions.SubscribeToObservable(myPanel.MouseMove, new MouseDragMoveHandler { @this = this, myPanel = myPanel, observer = observer }),
-                    CommonExtensions.SubscribeToObservable(myPanel.MouseLeftButtonUp, new MouseDragReleaseHandler { @this = this, myPanel = myPanel }),
-                    CommonExtensions.SubscribeToObservable(myPanel.LostMouseCapture, new MouseDragClearHandler { @this = this }) });
+                    CommonExtensions.SubscribeToObservable(myPanel.MouseLeftButtonDown, new MouseDragStartHandler { subscription = this, myPanel = myPanel }),
+                    CommonExtensions.SubscribeToObservable(myPanel.MouseMove, new MouseDragMoveHandler { subscription = this, myPanel = myPanel, observer = observer }),
+                    CommonExtensions.SubscribeToObservable(myPanel.MouseLeftButtonUp, new MouseDragReleaseHandler { subscription = this, myPanel = myPanel }),
+                    CommonExtensions.SubscribeToObservable(myPanel.LostMouseCapture, new MouseDragClearHandler { subscription = this }) });
             }
         }
 

@@ -261,7 +261,7 @@ namespace Tortaria.ViewModels.Controls
         [Serializable]
         internal partial class MouseDragStartHandler : FSharpFunc<MouseEventArgsVM, Unit>
         {
-            public MouseDragSubscription @this;
+            public MouseDragSubscription subscription;
             public IUIElement myPanel;
 
             public override Unit Invoke(MouseEventArgsVM margs)
@@ -269,7 +269,7 @@ namespace Tortaria.ViewModels.Controls
                 // Tracking starts only when the mouse is captured, so a refused capture gives no
                 // drag.
                 if (myPanel.CaptureMouse(margs))
-                    this.@this.lastPoint = FSharpOption<SimPoint>.Some(margs.GetPosition(myPanel));
+                    this.subscription.lastPoint = FSharpOption<SimPoint>.Some(margs.GetPosition(myPanel));
                 return null;
             }
         }
@@ -278,13 +278,13 @@ namespace Tortaria.ViewModels.Controls
         [Serializable]
         internal partial class MouseDragMoveHandler : FSharpFunc<MouseEventArgsVM, Unit>
         {
-            public MouseDragSubscription @this;
+            public MouseDragSubscription subscription;
             public IUIElement myPanel;
             public IObserver<SimPoint> observer;
 
             public override Unit Invoke(MouseEventArgsVM margs)
             {
-                FSharpOption<SimPoint> last = this.@this.lastPoint;
+                FSharpOption<SimPoint> last = this.subscription.lastPoint;
                 if (last == null)
                     return null;
 
@@ -292,7 +292,7 @@ namespace Tortaria.ViewModels.Controls
                 SimPoint p = margs.GetPosition(myPanel);
                 // Emits the step since the previous move, not the total since the press.
                 observer.OnNext(new SimPoint(p.X - point.X, p.Y - point.Y));
-                this.@this.lastPoint = FSharpOption<SimPoint>.Some(p);
+                this.subscription.lastPoint = FSharpOption<SimPoint>.Some(p);
                 return null;
             }
         }
@@ -301,14 +301,14 @@ namespace Tortaria.ViewModels.Controls
         [Serializable]
         internal partial class MouseDragReleaseHandler : FSharpFunc<MouseEventArgsVM, Unit>
         {
-            public MouseDragSubscription @this;
+            public MouseDragSubscription subscription;
             public IUIElement myPanel;
 
             public override Unit Invoke(MouseEventArgsVM margs)
             {
                 // Clearing the point first stops moves that arrive during the release from
                 // emitting.
-                this.@this.lastPoint = null;
+                this.subscription.lastPoint = null;
                 myPanel.ReleaseMouseCapture();
                 return null;
             }
@@ -318,11 +318,11 @@ namespace Tortaria.ViewModels.Controls
         [Serializable]
         internal partial class MouseDragClearHandler : FSharpFunc<MouseEventArgsVM, Unit>
         {
-            public MouseDragSubscription @this;
+            public MouseDragSubscription subscription;
 
             public override Unit Invoke(MouseEventArgsVM margs)
             {
-                this.@this.lastPoint = null;
+                this.subscription.lastPoint = null;
                 return null;
             }
         }

@@ -34,7 +34,7 @@ namespace Tortaria.ViewModels.Controls
         /// </summary> 
         public System.Collections.IEnumerable Children { get { return this.MyPanel.Children; } }
 
-        public void MeasureChild<b>(b child, Area availableScreenSize)
+        public void MeasureChild<T>(T child, Area availableScreenSize)
         {
             this.MyPanel.MeasureChild(child, availableScreenSize);
         }
@@ -43,7 +43,7 @@ namespace Tortaria.ViewModels.Controls
         /// Calculates the DesiredSize from Measurement.
         /// This method must be called in PreMeasure.
         /// </summary>
-        public Area DesiredSizeOfChild<a>(a child)
+        public Area DesiredSizeOfChild<T>(T child)
         {
             return this.MyPanel.DesiredSizeOfChild(child);
         }
@@ -57,9 +57,9 @@ namespace Tortaria.ViewModels.Controls
         {
             // Loaded resolves the composition and Unloaded detaches it. The subscriptions are not
             // kept, so they last as long as the panel's events.
-            var unused = CommonExtensions.SubscribeToObservable<Unit>(this.MyPanel.Loaded, new PlotAreaSolver.EnsureCompositionHandler(this));
+            CommonExtensions.SubscribeToObservable<Unit>(this.MyPanel.Loaded, new PlotAreaSolver.EnsureCompositionHandler(this));
 
-            unused = CommonExtensions.SubscribeToObservable<Unit>(this.MyPanel.Unloaded, new PlotAreaSolver.UnloadedHandler(this));
+            CommonExtensions.SubscribeToObservable<Unit>(this.MyPanel.Unloaded, new PlotAreaSolver.UnloadedHandler(this));
         }
         #region IPanel
         public void InvalidateMeasure()
@@ -98,7 +98,6 @@ namespace Tortaria.ViewModels.Controls
 
         public virtual void OnUnloaded()
         {
-            PlotPanelVM @this = this;
             if (ControlUtils.LogCompLoading.IsActive)
                 FSharpFunc<string, string>.InvokeFast(
                   Utils.Log.Last.Info(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<DateTime, Unit>>>>, Unit, string, Unit, Tuple<string, string, string, DateTime>>(
@@ -110,7 +109,7 @@ namespace Tortaria.ViewModels.Controls
             this.plotComposition.layoutUIElements.Remove(this);
             if (this.plotComposition.owner == this)
                 this.unloadedComposition = this.plotComposition;
-            if (@this.IsTopPlotPanel)
+            if (this.IsTopPlotPanel)
                 this.plotComposition.topLevelPlotPanel = null;
             this.plotComposition = null;
             this.parentPlotPanel = null;
@@ -128,12 +127,11 @@ namespace Tortaria.ViewModels.Controls
         public void EnsureComposition()
         {
 
-            PlotPanelVM @this = this;
             if (this.plotComposition == null)
             {
                 if (ControlUtils.LogCompLoading.IsActive)
                     Utils.Log.Last.Info(new PrintfFormat<Unit, Unit, string, Unit, Unit>("Resolving composition:"));
-                @this.ResolvePlotComposition();
+                this.ResolvePlotComposition();
                 // A panel without a parent plot panel becomes the composition's top-level panel.
                 if (this.parentPlotPanel == null)
                     this.plotComposition.topLevelPlotPanel = this;
@@ -223,8 +221,7 @@ namespace Tortaria.ViewModels.Controls
         {
             get
             {
-                PlotPanelVM @this = this;
-                @this.EnsureComposition();
+                this.EnsureComposition();
                 return this.plotComposition;
             }
         }
