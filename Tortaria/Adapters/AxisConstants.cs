@@ -21,8 +21,5 @@ namespace Tortaria.Adapters
         /// </summary>
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly double Log10Of10To9 = (1.0 - Math.Log10(9.0));
-
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static int SpareCounter = 0;
     }
 }

@@ -23,11 +23,8 @@ namespace Tortaria.Adapters {
                 {
                     do
                     {
-                        Tortaria.Common.SimPoint
-                          simPoint = arr[j],
-                          simPoint0 = new Tortaria.Common.SimPoint(simPoint.X + trStartOffset, simPoint.Y);
-
-                        arr[j] = simPoint0;
+                        Tortaria.Common.SimPoint simPoint = arr[j];
+                        arr[j] = new Tortaria.Common.SimPoint(simPoint.X + trStartOffset, simPoint.Y);
                         j = j + 1;
                     }
                     while (j != i + 1) ;
@@ -45,20 +42,17 @@ namespace Tortaria.Adapters {
                 // Copy n is moved by n data lengths; e.g. dataLen 10 and trStartIndex2 3 add 30 to
                 // every X of that copy.
                 double trStartIndexS = dataLen * trStartIndex2;
-                int a = i;
+                int k = i;
                 j = i + fullCnt - 1;
-                if (j >= a)
+                if (j >= k)
                 {
                     do
                     {
-                        Tortaria.Common.SimPoint
-                          simPoint1 = arr[a],
-                          simPoint2 = new Tortaria.Common.SimPoint(simPoint1.X + trStartIndexS, simPoint1.Y);
-
-                        arr[a] = simPoint2;
-                        a = a + 1;
+                        Tortaria.Common.SimPoint simPoint = arr[k];
+                        arr[k] = new Tortaria.Common.SimPoint(simPoint.X + trStartIndexS, simPoint.Y);
+                        k = k + 1;
                     }
-                    while (a != j + 1) ;
+                    while (k != j + 1) ;
                 }
                 trStartIndex2 = trStartIndex2 + 1.0;
 
@@ -77,11 +71,8 @@ namespace Tortaria.Adapters {
                 {
                     do
                     {
-                        Tortaria.Common.SimPoint
-                          simPoint3 = arr[k],
-                          simPoint4 = new Tortaria.Common.SimPoint(simPoint3.X + trEndOffset, simPoint3.Y);
-
-                        arr[k] = simPoint4;
+                        Tortaria.Common.SimPoint simPoint = arr[k];
+                        arr[k] = new Tortaria.Common.SimPoint(simPoint.X + trEndOffset, simPoint.Y);
                         k = k + 1;
                     }
                     while (k != j + 1) ;
@@ -205,11 +196,11 @@ namespace Tortaria.Adapters {
             {
                 // The previous end time is read before it is overwritten, because the comparison
                 // needs it.
-                double a = SimulationData.lastEndTime;
+                double previousEndTime = SimulationData.lastEndTime;
                 SimulationData.lastEndTime = tp.Time;
                 // An equal time still counts as EndTimeExpanded; only a move back in time gives
                 // TimeRangeChanged.
-                return a <= tp.Time ? Tortaria.ViewModels.TimeDataChangeType.EndTimeExpanded : Tortaria.ViewModels.TimeDataChangeType.TimeRangeChanged;
+                return previousEndTime <= tp.Time ? Tortaria.ViewModels.TimeDataChangeType.EndTimeExpanded : Tortaria.ViewModels.TimeDataChangeType.TimeRangeChanged;
             }
         }
 
@@ -227,8 +218,8 @@ namespace Tortaria.Adapters {
                 // When the end grows, the window start is updated again; if it moved, the change
                 // is widened to TimeRangeChanged.
                 if (chType.Tag == (int)Tortaria.ViewModels.TimeDataChangeType.Tags.EndTimeExpanded) {
-                    bool flag = WindowData.updateStartTime(WindowData.startTime);
-                    return flag ? Tortaria.ViewModels.TimeDataChangeType.TimeRangeChanged : chType;
+                    bool startMoved = WindowData.updateStartTime(WindowData.startTime);
+                    return startMoved ? Tortaria.ViewModels.TimeDataChangeType.TimeRangeChanged : chType;
                 } else {
                     // Every other change resets the window start to the minimum of the source's
                     // time range. Both branches return the change unchanged.

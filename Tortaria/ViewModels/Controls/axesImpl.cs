@@ -22,7 +22,7 @@ namespace Tortaria.ViewModels.Controls
         internal static string numStr(double x, int digits)
         {
             // Clamps to 18 because gspecs holds only "G0" to "G18".
-            int index = (digits >= 0x12) ? 0x12 : digits;
+            int index = (digits >= 18) ? 18 : digits;
             return x.ToString(axesImpl.gspecs[index], CultureInfo.InvariantCulture);
         }
 
@@ -60,24 +60,24 @@ namespace Tortaria.ViewModels.Controls
             }
             if (useExponent)
             {
-                string str2;
+                string baseLabel;
                 // A mantissa of ±1 drops the "1×" and shows only the power.
                 if (m == 1.0)
                 {
-                    str2 = "10";
+                    baseLabel = "10";
                 }
                 else
                 {
                     if (m == -1.0)
                     {
-                        str2 = "-10";
+                        baseLabel = "-10";
                     }
                     else
                     {
-                        str2 = mantissa + "×10";
+                        baseLabel = mantissa + "×10";
                     }
                 }
-                object baseText = dc.AddText(str2);
+                object baseText = dc.AddText(baseLabel);
                 double baseWidth = dc.TextWidth(baseText);
                 object exponentText = dc.AddText(r.ToString());
                 // The exponent is drawn smaller and 1 unit higher to read as a superscript.
@@ -113,16 +113,14 @@ namespace Tortaria.ViewModels.Controls
                 double nextX = xD + dD;
                 // A step too small to change xD in double precision would loop forever, so this
                 // counts as failure.
-                bool flag = nextX == xD;
-                if (flag)
+                if (nextX == xD)
                 {
                     return false;
                 }
                 int length = axesImpl.numStrRound(xD, rd).Length;
                 // Adds two character widths of padding to each label.
                 double labelWidth = (length * cW) + (cW * 2.0);
-                flag = labelWidth <= dW;
-                if (!flag)
+                if (!(labelWidth <= dW))
                 {
                     return false;
                 }
@@ -171,12 +169,12 @@ namespace Tortaria.ViewModels.Controls
             {
                 if (y > topD)
                 {
-                    return (double)maxDigits;
+                    return maxDigits;
                 }
                 // Guards against a step lost to float precision.
                 if (y == previousY)
                 {
-                    return (double)maxDigits;
+                    return maxDigits;
                 }
                 int length = axesImpl.numStrRound(y, rd).Length;
                 if (maxDigits < length)
