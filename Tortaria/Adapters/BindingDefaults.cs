@@ -12,9 +12,6 @@ namespace Tortaria.Adapters
     /// </summary>
     internal static class BindingDefaults
     {
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static int InitCounter;
-
         static BindingDefaults()
         {
             // Each array keeps slot 0 null and slot 1 the args, so the same instance can be reused

@@ -39,8 +39,7 @@ namespace Tortaria.ViewModels.Controls
 
 		public void Register(PlotComposition pc)
         {
-            bool condition = !this.plotCompositions.Contains(pc);
-            if (!condition)
+            if (this.plotCompositions.Contains(pc))
             {
                 // Registering the same composition twice is unexpected, and this breaks into an
                 // attached debugger; the add still happens.
@@ -85,15 +84,15 @@ namespace Tortaria.ViewModels.Controls
 
         public void RescaleGroupOnX()
         {
-            Range2D emptyRange = Range2D.Empty;
+            Range2D groupBounds = Range2D.Empty;
 
             foreach (var plotComposition in this.plotCompositions)
             {
                 var dataBounds = plotComposition.evalDataBounds();
-                emptyRange.Union(dataBounds);
+                groupBounds.Union(dataBounds);
             }
 
-            this.AlignOnX(emptyRange.RangeX);
+            this.AlignOnX(groupBounds.RangeX);
         }
 
         /// <summary>

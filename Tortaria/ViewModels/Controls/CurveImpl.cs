@@ -41,7 +41,6 @@ namespace Tortaria.ViewModels.Controls
         static CurveImpl()
         {
             Tortaria.Adapters.WeakReferenceHolder.AccessCount = 0;
-            _ = Tortaria.Adapters.WeakReferenceHolder.AccessCount;
         }
 
         [Serializable]

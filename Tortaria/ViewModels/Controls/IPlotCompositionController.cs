@@ -13,6 +13,6 @@ namespace Tortaria.ViewModels.Controls
     [Microsoft.FSharp.Core.CompilationMappingAttribute(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
     public interface IPlotCompositionController
     {
-        void OnCompositionResolved(IPlotCompositionProvider p0);
+        void OnCompositionResolved(IPlotCompositionProvider provider);
     }
 }

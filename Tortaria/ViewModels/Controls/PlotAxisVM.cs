@@ -10,9 +10,8 @@ public abstract class PlotAxisBaseVM : PlotPanelVM<IPlotAxisBase>, IPlotRectAwar
         base.OnLoaded();
         var c = plotComposition;
         //register for plot rect updates and do an initial reset
-        var a = (IPlotRectAwareElement)this;
-        c.plotRectAwareElements.Add(a);
-        c.ChildDataBoundsUpdated(a);
+        c.plotRectAwareElements.Add(this);
+        c.ChildDataBoundsUpdated(this);
     }
     public override void OnUnloaded()
     {

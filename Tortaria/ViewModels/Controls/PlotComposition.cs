@@ -172,7 +172,7 @@ namespace Tortaria.ViewModels.Controls
 
             // An empty result, for example no data and no default, leaves the plot rectangle
             // untouched.
-            if (!(dataBounds = newPlotRect).IsEmpty)
+            if (!newPlotRect.IsEmpty)
             {
                 this.setPlotRect( newPlotRect );
             }
