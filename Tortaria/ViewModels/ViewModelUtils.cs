@@ -214,8 +214,8 @@ namespace Tortaria.ViewModels
             else onReDefinenition = onTimeEvent;
             // The subscription's disposable is handed out through outDetachDisp, when given, so
             // the caller can detach the points from the time cursor later.
-            var tmp = CommonExtensions.SubscribeToObservable<Unit>(onReDefinenition, onChange);
-            if (outDetachDisp != null) outDetachDisp.Value.contents = tmp;
+            var detachDisp = CommonExtensions.SubscribeToObservable<Unit>(onReDefinenition, onChange);
+            if (outDetachDisp != null) outDetachDisp.Value.contents = detachDisp;
             // Points are filled immediately, so the chart has data before the first time event
             // arrives.
             onChange.Invoke(null);
@@ -223,7 +223,7 @@ namespace Tortaria.ViewModels
             var data = new CollectionTimePointsData();
             // Unless stated otherwise, this chart puts time on the x axis, which is the opposite
             // default from CreateXYTimePointsData.
-            data.SetCollection((IList<SimPoint>)pointsAdapter, isTimeOnX != null ? isTimeOnX.Value : true);
+            data.SetCollection(pointsAdapter, isTimeOnX != null ? isTimeOnX.Value : true);
             return data;
         }
 
@@ -253,14 +253,14 @@ namespace Tortaria.ViewModels
                     pointsAdapter.TriggerCollectionChanged(resetAction);
                     return null;
                 });
-            var tmp = CommonExtensions.SubscribeToObservable<TimePointer>(tc.TimeEvent, onChange);
-            if (outDetachDisp != null) outDetachDisp.Value.contents = tmp;
+            var detachDisp = CommonExtensions.SubscribeToObservable<TimePointer>(tc.TimeEvent, onChange);
+            if (outDetachDisp != null) outDetachDisp.Value.contents = detachDisp;
             // A dummy TimePointer runs the first fill. onChange ignores its argument and reads
             // only the value cursors.
-            onChange.Invoke(new TimePointer((-1), (TimeAlignedValues)null));
+            onChange.Invoke(new TimePointer(-1, null));
             
             var data = new CollectionTimePointsData();
-            data.SetCollection((IList<SimPoint>)pointsAdapter, isTimeOnX != null ? isTimeOnX.Value : false);
+            data.SetCollection(pointsAdapter, isTimeOnX != null ? isTimeOnX.Value : false);
             return data;
         }
 
@@ -291,10 +291,10 @@ namespace Tortaria.ViewModels
             // example, "img/a.png" in assembly "Foo" becomes "Foo.img.a.png".
             assemblyName = assemblyName.Substring(0, assemblyName.IndexOf(','));
             string relativeFName = relativefileName.Replace('/', '.');
-            string tmp =
+            string resourceName =
                 assemblyName + "." + relativeFName;
             // This returns null if neither name matches a resource.
-            return a.GetManifestResourceStream(tmp);
+            return a.GetManifestResourceStream(resourceName);
         }
     }
 }
