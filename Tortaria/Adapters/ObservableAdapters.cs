@@ -217,7 +217,7 @@ namespace Tortaria.Adapters {
             {
                 // When the end grows, the window start is updated again; if it moved, the change
                 // is widened to TimeRangeChanged.
-                if (chType.Tag == (int)Tortaria.ViewModels.TimeDataChangeType.Tags.EndTimeExpanded) {
+                if (chType.Tag == Tortaria.ViewModels.TimeDataChangeType.Tags.EndTimeExpanded) {
                     bool startMoved = WindowData.updateStartTime(WindowData.startTime);
                     return startMoved ? Tortaria.ViewModels.TimeDataChangeType.TimeRangeChanged : chType;
                 } else {
