@@ -115,7 +115,7 @@ namespace Tortaria.Presentation.Acidbase
             InitPoints(lastValH, lastValOH);
 
             this.triggerNewSimulation = ViewModelUtils.manipulateDAESimulationImmediateChangeManual(
-                FSharpFunc<Unit, DAESimulation>.FromConverter(_ => dw()),
+                FSharpFunc<Unit, DAESimulation>.FromConverter(_ => beakerSimFactory()),
                 FSharpFunc<DAESimulation, IDisposable>.FromConverter(createGraphicsBeforeStart));
         }
 

@@ -284,7 +284,7 @@ bnd_sliOH.NormMaxValue=(v);
 /// Each run starts from the last values left by the previous run or slider drop, so the order of
 /// SliHDrop/SliOHDrop and doStopTimeReachedWork decides the start state.
 /// </summary>
-internal DAESimulation dw(){
+internal DAESimulation beakerSimFactory(){
 DAESystem sys=sysM.NewSystem();
 sys.set_Value(svi_AbHs,(this.lastValH));
 sys.set_Value(svi_AbOHs,(this.lastValOH));
