@@ -410,17 +410,17 @@ namespace Tortaria.Presentation.Acidbase
          acid.StrictNorm = false;
          baseVar.StrictNorm = false;
          const double minConc = 0.0000001;
-         BindingOutputVariable hBuff = ViewModelUtils.detachedBindingOutputVarNorm(minConc, 0.0, 0.0000000001);
-         BindingOutputVariable buff = ViewModelUtils.detachedBindingOutputVarNorm(minConc, 0.0, 0.0000000001);
-         BindingOutputVariable cB = ViewModelUtils.detachedBindingOutputVarNorm(minConc, minConc, 0.001);
-         BindingOutputVariable cBb = ViewModelUtils.detachedBindingOutputVarNorm(minConc, minConc, 0.001);
-         CommonExtensions.AddToObservable(acid.ValueChanged, FSharpFunc<double, Unit>.FromConverter(newVal => { updateWidth(hBuff, acid, cB, newVal); return null; }));
-         CommonExtensions.AddToObservable(baseVar.ValueChanged, FSharpFunc<double, Unit>.FromConverter(newVal => { updateWidth(buff, baseVar, cBb, newVal); return null; }));
+         BindingOutputVariable hWidth = ViewModelUtils.detachedBindingOutputVarNorm(minConc, 0.0, 0.0000000001);
+         BindingOutputVariable ohWidth = ViewModelUtils.detachedBindingOutputVarNorm(minConc, 0.0, 0.0000000001);
+         BindingOutputVariable hOrder = ViewModelUtils.detachedBindingOutputVarNorm(minConc, minConc, 0.001);
+         BindingOutputVariable ohOrder = ViewModelUtils.detachedBindingOutputVarNorm(minConc, minConc, 0.001);
+         CommonExtensions.AddToObservable(acid.ValueChanged, FSharpFunc<double, Unit>.FromConverter(newVal => { updateWidth(hWidth, acid, hOrder, newVal); return null; }));
+         CommonExtensions.AddToObservable(baseVar.ValueChanged, FSharpFunc<double, Unit>.FromConverter(newVal => { updateWidth(ohWidth, baseVar, ohOrder, newVal); return null; }));
          // Holds the total buffer amount. The hBuffer and buffer norms below take its value once
          // at build time and do not follow later changes.
-         BindingOutputVariable time = ViewModelUtils.detachedBindingOutputVarNorm(simc.System.get_Value(this.svi_tbuff), 0.0, 1.0);
-         BindingOutputVariable hBuffer = ViewModelUtils.attachedBindingOutputVarNorm(simc, this.svi_hbuff, 0.0, 0.0, time.Value);
-         BindingOutputVariable buffer = ViewModelUtils.attachedBindingOutputVarNorm(simc, this.svi_buff, 0.0, 0.0, time.Value);
+         BindingOutputVariable totalBuffer = ViewModelUtils.detachedBindingOutputVarNorm(simc.System.get_Value(this.svi_tbuff), 0.0, 1.0);
+         BindingOutputVariable hBuffer = ViewModelUtils.attachedBindingOutputVarNorm(simc, this.svi_hbuff, 0.0, 0.0, totalBuffer.Value);
+         BindingOutputVariable buffer = ViewModelUtils.attachedBindingOutputVarNorm(simc, this.svi_buff, 0.0, 0.0, totalBuffer.Value);
          hBuffer.StrictNorm = false;
          buffer.StrictNorm = false;
          BindingOutputVariable x = ViewModelUtils.attachedBindingOutputVarNorm(simc, this.svi_x, 0.0, 0.0, 1.0);
@@ -434,7 +434,7 @@ namespace Tortaria.Presentation.Acidbase
          hSpeed.AllowNegativeNorm = true;
          ohSpeed.AllowNegativeNorm = true;
          h2oSpeed.AllowNegativeNorm = true;
-         return new BufferSimulationProperties(ph, acid, baseVar, hBuff, buff, cB, cBb, time, hBuffer, buffer, x, y, hSpeed, ohSpeed, h2oSpeed);
+         return new BufferSimulationProperties(ph, acid, baseVar, hWidth, ohWidth, hOrder, ohOrder, totalBuffer, hBuffer, buffer, x, y, hSpeed, ohSpeed, h2oSpeed);
       }
 
       /// <summary>
@@ -444,25 +444,23 @@ namespace Tortaria.Presentation.Acidbase
       /// </summary>
       internal BufferSimulationProperties waterBindingVarsBuilder(DAESimulation simc)
       {
-         SystemMetadata sys = simc.SystemMetadata;
-
          BindingOutputVariable pHWater = ViewModelUtils.attachedBindingOutputVarNorm(simc, svi_watph, 0.0, 0.0, 1.0);
          BindingOutputVariable hConc = ViewModelUtils.attachedBindingOutputVarNorm(simc, svi_wath, 0.0, 0.0, 0.000001);
          BindingOutputVariable ohConc = ViewModelUtils.attachedBindingOutputVarNorm(simc, svi_watoh, 0.0, 0.0, 0.000001);
          hConc.StrictNorm = false;
          ohConc.StrictNorm = false;
-         BindingOutputVariable dummy1 = ViewModelUtils.detachedBindingOutputVarNorm(0.0000001, 0.0, 0.0000000001);
+         BindingOutputVariable hWidth = ViewModelUtils.detachedBindingOutputVarNorm(0.0000001, 0.0, 0.0000000001);
 
-         BindingOutputVariable dummy2 = ViewModelUtils.detachedBindingOutputVarNorm(0.0000001, 0.0, 0.0000000001);
-         BindingOutputVariable dummy3 = ViewModelUtils.detachedBindingOutputVarNorm(0.0000001, 0.0000001, 0.001);
-         BindingOutputVariable dummy4 = ViewModelUtils.detachedBindingOutputVarNorm(0.0000001, 0.0000001, 0.001);
+         BindingOutputVariable ohWidth = ViewModelUtils.detachedBindingOutputVarNorm(0.0000001, 0.0, 0.0000000001);
+         BindingOutputVariable hOrder = ViewModelUtils.detachedBindingOutputVarNorm(0.0000001, 0.0000001, 0.001);
+         BindingOutputVariable ohOrder = ViewModelUtils.detachedBindingOutputVarNorm(0.0000001, 0.0000001, 0.001);
 
-         CommonExtensions.AddToObservable(hConc.ValueChanged, FSharpFunc<double, Unit>.FromConverter(newVal => { updateWidth(dummy1, hConc, dummy3, newVal); return null; }));
-         CommonExtensions.AddToObservable(ohConc.ValueChanged, FSharpFunc<double, Unit>.FromConverter(newVal => { updateWidth(dummy2, ohConc, dummy4, newVal); return null; }));
+         CommonExtensions.AddToObservable(hConc.ValueChanged, FSharpFunc<double, Unit>.FromConverter(newVal => { updateWidth(hWidth, hConc, hOrder, newVal); return null; }));
+         CommonExtensions.AddToObservable(ohConc.ValueChanged, FSharpFunc<double, Unit>.FromConverter(newVal => { updateWidth(ohWidth, ohConc, ohOrder, newVal); return null; }));
          BindingOutputVariable watSpeed = ViewModelUtils.attachedBindingOutputVarNorm(simc, svi_wath2ospeed, 0.0, 0.0, 0.000001);
          watSpeed.AllowNegativeNorm = true;
          BindingOutputVariable dummy = ViewModelUtils.detachedBindingOutputVarNorm(0.0, 0.0, 1.0);
-         return new BufferSimulationProperties(pHWater, hConc, ohConc, dummy1, dummy2,dummy3,dummy4, dummy,dummy,dummy,dummy,dummy,dummy, dummy, watSpeed);
+         return new BufferSimulationProperties(pHWater, hConc, ohConc, hWidth, ohWidth,hOrder,ohOrder, dummy,dummy,dummy,dummy,dummy,dummy, dummy, watSpeed);
       }
 
       /// <summary>
