@@ -496,18 +496,15 @@ namespace Tortaria.Presentation.Acidbase
 
       /// <summary>
       /// Adds the acid impulse to every simulation at once so all curves stay comparable, then
-      /// fires timerFun once after 500 ms (period -1 disables repeating).
+      /// fires timerFun once after 500 ms (an infinite period disables repeating).
       /// </summary>
       internal void addAcidfun(double value)
       {
         var dbgf = new PrintfFormat<FSharpFunc<double, Unit>, Unit, string, Unit, double>("dat hit %e");
-        FSharpFunc<double, Unit> arg = Utils.dbgf<FSharpFunc<double, Unit>>(dbgf);
-        double arg10 = value;
-        arg.Invoke(arg10);
-        string varName = "H3O.n";
-        double val = value;
-        SeqModule.Iterate(new Closures.AddAcidImpulse(varName, val), allSimulations);
-        timer.Change(500, -1);
+        FSharpFunc<double, Unit> print = Utils.dbgf<FSharpFunc<double, Unit>>(dbgf);
+        print.Invoke(value);
+        SeqModule.Iterate(new Closures.AddAcidImpulse("H3O.n", value), allSimulations);
+        timer.Change(500, System.Threading.Timeout.Infinite);
       }
         
       /// <summary>
@@ -517,14 +514,11 @@ namespace Tortaria.Presentation.Acidbase
       internal void addBasefun(double value)
       {
             var dbgf = new PrintfFormat<FSharpFunc<double, Unit>, Unit, string, Unit, double>("dat hit %e bejz");
-            FSharpFunc<double, Unit> arg = Utils.dbgf<FSharpFunc<double, Unit>>(dbgf);
-            double arg10 = value;
-            arg.Invoke(arg10);
+            FSharpFunc<double, Unit> print = Utils.dbgf<FSharpFunc<double, Unit>>(dbgf);
+            print.Invoke(value);
 
-            string varName = "OH.n";
-            double val = value;
-            SeqModule.Iterate(new Closures.AddBaseImpulse(varName, val), allSimulations);
-            timer.Change(500, -1);
+            SeqModule.Iterate(new Closures.AddBaseImpulse("OH.n", value), allSimulations);
+            timer.Change(500, System.Threading.Timeout.Infinite);
       }
    }
 }
