@@ -45,7 +45,7 @@ namespace Tortaria.Presentation.Acidbase
       public Page02ViewModel()
       {
          axisPhOhToggle = new ToggleVariable(false);
-         cic = new CircularQueue(ShownCurvesCount);
+         shownCurves = new CircularQueue(ShownCurvesCount);
          simulationSpeed = SimulationSpeed;
 
          SetupPlotCompositionController pcc = new SetupPlotCompositionController();
@@ -156,7 +156,7 @@ namespace Tortaria.Presentation.Acidbase
          showCurve(cirElHis2, grHis2, pointHis2ph, pointHis2Bou);
          showCurve(cirElLac1, grLac1, pointLac1ph, pointLac1Bou);
          showCurve(cirElLac2, grLac2, pointLac2ph, pointLac2Bou);
-         CurrentDefaultPlotRect = cic.GetPlotRect();
+         CurrentDefaultPlotRect = shownCurves.GetPlotRect();
 
          bnd_beta = new ToggleVariable(false);
          bnd_time = ViewModelUtils.detachedBindingOutputVarNorm(0.0, 0.0, 1.0);

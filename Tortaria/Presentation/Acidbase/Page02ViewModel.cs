@@ -14,7 +14,7 @@ namespace Tortaria.Presentation.Acidbase
    public partial class Page02ViewModel
    {
       internal ToggleVariable axisPhOhToggle;
-      internal CircularQueue cic;
+      internal CircularQueue shownCurves;
       internal double simulationSpeed;
       internal PlotComposition myPcp;
       internal Range2D CurrentDefaultPlotRect;
@@ -202,7 +202,7 @@ namespace Tortaria.Presentation.Acidbase
       {
          if (myPcp != null)
          {
-            myPcp.DefaultPlotRectangle = invertedPlotRect(cic.GetPlotRect(), invert);
+            myPcp.DefaultPlotRectangle = invertedPlotRect(shownCurves.GetPlotRect(), invert);
             myPcp.Rescale();
          }
       }
@@ -368,11 +368,11 @@ namespace Tortaria.Presentation.Acidbase
       internal void updateWidth(BindingVariable bnd_width, BindingVariable bnd_level, BindingVariable bnd_order, double v)
       {
          const double rangeOrderMin = -9;
-         const double width = 1.4;
+         const double widthStep = 1.4;
          const double rangeOrderMax = -3;
-         // Normalising span for the width curve: width^(max-min) = 1.4^6 ≈ 7.53, so the top decade
+         // Normalising span for the width curve: widthStep^(max-min) = 1.4^6 ≈ 7.53, so the top decade
          // maps to exactly 1.
-         double initial_ls = Math.Pow(width, rangeOrderMax - rangeOrderMin);
+         double initial_ls = Math.Pow(widthStep, rangeOrderMax - rangeOrderMin);
 
          // Decade of the new value, e.g. v = 3e-6 gives level -6. A zero or negative v gives Log10
          // of -Infinity or NaN; -Infinity is clamped to rangeOrderMin below, but NaN passes
@@ -384,7 +384,7 @@ namespace Tortaria.Presentation.Acidbase
          double r =  ls - rangeOrderMin;
          // Worked example: ls = -6 gives r = 3, w = (1.4^3 - 1)/(7.53 - 1) = 1.744/6.53 ≈ 0.27; ls
          // = -9 gives 0 and ls = -3 gives 1.
-         double w = (Math.Pow(width, r) - 1)/(initial_ls - 1);
+         double w = (Math.Pow(widthStep, r) - 1)/(initial_ls - 1);
          bnd_width.SetValue(w);
 
          // The order is the next decade above the value, e.g. ls = -6 gives 1e-5, so the value
@@ -471,14 +471,14 @@ namespace Tortaria.Presentation.Acidbase
       internal void turnGraphOn(CircularElement ce, TimePointsDataTraitWithVisibility tmpts, PointSourceTraitWithVisibility[] psrcs,bool visible)
       {
          if (!visible)
-            cic.Pop(ce);
+            shownCurves.Pop(ce);
          else
-            cic.Push(ce);
+            shownCurves.Push(ce);
 
-         FSharpFunc<PointSourceTraitWithVisibility, Unit> makePassive = new Closures.PointSourceVisibility(visible);
+         FSharpFunc<PointSourceTraitWithVisibility, Unit> setVisibility = new Closures.PointSourceVisibility(visible);
          foreach (PointSourceTraitWithVisibility item in psrcs)
          {
-             makePassive.Invoke(item);
+             setVisibility.Invoke(item);
          }
 
          tmpts.IsVisible = visible;
