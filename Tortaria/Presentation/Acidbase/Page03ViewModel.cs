@@ -115,7 +115,7 @@ namespace Tortaria.Presentation.Acidbase {
             double newRender = Math.Pow(10, renderPos + 1);
             bnd_order.SetValue(newRender);
 
-            (bnd_level).NormMaxValueWithoutTrigger = (double)newRender;
+            bnd_level.NormMaxValueWithoutTrigger = newRender;
         }
 
         
@@ -123,7 +123,7 @@ namespace Tortaria.Presentation.Acidbase {
         /// The timer argument is ignored; each tick only copies the current speed setting into the
         /// simulation.
         /// </summary>
-        internal void timerFun< a>(a _arg1) {
+        internal void timerFun<T>(T _arg1) {
             this.simCont.VirtualTimeSpeed = simulationSpeed;
         }
         #endregion
