@@ -15,7 +15,7 @@ namespace Tortaria.Presentation.Acidbase {
             // Check whether the element is in the circular queue.
             if (list.Contains(element)) {
                 // Pop the element onward.
-                bool output = list.Remove(element);
+                list.Remove(element);
                 Utils.dbg("Removed " + element.Toggle.Name);
             }
         }
@@ -24,7 +24,7 @@ namespace Tortaria.Presentation.Acidbase {
             if (list.Count >= length) {
                 // Remove the oldest member of the queue.
                 CircularElement oldestMember = list[0];
-                bool output = list.Remove(oldestMember);
+                list.Remove(oldestMember);
                 Utils.dbg("Auto Removed " + oldestMember.Toggle.Name);
                 // Unchecks the evicted item's toggle so the screen matches the queue contents.
                 oldestMember.Toggle.IsChecked = false;
