@@ -11,7 +11,7 @@ namespace Tortaria.Presentation.Acidbase
     /// </summary>
     public ABSimulationCenterVM(SimStore sim)
     {
-      em = new SimulationBrowserViewModel(new SimModelViewModel(sim, sim.ModelName));
+      simulationBrowser = new SimulationBrowserViewModel(new SimModelViewModel(sim, sim.ModelName));
     }
   }
 }

@@ -7,10 +7,10 @@ namespace Tortaria.Presentation.Acidbase
   [Serializable]
   public partial class ABSimulationCenterVM
   {
-    internal SimulationBrowserViewModel em;
+    internal SimulationBrowserViewModel simulationBrowser;
     /// <summary>
-    /// Read-only view of em; null until em is assigned internally.
+    /// Read-only view of simulationBrowser, which the constructor sets.
     /// </summary>
-    public SimulationBrowserViewModel SimulationBrowserVM => em;
+    public SimulationBrowserViewModel SimulationBrowserVM => simulationBrowser;
   }
 }
