@@ -13,24 +13,23 @@ namespace Tortaria.Presentation.Acidbase;
 public partial class BufferSimulationProperties
 {
   /// <summary>
-  /// These fields are numbered rather than named, so their order is the only way to tell them
-  /// apart.
+  /// The outputs in the constructor's order, each read through the property of its name.
   /// </summary>
-  internal BindingOutputVariable output1;
-  internal BindingOutputVariable output2;
-  internal BindingOutputVariable output3;
-  internal BindingOutputVariable output4;
-  internal BindingOutputVariable output5;
-  internal BindingOutputVariable output6;
-  internal BindingOutputVariable output7;
-  internal BindingOutputVariable output8;
-  internal BindingOutputVariable output9;
-  internal BindingOutputVariable output10;
-  internal BindingOutputVariable output11;
-  internal BindingOutputVariable output12;
-  internal BindingOutputVariable output13;
-  internal BindingOutputVariable output14;
-  internal BindingOutputVariable output15;
+  internal BindingOutputVariable ph;
+  internal BindingOutputVariable h;
+  internal BindingOutputVariable oh;
+  internal BindingOutputVariable hWidth;
+  internal BindingOutputVariable ohWidth;
+  internal BindingOutputVariable hOrder;
+  internal BindingOutputVariable ohOrder;
+  internal BindingOutputVariable totalBuffer;
+  internal BindingOutputVariable hBuff;
+  internal BindingOutputVariable buff;
+  internal BindingOutputVariable x;
+  internal BindingOutputVariable y;
+  internal BindingOutputVariable hSpeed;
+  internal BindingOutputVariable ohSpeed;
+  internal BindingOutputVariable h2oSpeed;
 }
 
 /// <summary>
