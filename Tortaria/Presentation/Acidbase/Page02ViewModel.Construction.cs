@@ -138,12 +138,12 @@ namespace Tortaria.Presentation.Acidbase
          allSimulations = new DAESimulation[] { wsim, his1.Item1, his2.Item1, lac1.Item1, lac2.Item1 };
 
          // The amounts the acid and base impulses change (Buff.n follows them), as they start.
-         getInitialValuesWat = new[] { createTuple(wsim, waterM.SimVarInfo("H3O.n")), createTuple(wsim, waterM.SimVarInfo("OH.n")) };
+         initialValuesWat = new[] { createTuple(wsim, waterM.SimVarInfo("H3O.n")), createTuple(wsim, waterM.SimVarInfo("OH.n")) };
          SimVarInfo[] bufferAmounts = { systemBufM.SimVarInfo("H3O.n"), systemBufM.SimVarInfo("OH.n"), systemBufM.SimVarInfo("Buff.n") };
-         getInitialValuesBuff = new Tuple<DAESimulation, SimVarInfo, double>[4, bufferAmounts.Length];
+         initialValuesBuff = new Tuple<DAESimulation, SimVarInfo, double>[4, bufferAmounts.Length];
          for (int i = 0; i < 4; i++)
             for (int j = 0; j < bufferAmounts.Length; j++)
-               getInitialValuesBuff[i, j] = createTuple(allSimulations[i + 1], bufferAmounts[j]);
+               initialValuesBuff[i, j] = createTuple(allSimulations[i + 1], bufferAmounts[j]);
 
          double phMin = Closures.TitrationStartPH, phMax = Closures.TitrationEndPH;
          cirElWat = new CircularElement(new ToggleVariable(true) { Name = "Water" }, new Range2D(-CurveMarginCB, CurveMarginCB, phMin, phMax));

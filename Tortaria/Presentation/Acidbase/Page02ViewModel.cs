@@ -65,8 +65,8 @@ namespace Tortaria.Presentation.Acidbase
       internal BindingOutputVariable lac2beta;
       internal ReplaceableTimePointsData grLac2;
       internal DAESimulation[] allSimulations;
-      internal Tuple<DAESimulation, SimVarInfo, double>[] getInitialValuesWat;
-      internal Tuple<DAESimulation, SimVarInfo, double>[,] getInitialValuesBuff;
+      internal Tuple<DAESimulation, SimVarInfo, double>[] initialValuesWat;
+      internal Tuple<DAESimulation, SimVarInfo, double>[,] initialValuesBuff;
       internal BufferSimulationProperties watSimulationProperties;
       internal BufferSimulationProperties his1SimulationProperties;
       internal BufferSimulationProperties his2SimulationProperties;
@@ -355,10 +355,10 @@ namespace Tortaria.Presentation.Acidbase
       internal void resetAll()
       {
          FSharpFunc<Tuple<DAESimulation, SimVarInfo, double>, Unit> setValue = new Closures.RestoreInitialValue();
-        foreach (Tuple<DAESimulation,SimVarInfo,double> t in getInitialValuesWat){
+        foreach (Tuple<DAESimulation,SimVarInfo,double> t in initialValuesWat){
           setValue.Invoke(t);
         }
-        Array2DModule.Iterate(setValue, getInitialValuesBuff);
+        Array2DModule.Iterate(setValue, initialValuesBuff);
       }
 
       /// <summary>
