@@ -39,11 +39,11 @@ namespace Tortaria.Presentation.Acidbase
             this.width = ViewModelUtils.detachedBindingOutputVarNorm(beakerWidth(baseOrder), 0.0, 1.0);
             CommonExtensions.AddToObservable(sliderVal.UserValueChanged, FSharpFunc<double, Unit>.FromConverter(v => { value.SetValue(v); return null; }));
 
-            this.radio1000 = orderRadio(3.0);
+            this.radio1000 = orderRadio(MaxOrder);
             this.radio100 = orderRadio(2.0);
             this.radio10 = orderRadio(1.0);
             this.radio1 = orderRadio(0.0);
-            this.radio01 = orderRadio(-1.0);
+            this.radio01 = orderRadio(MinOrder);
         }
 
         internal ToggleVariable orderRadio(double ord)
