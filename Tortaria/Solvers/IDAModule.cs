@@ -6,8 +6,8 @@ namespace Tortaria.Solvers
 {
     /// <summary>
     /// The IDA integrator for F(t, y, y') = 0: creation and set-up of the integrator memory (this
-    /// file), the variable-order variable-step BDF step and the solve loop (IDAModule.2.cs) and
-    /// the location of zero crossings of root functions (IDAModule.3.cs). Failures are thrown as
+    /// file), the variable-order variable-step BDF step and the solve loop (IDAModule.Step.cs) and
+    /// the location of zero crossings of root functions (IDAModule.RootFinding.cs). Failures are thrown as
     /// SolverFailure.
     /// </summary>
     [CompilationMapping(SourceConstructFlags.Module)]
