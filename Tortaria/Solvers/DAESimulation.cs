@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Collections;
-using App.Ordering;
 
 namespace Tortaria.Solvers
 {

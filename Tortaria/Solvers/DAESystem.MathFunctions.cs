@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Microsoft.FSharp.Core;
-using App.Ordering;
 
 namespace Tortaria.Solvers
 {

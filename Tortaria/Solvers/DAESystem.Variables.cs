@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using App.Ordering;
 
 namespace Tortaria.Solvers
 {

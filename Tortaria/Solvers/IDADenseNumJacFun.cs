@@ -1,5 +1,4 @@
 using System;
-using App.Ordering;
 using Microsoft.FSharp.Core;
 using Tortaria.Common.Linalg;
 

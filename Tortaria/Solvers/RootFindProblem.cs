@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using App.Ordering;
 using Microsoft.FSharp.Core;
 
 namespace Tortaria.Solvers

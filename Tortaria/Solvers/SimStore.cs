@@ -2,7 +2,6 @@ using System;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 using Tortaria.Common;
-using App.Ordering;
 
 namespace Tortaria.Solvers
 {

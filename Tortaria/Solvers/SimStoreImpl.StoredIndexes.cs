@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Microsoft.FSharp.Collections;
-using App.Ordering;
 
 namespace Tortaria.Solvers
 {

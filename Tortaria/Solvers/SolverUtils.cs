@@ -1,5 +1,4 @@
 using System;
-using App.Ordering;
 using System.Diagnostics;
 using static Tortaria.Common.Utils;
 using Microsoft.FSharp.Core;
@@ -302,12 +301,7 @@ namespace Tortaria.Solvers
         }
 
     }
-}
 
-namespace App.Ordering
-{
-    using System;
-    using Tortaria.Solvers;
     internal static class LogRegistry
     {
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]

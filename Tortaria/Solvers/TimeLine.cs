@@ -1,7 +1,6 @@
 using System;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
-using App.Ordering;
 
 namespace Tortaria.Solvers
 {

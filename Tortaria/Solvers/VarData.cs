@@ -1,5 +1,4 @@
 using System;
-using App.Ordering;
 
 namespace Tortaria.Solvers
 {

@@ -6,9 +6,8 @@ using System.Linq;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Core.CompilerServices;
-using Tortaria.Solvers;
 
-namespace App.Ordering
+namespace Tortaria.Solvers
 {
   internal static class TimeSeriesSearch
   {

@@ -8,11 +8,10 @@ using Microsoft.FSharp.Core;
 
 using static Tortaria.Common.Utils;
 
-using Tortaria.Solvers;
 
 
 
-namespace App.Ordering
+namespace Tortaria.Solvers
 
 {
 

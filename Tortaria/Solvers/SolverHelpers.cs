@@ -3,9 +3,8 @@ using System.Linq;
 using System.Diagnostics;
 using System.Collections.Generic;
 using Microsoft.FSharp.Core;
-using Tortaria.Solvers;
 
-namespace App.Ordering
+namespace Tortaria.Solvers
 {
   /// <summary>
   /// Helpers for the nonlinear and DAE solvers: boolean combination stepping, extrapolation

@@ -2,7 +2,7 @@ using Microsoft.FSharp.Core;
 
 #nullable enable
 
-namespace App.Ordering
+namespace Tortaria.Solvers
 {
     /// <summary>
     /// Static helpers behind the BandMat ordering, equality and hash. Ordering reads nq, nr, nt,

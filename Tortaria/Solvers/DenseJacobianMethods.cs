@@ -4,7 +4,7 @@ using System.Linq;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 
-namespace App.Ordering {
+namespace Tortaria.Solvers {
   /// <summary>
   /// Builds dense Jacobian columns by forward difference quotients.
   /// </summary>

@@ -2,7 +2,7 @@ using System;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 
-namespace App.Ordering {
+namespace Tortaria.Solvers {
   internal static class BandJacobianMethods {
     // Inner classes below
     [Serializable()]

@@ -2,9 +2,8 @@ using System.Diagnostics;
 using System.Runtime;
 using System.Runtime.CompilerServices;
 using Microsoft.FSharp.Core;
-using Tortaria.Solvers;
 
-namespace App.Ordering
+namespace Tortaria.Solvers
 {
   internal static class SimVarDefaults
   {
