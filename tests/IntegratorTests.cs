@@ -98,7 +98,7 @@ public class IntegratorTests
         var ida = Create((t, y, yp, d) => { d[0] = (t < 0.5 ? 0.0 : 1.0) - y[0] - yp[0]; return Ok; }, new[] { 0.0 }, new[] { 0.0 }, 1e-6);
         double[] y = new double[1], yp = new double[1];
         IDAModule.solve(ida, 1.0, out _, y, yp);
-        Assert.True(ida.ug.n > 0);                      // netf: error test failures
+        Assert.True(ida.netf.n > 0);                    // error test failures
         Assert.Equal(1.0 - Math.Exp(-0.5), y[0], 1e-4);
     }
 

@@ -22,21 +22,21 @@ namespace Tortaria.Solvers {
         List<double> inc1 = new List<double>();
 
         // The step is the larger of about sqrt(machine epsilon) times the larger of |y| and
-        // |td*yp|, and 1/rm[j]. Example: y=100, td*yp=2, 1/rm=1e-6 gives 1.49e-6.
-        inc1.Add(1.4901161193847656E-08 * Math.Max(Math.Abs(save_1_1), Math.Abs(ida.td * save_2_1)));
-        inc1.Add(1.0 / ida.rm[j]);
+        // |hh*yp|, and 1/ewt[j]. Example: y=100, hh*yp=2, 1/ewt=1e-6 gives 1.49e-6.
+        inc1.Add(1.4901161193847656E-08 * Math.Max(Math.Abs(save_1_1), Math.Abs(ida.hh * save_2_1)));
+        inc1.Add(1.0 / ida.ewt[j]);
 
         double inc1_2 = inc1.Max();
 
-        // The step takes the sign of td*yp.
-        if (ida.td * save_2_1 < 0) {
+        // The step takes the sign of hh*yp.
+        if (ida.hh * save_2_1 < 0) {
           inc1_2 = -inc1_2;
         }
 
         // Adding then subtracting y gives the step actually representable at y's magnitude, so the
         // quotient divides by the true change.
         double inc = (save_1_1 + inc1_2) - save_1_1;
-        FSharpOption<Tortaria.Solvers.ZeroConstraint[]> arg90_3 = ida.rd;
+        FSharpOption<Tortaria.Solvers.ZeroConstraint[]> arg90_3 = ida.constraints;
 
         if (arg90_3 != null) {
           FSharpOption<Tortaria.Solvers.ZeroConstraint[]> arg90_4 = arg90_3;
@@ -70,7 +70,7 @@ namespace Tortaria.Solvers {
 
         try {
           // The residual is written into rtemp; rr holds the unperturbed residual.
-          arg20_4 = ida.ra.Invoke(new Tuple<double, double[], double[], double[], bool>(tt, y, yp, rtemp, true));
+          arg20_4 = ida.res.Invoke(new Tuple<double, double[], double[], double[], bool>(tt, y, yp, rtemp, true));
         } catch (Exception objectArg) {
           // Non-Exception throws arrive as RuntimeWrappedException; the wrapped object is
           // unwrapped to read its message.

@@ -35,7 +35,7 @@ namespace Tortaria.Solvers
 
         public void Init(IDA ida)
         {
-            int n = ida.rf[0].Length;
+            int n = ida.phi[0].Length;
             if (JJ == null || JJ.ny.Length != n * n)
             {
                 JJ = new DenseMat(new double[n * n], n);
@@ -63,7 +63,7 @@ namespace Tortaria.Solvers
         public RecoverableRetValue Solve(IDA ida, double[] b, double[] weight, double[] ycur, double[] ypcur, double[] rrcur)
         {
             DenseMatModule.GETRS(JJ, pivots, b);
-            double cjratio = ida.tm;
+            double cjratio = ida.cjratio;
             if (cjratio != 1.0) NVector.inplace_scale(2.0 / (1.0 + cjratio), b);
             return RecoverableRetValue.Success;
         }

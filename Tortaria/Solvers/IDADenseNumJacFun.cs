@@ -31,7 +31,7 @@ namespace Tortaria.Solvers
         /// </summary>
         public override RecoverableRetValue Evaluate(IDA ida, double[] y, double[] yp, double[] rr, double[] tmp1, double[] tmp2, double[] tmp3)
         {
-            return DenseJacobianMethods.DiffQuotJacobianColumn(this, yp, y, tmp1, rr, ida, ida.tg, ida.tj, 0);
+            return DenseJacobianMethods.DiffQuotJacobianColumn(this, yp, y, tmp1, rr, ida, ida.tn, ida.cj, 0);
         }
     }
 }

@@ -66,19 +66,19 @@ namespace Tortaria.Solvers
         public static void new_y(Tortaria.Solvers.IDA ida){
           double[] vec0, vec1, vec2;
           int i;
-          if(ida.sf.Tag==1){
-            vec0=ida.rx;
-            vec1=ida.sd;
-            vec2=ida.rp;
-            // The loops run to the length of rx; sd, rp and rq must be at least as long.
+          if(ida.icopt.Tag==1){
+            vec0=ida.ynew;
+            vec1=ida.yy0;
+            vec2=ida.delta;
+            // The loops run to the length of ynew; yy0, delta and id must be at least as long.
             for(i=0;i<vec0.Length;++i){
               vec0[i]=vec1[i]-vec2[i];
             }
           }else{
-            vec0=ida.rq;
-            vec1=ida.rx;
-            vec2=ida.sd;
-            double[] vec3=ida.rp;
+            vec0=ida.id;
+            vec1=ida.ynew;
+            vec2=ida.yy0;
+            double[] vec3=ida.delta;
             for(i=0;i<vec1.Length;++i){
               vec1[i]=ComputeScaledDifference(vec0,vec2,vec3,i);
             }
@@ -101,7 +101,7 @@ namespace Tortaria.Solvers
 
         /// <summary>
         /// Weighted by id[i], the complement of UpdateWithLambda's (1 - id[i]), so with id entries
-        /// of 0 or 1 each index changes in exactly one of rx and ry.
+        /// of 0 or 1 each index changes in exactly one of ynew and ypnew.
         /// </summary>
         internal static double ComputeCjDifference(double cjlambda, double[] id, double[] src1, double[] src2, int i){
           double r_src1=src1[i];
@@ -126,27 +126,27 @@ namespace Tortaria.Solvers
         public static void new_yyp(Tortaria.Solvers.IDA ida, double lambda){
           double[] vec0, vec1, vec2;
           int i;
-          if(ida.sf.Tag==1){
-            vec0=ida.rx;
-            vec1=ida.sd;
-            vec2=ida.rp;
+          if(ida.icopt.Tag==1){
+            vec0=ida.ynew;
+            vec1=ida.yy0;
+            vec2=ida.delta;
             for(i=0;i<vec0.Length;++i){
               vec0[i]=ComputeLambdaDifference(lambda,vec1,vec2,i);
             }
           }else{
-            // Example: tj 10, lambda 0.5, rp 2. Where rq is 1, rx keeps sd and ry drops by 10;
-            // where rq is 0, rx drops by 1 and ry keeps se.
-            double cjLambda=ida.tj*lambda;
-            vec0=ida.rq;
-            vec1=ida.rx;
-            vec2=ida.sd;
-            double[] vec3=ida.rp;
+            // Example: cj 10, lambda 0.5, delta 2. Where id is 1, ynew keeps yy0 and ypnew drops by 10;
+            // where id is 0, ynew drops by 1 and ypnew keeps yp0.
+            double cjLambda=ida.cj*lambda;
+            vec0=ida.id;
+            vec1=ida.ynew;
+            vec2=ida.yy0;
+            double[] vec3=ida.delta;
             for(i=0;i<vec1.Length;++i){
               vec1[i]=ComputeLambdaUpdate(lambda,vec0,vec2,vec3,i);
             }
-            vec1=ida.ry;
-            vec2=ida.se;
-            vec3=ida.rp;
+            vec1=ida.ypnew;
+            vec2=ida.yp0;
+            vec3=ida.delta;
             for(i=0;i<vec1.Length;++i){
               vec1[i]=ComputeCjDifference(cjLambda,vec0,vec2,vec3,i);
             }
@@ -160,11 +160,11 @@ namespace Tortaria.Solvers
         [CompilationArgumentCounts(new int[]{1, 1})]
         public static Tortaria.Solvers.InitCondRetValue fnorm(Tortaria.Solvers.IDA ida, FSharpRef<double> fnormRef){
           // The counter is incremented before the call, so calls that throw are counted too.
-          ref Tortaria.Solvers.Counter resCounter=ref ida.ue;
+          ref Tortaria.Solvers.Counter resCounter=ref ida.nre;
           ++resCounter.n;
           Tortaria.Solvers.RecoverableRetValue resRet;
           try{
-            resRet=ida.ra.Invoke(new Tuple<double,double[],double[],double[],bool>(ida.sc, ida.rx, ida.ry, ida.rz, false));
+            resRet=ida.res.Invoke(new Tuple<double,double[],double[],double[],bool>(ida.t0, ida.ynew, ida.ypnew, ida.delnew, false));
           }catch(Exception exception1){
             // The handler always throws, so this assignment never completes; the exception
             // surfaces as a Res_fail SolverFailure located in fnorm.
@@ -176,15 +176,15 @@ namespace Tortaria.Solvers
           // Any non-zero tag from the residual call or from Solve becomes ICFail_recov; only
           // thrown exceptions leave as SolverFailure.
           if(resRet.Tag==0){
-            double[] vec0=ida.rs;
-            double[] vec1=ida.rz;
-            // rs receives a copy of rz before rz is handed to Solve, so rs holds the array just
-            // passed to the residual function. rs is overwritten on every evaluation here, so a
-            // retry in SetupAndNewton restores rp from the latest evaluation, not from the copy
+            double[] vec0=ida.savres;
+            double[] vec1=ida.delnew;
+            // savres receives a copy of delnew before delnew is handed to Solve, so savres holds the array just
+            // passed to the residual function. savres is overwritten on every evaluation here, so a
+            // retry in SetupAndNewton restores delta from the latest evaluation, not from the copy
             // nonlinear_solve saved.
             Buffer.BlockCopy(vec1,0,vec0,0,vec1.Length * sizeof(double));
             try{
-              resRet=ida.ur.Solve(ida, ida.rz, ida.rm, ida.rx, ida.ry, ida.rs);
+              resRet=ida.lsolver.Solve(ida, ida.delnew, ida.ewt, ida.ynew, ida.ypnew, ida.savres);
             }catch(Exception exception3){
               object exception4=exception3 is System.Runtime.CompilerServices.RuntimeWrappedException? ((System.Runtime.CompilerServices.RuntimeWrappedException)exception3).WrappedException: exception3;
               Exception str=(Exception)exception4;
@@ -192,12 +192,12 @@ namespace Tortaria.Solvers
               resRet=PrintfModule.PrintFormatToStringThen<Tortaria.Solvers.RecoverableRetValue,FSharpFunc<string,Tortaria.Solvers.RecoverableRetValue>>(new FnormSolveFailHandler(sft),new PrintfFormat<FSharpFunc<string,Tortaria.Solvers.RecoverableRetValue>,Microsoft.FSharp.Core.Unit,string,Tortaria.Solvers.RecoverableRetValue,string>("Linear Solver Solve() failed with:\n %s")).Invoke(Tortaria.Solvers.SolverUtils.get_exn_message(str));
             }
             if(resRet.Tag==0){
-              fnormRef.contents=Tortaria.Solvers.NVector.wrms_norm(ida.rz,ida.rm);
-              // When sl is 0 the norm is multiplied by so*|tj|. newton applies the same scaling,
-              // so both norms are compared with tq on the same footing. E.g. norm 0.02, so 0.1 and
-              // tj 10 give 0.02.
-              if(ida.sl==0){
-                fnormRef.contents=fnormRef.contents*ida.so*Math.Abs(ida.tj);
+              fnormRef.contents=Tortaria.Solvers.NVector.wrms_norm(ida.delnew,ida.ewt);
+              // When sysindex is 0 the norm is multiplied by tscale*|cj|. newton applies the same scaling,
+              // so both norms are compared with epsNewt on the same footing. E.g. norm 0.02, tscale 0.1 and
+              // cj 10 give 0.02.
+              if(ida.sysindex==0){
+                fnormRef.contents=fnormRef.contents*ida.tscale*Math.Abs(ida.cj);
               }
               return Tortaria.Solvers.InitCondRetValue.ICSuccess;
             }else{
@@ -220,8 +220,8 @@ namespace Tortaria.Solvers
             new_yyp(ida, lambda);
             fnmret=fnorm(ida, fnormp);
             if(fnmret.Tag==0){
-              // When sg is set, any successful evaluation is accepted without the decrease test.
-              if(ida.sg){
+              // When lsoff is set, any successful evaluation is accepted without the decrease test.
+              if(ida.lsoff){
                 return Tortaria.Solvers.InitCondRetValue.ICSuccess;}
             }else{
               return fnmret;}
@@ -238,7 +238,7 @@ namespace Tortaria.Solvers
               if(lambda<minlam){
                 return Tortaria.Solvers.InitCondRetValue.ICLinesrch_failed;
               }else{
-                ida.nbacktr=ida.sk+1;
+                ida.nbacktr=ida.nbacktr+1;
                 lambda=lambda/2d;
                 continue;
               }
@@ -253,12 +253,12 @@ namespace Tortaria.Solvers
         public static Tortaria.Solvers.InitCondRetValue linear_search(Tortaria.Solvers.IDA ida
                                                                     ,FSharpRef<double> delnormRef
                                                                     ,FSharpRef<double> fnormRef){
-          double[] mask=ida.rt;
+          double[] mask=ida.ee;
           double f1norm=fnormRef.contents*fnormRef.contents*0.5;
           double ratio=1d;
-          FSharpOption<ZeroConstraint[]> constraintsOpt=ida.rd;
+          FSharpOption<ZeroConstraint[]> constraintsOpt=ida.constraints;
           bool constraintFailed;
-          // An absent F# option is null. Here ratio stays 1 and rx is not prefilled.
+          // An absent F# option is null. Here ratio stays 1 and ynew is not prefilled.
           if(constraintsOpt==null){
             // No constraints, nothing to do.
             constraintFailed=false;
@@ -266,26 +266,26 @@ namespace Tortaria.Solvers
             // There are constraints - need to check for constraint violation
             ZeroConstraint[] constraints=constraintsOpt.Value;
             new_y(ida);
-            // mask lives in rt, which nonlinear_solve also passes to Setup as tv1, so its contents
+            // mask lives in ee, which nonlinear_solve also passes to Setup as tv1, so its contents
             // only matter within this call.
-            bool constraintsMet=Tortaria.Solvers.NVector.assign_constraint_mask(constraints,ida.rx,mask);
+            bool constraintsMet=Tortaria.Solvers.NVector.assign_constraint_mask(constraints,ida.ynew,mask);
             if(constraintsMet){
               // The new y does not violate constraints
               constraintFailed=false;
             }else{
               // The constraints are violated. Need to reduce ratio: find the max
               // step that does not violate constraints
-              Tortaria.Solvers.NVector.assign_product(mask, ida.rp, ida.sa);
-              // The step is cut to 0.99 times min_quotient of sd and the masked correction in sa,
+              Tortaria.Solvers.NVector.assign_product(mask, ida.delta, ida.dtemp);
+              // The step is cut to 0.99 times min_quotient of yy0 and the masked correction in dtemp,
               // and delnorm shrinks by the same ratio.
-              ratio = 0.99d * Tortaria.Solvers.NVector.min_quotient(ida.sd, ida.sa);
+              ratio = 0.99d * Tortaria.Solvers.NVector.min_quotient(ida.yy0, ida.dtemp);
               delnormRef.contents=delnormRef.contents * ratio;
               // Don't allow too small a step
-              if(delnormRef.contents <= ida.sn){
+              if(delnormRef.contents <= ida.steptol){
                 constraintFailed=true;
               }else{
-                double[] delta=ida.rp;
-                // rp is scaled in place, so new_yyp and every later reader of rp see the shortened
+                double[] delta=ida.delta;
+                // delta is scaled in place, so new_yyp and every later reader of delta see the shortened
                 // correction.
                 Tortaria.Solvers.NVector.inplace_scale(ratio, delta);
                 constraintFailed=false;
@@ -298,14 +298,14 @@ namespace Tortaria.Solvers
           // Compute slope at beginning of step
           double slpi=-2d*f1norm*ratio;
           // Compute lambda_min
-          double minlam=ida.sn/delnormRef.contents;
+          double minlam=ida.steptol/delnormRef.contents;
           // For Y_Init the derivative is kept unchanged
-          InitCondOpt icOpt=ida.sf;
+          InitCondOpt icOpt=ida.icopt;
           InitCondOpt yInit=InitCondOpt.Y_Init;
-          // ry is set from se before any trial, since fnorm passes ry to the residual function.
+          // ypnew is set from yp0 before any trial, since fnorm passes ypnew to the residual function.
           if(icOpt.Equals(yInit,LanguagePrimitives.GenericEqualityComparer)){
-            double[] ypNew=ida.ry;
-            double[] yp=ida.se;
+            double[] ypNew=ida.ypnew;
+            double[] yp=ida.yp0;
             Buffer.BlockCopy(yp,0,ypNew,0,yp.Length * sizeof(double));
           }
           // Start with lambda = 1 and backtrack until the step is acceptable
@@ -315,19 +315,19 @@ namespace Tortaria.Solvers
             return sr;
           }
           // Accept the new values
-          double[] yy=ida.sd;
-          double[] yNew=ida.rx;
-          // sd, and for YA_YDP_Init also se, are overwritten only after an accepted step; every
+          double[] yy=ida.yy0;
+          double[] yNew=ida.ynew;
+          // yy0, and for YA_YDP_Init also yp0, are overwritten only after an accepted step; every
           // failure returns earlier and leaves them unchanged.
           Buffer.BlockCopy(yNew,0,yy,0,yNew.Length * sizeof(double));
-          icOpt=ida.sf;
+          icOpt=ida.icopt;
           InitCondOpt yaYdpInit=InitCondOpt.YA_YDP_Init;
           if(icOpt.Equals(yaYdpInit,LanguagePrimitives.GenericEqualityComparer)){
-            double[] yp=ida.se;
-            double[] ypNew=ida.ry;
+            double[] yp=ida.yp0;
+            double[] ypNew=ida.ypnew;
             Buffer.BlockCopy(ypNew,0,yp,0,ypNew.Length * sizeof(double));
           }
-          // The norm at the accepted point is what NewtonIterate compares with tq.
+          // The norm at the accepted point is what NewtonIterate compares with epsNewt.
           fnormRef.contents=fnormp.contents;
           return Tortaria.Solvers.InitCondRetValue.ICSuccess;
         }
@@ -345,7 +345,7 @@ namespace Tortaria.Solvers
             if(mnewt<=0){
               break;
             }else{
-              ref Tortaria.Solvers.Counter iterCounter=ref ida.uh;
+              ref Tortaria.Solvers.Counter iterCounter=ref ida.nni;
               ++iterCounter.n;
               // delnorm starts each iteration as the current norm; linear_search may shrink it.
               delnorm=new FSharpRef<double>(fnorm.contents);
@@ -354,13 +354,13 @@ namespace Tortaria.Solvers
               if(lsr.Tag!=0){
                 return lsr;
               }else{
-                if(fnorm.contents<=ida.tq){
+                if(fnorm.contents<=ida.epsNewt){
                   return Tortaria.Solvers.InitCondRetValue.ICSuccess;
                 }else{
-                  double[] delta=ida.rp;
-                  double[] correction=ida.rz;
-                  // The correction rz left by the last Solve in fnorm becomes the next step
-                  // direction in rp.
+                  double[] delta=ida.delta;
+                  double[] correction=ida.delnew;
+                  // The correction delnew left by the last Solve in fnorm becomes the next step
+                  // direction in delta.
                   Buffer.BlockCopy(correction,0,delta,0,correction.Length * sizeof(double));
                   rate=fnorm.contents/oldFnorm;
                   mnewt=mnewt-1;
@@ -369,7 +369,7 @@ namespace Tortaria.Solvers
               }
             }
           }
-          // After mnewt iterations without reaching tq, the run counts as slow convergence if the
+          // After mnewt iterations without reaching epsNewt, the run counts as slow convergence if the
           // last norm ratio is at most ICRATEMAX or the norm fell below a tenth of fnorm0. For
           // example, fnorm0 1 with a final norm of 0.2 and a last ratio of 0.95 gives
           // ICSlow_convrg, while a final norm of 0.5 with the same ratio gives ICConv_failed. If
@@ -389,7 +389,7 @@ namespace Tortaria.Solvers
           Tortaria.Solvers.RecoverableRetValue resLsolve;
           try{
             // Call the lsolve function
-            resLsolve=ida.ur.Solve(ida, ida.rp, ida.rm, ida.sd, ida.se, ida.rs);
+            resLsolve=ida.lsolver.Solve(ida, ida.delta, ida.ewt, ida.yy0, ida.yp0, ida.savres);
           }catch(Exception exception1){
             object exception2=exception1 is System.Runtime.CompilerServices.RuntimeWrappedException? ((System.Runtime.CompilerServices.RuntimeWrappedException)exception1).WrappedException: exception1;
             Exception exn=(Exception)exception2;
@@ -397,17 +397,17 @@ namespace Tortaria.Solvers
             resLsolve=PrintfModule.PrintFormatToStringThen<Tortaria.Solvers.RecoverableRetValue,FSharpFunc<string,Tortaria.Solvers.RecoverableRetValue>>(new NewtonSolveFailHandler(sft),new PrintfFormat<FSharpFunc<string,Tortaria.Solvers.RecoverableRetValue>,Microsoft.FSharp.Core.Unit,string,Tortaria.Solvers.RecoverableRetValue,string>("Linear Solver Solve() failed with:\n %s")).Invoke(Tortaria.Solvers.SolverUtils.get_exn_message(exn));
           }
           if(resLsolve.Tag==0){
-            FSharpRef<double> fnormRef=new FSharpRef<double>(Tortaria.Solvers.NVector.wrms_norm(ida.rp,ida.rm));
-            if(ida.sl==0){
-              fnormRef.contents=fnormRef.contents*ida.so*Math.Abs(ida.tj);
+            FSharpRef<double> fnormRef=new FSharpRef<double>(Tortaria.Solvers.NVector.wrms_norm(ida.delta,ida.ewt));
+            if(ida.sysindex==0){
+              fnormRef.contents=fnormRef.contents*ida.tscale*Math.Abs(ida.cj);
             }
-            // A first correction already within tq returns at once, leaving sd and se untouched.
-            if(fnormRef.contents<=ida.tq){
+            // A first correction already within epsNewt returns at once, leaving yy0 and yp0 untouched.
+            if(fnormRef.contents<=ida.epsNewt){
               return Tortaria.Solvers.InitCondRetValue.ICSuccess;}
             double fnorm0=fnormRef.contents;
-            // NewtonIterate is entered with rate 0, so with sj at or below zero it reports
+            // NewtonIterate is entered with rate 0, so with maxnit at or below zero it reports
             // ICSlow_convrg.
-            return NewtonIterate(ida, fnormRef, fnorm0, ida.sj, 0d);
+            return NewtonIterate(ida, fnormRef, fnorm0, ida.maxnit, 0d);
           }else{
             return Tortaria.Solvers.InitCondRetValue.ICFail_recov;
           }
@@ -422,13 +422,13 @@ namespace Tortaria.Solvers
             if(nj<=0){
               break;
             }else{
-              if(ida.ur.SetupNontrivial){
-                ref Tortaria.Solvers.Counter setupCounter=ref ida.ui;
+              if(ida.lsolver.SetupNontrivial){
+                ref Tortaria.Solvers.Counter setupCounter=ref ida.nsetups;
                 ++setupCounter.n;
                 Tortaria.Solvers.RecoverableRetValue lin_sys_stpr;
                 try{
                   // Set up the linear solver
-                  lin_sys_stpr=ida.ur.Setup(ida, ida.sd, ida.se, ida.rp, tv1, tv2, tv3);
+                  lin_sys_stpr=ida.lsolver.Setup(ida, ida.yy0, ida.yp0, ida.delta, tv1, tv2, tv3);
                 }catch(Exception exception1){
                   object exception2=exception1 is System.Runtime.CompilerServices.RuntimeWrappedException? ((System.Runtime.CompilerServices.RuntimeWrappedException)exception1).WrappedException: exception1;
                   Exception exn=(Exception)exception2;
@@ -441,11 +441,11 @@ namespace Tortaria.Solvers
               }
               Tortaria.Solvers.InitCondRetValue icret=newton(ida);
               // A tag-5 result is retried only when Setup does real work; otherwise it is returned
-              // as is. rp must be restored from rs because Solve, the constraint scaling in
-              // linear_search and the copy from rz in NewtonIterate have all overwritten it.
-              if(icret.Tag==5 && ida.ur.SetupNontrivial){
-                double[] delta=ida.rp;
-                double[] savedDelta=ida.rs;
+              // as is. delta must be restored from savres because Solve, the constraint scaling in
+              // linear_search and the copy from delnew in NewtonIterate have all overwritten it.
+              if(icret.Tag==5 && ida.lsolver.SetupNontrivial){
+                double[] delta=ida.delta;
+                double[] savedDelta=ida.savres;
                 Buffer.BlockCopy(savedDelta,0,delta,0,savedDelta.Length * sizeof(double));
                 nj=nj-1;
                 continue;
@@ -466,14 +466,14 @@ namespace Tortaria.Solvers
         /// </para>
         /// </summary>
         public static Tortaria.Solvers.InitCondRetValue nonlinear_solve(Tortaria.Solvers.IDA ida){
-          double[] tv1=ida.rt;
-          double[] tv2=ida.rw;
-          double[] tv3=ida.rf[2];
-          ref Tortaria.Solvers.Counter resCounter=ref ida.ue;
+          double[] tv1=ida.ee;
+          double[] tv2=ida.tempv2;
+          double[] tv3=ida.phi[2];
+          ref Tortaria.Solvers.Counter resCounter=ref ida.nre;
           ++resCounter.n;
           Tortaria.Solvers.RecoverableRetValue resRet;
           try{
-            resRet=ida.ra.Invoke(new Tuple<double,double[],double[],double[],bool>(ida.sc, ida.sd, ida.se, ida.rp, false));
+            resRet=ida.res.Invoke(new Tuple<double,double[],double[],double[],bool>(ida.t0, ida.yy0, ida.yp0, ida.delta, false));
           }catch(Exception exception1){
             object exception2=exception1 is System.Runtime.CompilerServices.RuntimeWrappedException? ((System.Runtime.CompilerServices.RuntimeWrappedException)exception1).WrappedException: exception1;
             Exception str=(Exception)exception2;
@@ -483,11 +483,11 @@ namespace Tortaria.Solvers
           // A recoverable residual failure here is fatal and throws First_res_fail, unlike fnorm,
           // where the same tag returns ICFail_recov.
           if(resRet.Tag==0){
-            double[] savedDelta=ida.rs;
-            double[] delta=ida.rp;
-            // rp is saved into rs before Setup, so SetupAndNewton can restore it on a retry.
+            double[] savedDelta=ida.savres;
+            double[] delta=ida.delta;
+            // delta is saved into savres before Setup, so SetupAndNewton can restore it on a retry.
             Buffer.BlockCopy(delta,0,savedDelta,0,delta.Length * sizeof(double));
-            return SetupAndNewton(ida, tv1, tv2, tv3, ida.si);
+            return SetupAndNewton(ida, tv1, tv2, tv3, ida.maxnj);
           }else{
             string str="user supplied res function failed in recoverable manner during initial condition calculation.";
             Tortaria.Solvers.SolverFailType sft=Tortaria.Solvers.SolverFailType.First_res_fail;
@@ -509,7 +509,7 @@ namespace Tortaria.Solvers
               if(resNorm.Tag==0){
                 return;
               }else{
-                ref Tortaria.Solvers.Counter failCounter=ref ida.uf;
+                ref Tortaria.Solvers.Counter failCounter=ref ida.ncfn;
                 ++failCounter.n;
                 // The last allowed failure does not reduce the step but falls through to raise
                 // Too_many_iterations; with nh 1 a single failure raises at once.
@@ -517,15 +517,15 @@ namespace Tortaria.Solvers
                   break;
                 }else{                          
                   Tortaria.Solvers.InitCondRetValue slowConvergence=Tortaria.Solvers.InitCondRetValue.ICSlow_convrg;
-                  // Only results other than ICSlow_convrg restore sd and se from rf[0] and rf[1].
+                  // Only results other than ICSlow_convrg restore yy0 and yp0 from phi[0] and phi[1].
                   // After slow convergence, the retry with the smaller step starts from the partly
                   // corrected values.
                   if(!resNorm.Equals(slowConvergence,LanguagePrimitives.GenericEqualityComparer)){
-                    double[] dst=ida.sd;
-                    double[] src=ida.rf[0];
+                    double[] dst=ida.yy0;
+                    double[] src=ida.phi[0];
                     Buffer.BlockCopy(src,0,dst,0,src.Length * sizeof(double));
-                    dst=ida.se;
-                    src=ida.rf[1];
+                    dst=ida.yp0;
+                    src=ida.phi[1];
                     Buffer.BlockCopy(src,0,dst,0,src.Length * sizeof(double));
                   }
                   // Each retry shrinks the step tenfold and keeps cj equal to 1/hic, e.g. hic 1e-3
@@ -569,11 +569,11 @@ namespace Tortaria.Solvers
           IDAModule.initial_setup(ida);
           ida.icopt = icopt;
           // Verify t0 against tout1
-          double subi1=Math.Abs(tout1-ida.tg);
+          double subi1=Math.Abs(tout1-ida.tn);
           // 2.220446049250313E-16 is double machine epsilon. tout1 must lie at least
-          // 2*eps*(|tg|+|tout1|) from tg, either way; e.g. tg 0 and tout1 1 need a gap above about
-          // 4.4e-16. A tout1 before tg integrates backward: the step below is negated.
-          double error=2d*2.220446049250313E-16*(Math.Abs(ida.tg)+Math.Abs(tout1));
+          // 2*eps*(|tn|+|tout1|) from tn, either way; e.g. tn 0 and tout1 1 need a gap above about
+          // 4.4e-16. A tout1 before tn integrates backward: the step below is negated.
+          double error=2d*2.220446049250313E-16*(Math.Abs(ida.tn)+Math.Abs(tout1));
           if(subi1<error){
             Tortaria.Solvers.SolverFailType sft=Tortaria.Solvers.SolverFailType.Ill_input;
             string str="tout1 too close to t0 to attempt initial condition calculation.";
@@ -581,21 +581,21 @@ namespace Tortaria.Solvers
           }
           // Initialize data base
           // yy = yy0 and yp = yp0
-          double[] dst=ida.sd;
-          double[] src=ida.rf[0];
+          double[] dst=ida.yy0;
+          double[] src=ida.phi[0];
           Buffer.BlockCopy(src,0,dst,0,src.Length * sizeof(double));
-          dst=ida.se;
-          src=ida.rf[1];
+          dst=ida.yp0;
+          src=ida.phi[1];
           Buffer.BlockCopy(src,0,dst,0,src.Length * sizeof(double));
-          ida.t0=ida.tg;
+          ida.t0=ida.tn;
           ida.sysindex=1;
           ida.tscale=subi1;
           // Check the values of id if icopt == YA_YDP_Init
           InitCondOpt yaYdpInit=InitCondOpt.YA_YDP_Init;
           if(icopt.Equals(yaYdpInit,LanguagePrimitives.GenericEqualityComparer)){
-            // A negative entry in rq is rejected. sysindex drops to 0 only when every entry
+            // A negative entry in id is rejected. sysindex drops to 0 only when every entry
             // exceeds 0.5.
-            double minId=Tortaria.Solvers.NVector.vector_min(ida.rq);
+            double minId=Tortaria.Solvers.NVector.vector_min(ida.id);
             if(minId<0d){
               Tortaria.Solvers.SolverFailType sft=Tortaria.Solvers.SolverFailType.Ill_input;
               PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.Unit,FSharpFunc<double,Microsoft.FSharp.Core.Unit>>(new IllInputHandler(sft),new PrintfFormat<FSharpFunc<double,Microsoft.FSharp.Core.Unit>,Microsoft.FSharp.Core.Unit,string,Microsoft.FSharp.Core.Unit,double>("id has illegal values.(minid=%g)")).Invoke(minId);
@@ -604,52 +604,52 @@ namespace Tortaria.Solvers
               ida.sysindex=0;
             }
           }
-          ida.epsNewt=ida.sm;
+          ida.epsNewt=ida.epiccon;
           ida.cjratio=1d;
           ida.nbacktr=0;
-          // hic starts at a thousandth of the gap, e.g. 1e-3 for tg 0 and tout1 1.
+          // hic starts at a thousandth of the gap, e.g. 1e-3 for tn 0 and tout1 1.
           FSharpRef<double> hic=new FSharpRef<double>(1E-03*subi1);
-          double lambda=IDAModule.wrms_norm_idmask(ida, ida.se, ida.rm, ida.re);
+          double lambda=IDAModule.wrms_norm_idmask(ida, ida.yp0, ida.ewt, ida.suppressalg);
           // Caps hic so that hic*lambda is at most 0.5; e.g. hic 1e-3 and lambda 2000 give hic
           // 2.5e-4.
           if(lambda>0.5d/hic.contents){
             hic.contents=0.5d/lambda;
           }
-          if(tout1<ida.tg){
+          if(tout1<ida.tn){
             hic.contents=-hic.contents;
           }
           // Compute initial stepsize and attempt solution by Newton iteration
           ida.hh=hic.contents;
           int nh;
           // Tag 1 uses cj 0 and a single attempt, so no step reduction takes place; other options
-          // use 1/hic and up to sh attempts.
+          // use 1/hic and up to maxnh attempts.
           if(icopt.Tag==1){
             ida.cj=0d;
             nh=1;
           }else{
             ida.cj=1d/hic.contents;
-            nh=ida.sh;
+            nh=ida.maxnh;
           }
-          // Two passes. Each pass writes its results back to rf[0] and rf[1], so failures in the
+          // Two passes. Each pass writes its results back to phi[0] and phi[1], so failures in the
           // second pass restore the first pass's values. The second pass also keeps any hic, cj
           // and hh reduced in the first.
           for(int i=1;i<3;++i){
             SolveWithStepReduction(ida, icopt, hic, nh);
             Microsoft.FSharp.Core.Unit ewtResult;
             try{
-              // An exception from rc between passes becomes an Ill_input SolverFailure.
-              ewtResult=FSharpFunc<double[],double[]>.InvokeFast<Microsoft.FSharp.Core.Unit>(ida.rc,ida.sd,ida.rm);
+              // An exception from efun between passes becomes an Ill_input SolverFailure.
+              ewtResult=FSharpFunc<double[],double[]>.InvokeFast<Microsoft.FSharp.Core.Unit>(ida.efun,ida.yy0,ida.ewt);
             }catch(Exception exception1){
               object exception2=exception1 is System.Runtime.CompilerServices.RuntimeWrappedException? ((System.Runtime.CompilerServices.RuntimeWrappedException)exception1).WrappedException: exception1;
               Exception str=(Exception)exception2;
               Tortaria.Solvers.SolverFailType sft=Tortaria.Solvers.SolverFailType.Ill_input;
               ewtResult=PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.Unit,FSharpFunc<string,Microsoft.FSharp.Core.Unit>>(new EwtFailHandler(sft),new PrintfFormat<FSharpFunc<string,Microsoft.FSharp.Core.Unit>,Microsoft.FSharp.Core.Unit,string,Microsoft.FSharp.Core.Unit,string>("EwtFn failed during initial condition calculation with:\n  %s")).Invoke(Tortaria.Solvers.SolverUtils.get_exn_message(str));
             }
-            dst=ida.rf[0];
-            src=ida.sd;
+            dst=ida.phi[0];
+            src=ida.yy0;
             Buffer.BlockCopy(src,0,dst,0,src.Length * sizeof(double));
-            dst=ida.rf[1];
-            src=ida.se;
+            dst=ida.phi[1];
+            src=ida.yp0;
             Buffer.BlockCopy(src,0,dst,0,src.Length * sizeof(double));
           }
           if(icopt.Equals(yaYdpInit,LanguagePrimitives.GenericEqualityComparer)){

@@ -9,7 +9,7 @@ namespace Tortaria.Solvers
 
         static void call_g(IDA ida, double t, double[] y, double[] yp, double[] gout)
         {
-            RootFindProblem r = ida.us;
+            RootFindProblem r = ida.rootProblem;
             r.qw.n++;
             try
             {
@@ -32,16 +32,16 @@ namespace Tortaria.Solvers
         /// </summary>
         internal static void rcheck1(IDA ida)
         {
-            RootFindProblem r = ida.us;
+            RootFindProblem r = ida.rootProblem;
             Array.Clear(r.qn, 0, r.qm);
-            r.qr = ida.tg;
-            r.qu = (Math.Abs(ida.tg) + Math.Abs(ida.td)) * UR * 100.0;
+            r.qr = ida.tn;
+            r.qu = (Math.Abs(ida.tn) + Math.Abs(ida.hh)) * UR * 100.0;
             r.qy = false;
-            call_g(ida, r.qr, ida.rf[0], ida.rf[1], r.qo);
+            call_g(ida, r.qr, ida.phi[0], ida.phi[1], r.qo);
             if (Array.IndexOf(r.qo, 0.0) < 0) return;
-            double smallh = Math.Max(r.qu / Math.Abs(ida.td), 0.1) * ida.td;
+            double smallh = Math.Max(r.qu / Math.Abs(ida.hh), 0.1) * ida.hh;
             r.qr += smallh;
-            double[] y0 = ida.rf[0], yp0 = ida.rf[1], yy = ida.rn;
+            double[] y0 = ida.phi[0], yp0 = ida.phi[1], yy = ida.yy;
             for (int i = 0; i < yy.Length; i++) yy[i] = y0[i] + smallh * yp0[i];
             call_g(ida, r.qr, yy, yp0, r.qo);
             r.qy = true;
@@ -53,9 +53,9 @@ namespace Tortaria.Solvers
         /// </summary>
         internal static int rcheck2(IDA ida)
         {
-            RootFindProblem r = ida.us;
+            RootFindProblem r = ida.rootProblem;
             if (!r.qv) return SUCCESS;
-            double[] yy = ida.rn, yp = ida.ro;
+            double[] yy = ida.yy, yp = ida.yp;
             get_solution(ida, r.qr, yy, yp);
             call_g(ida, r.qr, yy, yp, r.qo);
             Array.Clear(r.qn, 0, r.qm);
@@ -63,13 +63,13 @@ namespace Tortaria.Solvers
             for (int i = 0; i < r.qm; i++)
                 if (r.qo[i] == 0.0) { zroot = true; r.qn[i] = 1; }
             if (!zroot) return SUCCESS;
-            r.qu = (Math.Abs(ida.tg) + Math.Abs(ida.td)) * UR * 100.0;
-            double smallh = ida.td > 0.0 ? r.qu : -r.qu;
+            r.qu = (Math.Abs(ida.tn) + Math.Abs(ida.hh)) * UR * 100.0;
+            double smallh = ida.hh > 0.0 ? r.qu : -r.qu;
             r.qr += smallh;
-            if ((r.qr - ida.tg) * ida.td >= 0.0)
+            if ((r.qr - ida.tn) * ida.hh >= 0.0)
             {
-                double hratio = smallh / ida.td;
-                for (int i = 0; i < yy.Length; i++) yy[i] += hratio * ida.rf[1][i];
+                double hratio = smallh / ida.hh;
+                for (int i = 0; i < yy.Length; i++) yy[i] += hratio * ida.phi[1][i];
             }
             else
             {
@@ -95,12 +95,12 @@ namespace Tortaria.Solvers
         /// </summary>
         internal static int rcheck3(IDA ida)
         {
-            RootFindProblem r = ida.us;
-            r.qs = (ida.sy - ida.tg) * ida.td >= 0.0 ? ida.tg : ida.sy;
-            double[] yy = ida.rn, yp = ida.ro;
+            RootFindProblem r = ida.rootProblem;
+            r.qs = (ida.toutc - ida.tn) * ida.hh >= 0.0 ? ida.tn : ida.toutc;
+            double[] yy = ida.yy, yp = ida.yp;
             get_solution(ida, r.qs, yy, yp);
             call_g(ida, r.qs, yy, yp, r.qp);
-            r.qu = (Math.Abs(ida.tg) + Math.Abs(ida.td)) * UR * 100.0;
+            r.qu = (Math.Abs(ida.tn) + Math.Abs(ida.hh)) * UR * 100.0;
             int ier = rootfind(ida);
             r.qr = r.qt;
             Array.Copy(r.qq, r.qo, r.qm);
@@ -114,7 +114,7 @@ namespace Tortaria.Solvers
         /// </summary>
         internal static int rootfind(IDA ida)
         {
-            RootFindProblem r = ida.us;
+            RootFindProblem r = ida.rootProblem;
             int nrtfn = r.qm;
             double[] glo = r.qo, ghi = r.qp, grout = r.qq;
             int imax = 0;
@@ -140,7 +140,7 @@ namespace Tortaria.Solvers
             double alpha = 1.0;
             int side = 0, sideprev = -1;
             double ttol = r.qu;
-            double[] yy = ida.rn, yp = ida.ro;
+            double[] yy = ida.yy, yp = ida.yp;
             while (true)
             {
                 // alpha = 1 gives the secant point; after two passes on the same side it is

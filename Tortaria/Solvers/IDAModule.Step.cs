@@ -32,56 +32,56 @@ namespace Tortaria.Solvers
         public static int solve(IDA ida, double tout, out double tret, double[] yret, double[] ypret)
         {
             const string where = "IDAModule.solve";
-            tret = ida.th;
-            ida.sy = tout;
-            double[][] phi = ida.rf;
-            if (ida.ud.n == 0)
+            tret = ida.tretlast;
+            ida.toutc = tout;
+            double[][] phi = ida.phi;
+            if (ida.nst.n == 0)
             {
                 initial_setup(ida);
-                double tdist = Math.Abs(tout - ida.tg);
-                if (tdist == 0.0 || tdist < 2.0 * UR * (Math.Abs(ida.tg) + Math.Abs(tout)))
+                double tdist = Math.Abs(tout - ida.tn);
+                if (tdist == 0.0 || tdist < 2.0 * UR * (Math.Abs(ida.tn) + Math.Abs(tout)))
                     fail(SolverFailType.Ill_input, where, "tout too close to t0 to start integration.");
-                ida.td = ida.sw;
-                if (ida.td != 0.0 && (tout - ida.tg) * ida.td < 0.0)
+                ida.hh = ida.hin;
+                if (ida.hh != 0.0 && (tout - ida.tn) * ida.hh < 0.0)
                     fail(SolverFailType.Ill_input, where, "Initial step is not towards tout.");
-                if (ida.td == 0.0)
+                if (ida.hh == 0.0)
                 {
                     // Initial step: a thousandth of the distance, at most 0.5/||y'||.
-                    ida.td = 0.001 * tdist;
-                    double ypnorm = wrms_norm_idmask(ida, phi[1], ida.rm, ida.re);
-                    if (ypnorm > 0.5 / ida.td) ida.td = 0.5 / ypnorm;
-                    if (tout < ida.tg) ida.td = -ida.td;
+                    ida.hh = 0.001 * tdist;
+                    double ypnorm = wrms_norm_idmask(ida, phi[1], ida.ewt, ida.suppressalg);
+                    if (ypnorm > 0.5 / ida.hh) ida.hh = 0.5 / ypnorm;
+                    if (tout < ida.tn) ida.hh = -ida.hh;
                 }
-                double rh = Math.Abs(ida.td) * ida.ty;
-                if (rh > 1.0) ida.td /= rh;
-                if (ida.sp)
+                double rh = Math.Abs(ida.hh) * ida.hmax_inv;
+                if (rh > 1.0) ida.hh /= rh;
+                if (ida.tstopset)
                 {
-                    if ((ida.sq - ida.tg) * ida.td < 0.0)
+                    if ((ida.tstop - ida.tn) * ida.hh < 0.0)
                         fail(SolverFailType.Ill_input, where, "tstop is behind t0 in the direction of integration.");
-                    if ((ida.tg + ida.td - ida.sq) * ida.td > 0.0) ida.td = (ida.sq - ida.tg) * (1.0 - 4.0 * UR);
+                    if ((ida.tn + ida.hh - ida.tstop) * ida.hh > 0.0) ida.hh = (ida.tstop - ida.tn) * (1.0 - 4.0 * UR);
                 }
-                ida.sx = ida.td;
-                ida.sr = 0;
-                ida.ss = 0;
-                if (ida.us != null) rcheck1(ida);
-                NVector.inplace_scale(ida.td, phi[1]);
-                ida.tq = ida.tr;
-                ida.ts = 0.0001 * ida.tq;
+                ida.h0u = ida.hh;
+                ida.kk = 0;
+                ida.kused = 0;
+                if (ida.rootProblem != null) rcheck1(ida);
+                NVector.inplace_scale(ida.hh, phi[1]);
+                ida.epsNewt = ida.epcon;
+                ida.toldel = 0.0001 * ida.epsNewt;
             }
             else
             {
-                if (ida.us != null)
+                if (ida.rootProblem != null)
                 {
                     int ier = rcheck2(ida);
                     if (ier == CLOSERT)
-                        fail(SolverFailType.Ill_input, where, "Root found at and very near t = " + ida.us.qr + ".");
+                        fail(SolverFailType.Ill_input, where, "Root found at and very near t = " + ida.rootProblem.qr + ".");
                     if (ier == RTFOUND)
                         return root_return(ida, out tret, yret, ypret);
-                    if (Math.Abs(ida.tg - ida.th) > 100.0 * UR * (Math.Abs(ida.tg) + Math.Abs(ida.td)))
+                    if (Math.Abs(ida.tn - ida.tretlast) > 100.0 * UR * (Math.Abs(ida.tn) + Math.Abs(ida.hh)))
                     {
                         if (rcheck3(ida) == RTFOUND)
                             return root_return(ida, out tret, yret, ypret);
-                        ida.us.qv = false;
+                        ida.rootProblem.qv = false;
                     }
                 }
                 int istate = stop_test(ida, tout, ref tret, yret, ypret, true);
@@ -89,27 +89,27 @@ namespace Tortaria.Solvers
             }
             for (int nstloc = 0; ; )
             {
-                if (ida.tx > 0 && nstloc >= ida.tx)
+                if (ida.mxstep > 0 && nstloc >= ida.mxstep)
                 {
                     current_solution(ida, out tret, yret, ypret);
-                    fail(SolverFailType.Too_much_work, where, "At t = " + ida.tg + ", mxstep steps taken before reaching tout.");
+                    fail(SolverFailType.Too_much_work, where, "At t = " + ida.tn + ", mxstep steps taken before reaching tout.");
                 }
-                if (ida.ud.n > 0)
+                if (ida.nst.n > 0)
                 {
                     try
                     {
-                        FSharpFunc<double[], double[]>.InvokeFast<Unit>(ida.rc, phi[0], ida.rm);
+                        FSharpFunc<double[], double[]>.InvokeFast<Unit>(ida.efun, phi[0], ida.ewt);
                     }
                     catch (Exception e)
                     {
                         current_solution(ida, out tret, yret, ypret);
-                        fail(SolverFailType.Ill_input, where, "At t = " + ida.tg + ", some ewt component has become <= 0.0:\n " + SolverUtils.get_exn_message(e));
+                        fail(SolverFailType.Ill_input, where, "At t = " + ida.tn + ", some ewt component has become <= 0.0:\n " + SolverUtils.get_exn_message(e));
                     }
                 }
-                if (UR * wrms_norm_idmask(ida, phi[0], ida.rm, ida.re) > 1.0)
+                if (UR * wrms_norm_idmask(ida, phi[0], ida.ewt, ida.suppressalg) > 1.0)
                 {
-                    if (ida.ud.n > 0) current_solution(ida, out tret, yret, ypret);
-                    fail(SolverFailType.Too_much_acc, where, "At t = " + ida.tg + ", too much accuracy requested.");
+                    if (ida.nst.n > 0) current_solution(ida, out tret, yret, ypret);
+                    fail(SolverFailType.Too_much_acc, where, "At t = " + ida.tn + ", too much accuracy requested.");
                 }
                 int sflag;
                 try
@@ -124,13 +124,13 @@ namespace Tortaria.Solvers
                 if (sflag != SUCCESS)
                 {
                     current_solution(ida, out tret, yret, ypret);
-                    string at = "At t = " + ida.tg + " and h = " + ida.td;
+                    string at = "At t = " + ida.tn + " and h = " + ida.hh;
                     if (sflag == ERR_FAIL) fail(SolverFailType.Err_fail, where, at + ", the error test failed repeatedly.");
                     if (sflag == REP_RES_ERR) fail(SolverFailType.Rep_res_err, where, at + ", the residual function failed recoverably repeatedly.");
                     fail(SolverFailType.Conv_fail, where, at + ", the corrector convergence failed repeatedly.");
                 }
                 nstloc++;
-                if (ida.us != null && rcheck3(ida) == RTFOUND)
+                if (ida.rootProblem != null && rcheck3(ida) == RTFOUND)
                     return root_return(ida, out tret, yret, ypret);
                 int istate2 = stop_test(ida, tout, ref tret, yret, ypret, false);
                 if (istate2 != CONTINUE_STEPS) return istate2;
@@ -139,18 +139,18 @@ namespace Tortaria.Solvers
 
         static int root_return(IDA ida, out double tret, double[] yret, double[] ypret)
         {
-            RootFindProblem r = ida.us;
+            RootFindProblem r = ida.rootProblem;
             r.qv = true;
             r.qx.n++;
-            tret = ida.th = r.qr;
+            tret = ida.tretlast = r.qr;
             get_solution(ida, tret, yret, ypret);
             return ROOT_RETURN;
         }
 
         static void current_solution(IDA ida, out double tret, double[] yret, double[] ypret)
         {
-            tret = ida.th = ida.tg;
-            if (ida.ud.n > 0) get_solution(ida, ida.tg, yret, ypret);
+            tret = ida.tretlast = ida.tn;
+            if (ida.nst.n > 0) get_solution(ida, ida.tn, yret, ypret);
         }
 
         /// <summary>
@@ -162,31 +162,31 @@ namespace Tortaria.Solvers
             const string where = "IDAModule.solve";
             if (onEntry)
             {
-                if (ida.sp && (ida.tg - ida.sq) * ida.td > 0.0)
-                    fail(SolverFailType.Ill_input, where, "tstop = " + ida.sq + " is behind current t = " + ida.tg + ".");
-                if (tout == ida.th)
+                if (ida.tstopset && (ida.tn - ida.tstop) * ida.hh > 0.0)
+                    fail(SolverFailType.Ill_input, where, "tstop = " + ida.tstop + " is behind current t = " + ida.tn + ".");
+                if (tout == ida.tretlast)
                 {
-                    tret = ida.th = tout;
+                    tret = ida.tretlast = tout;
                     get_solution(ida, tout, yret, ypret);
                     return SUCCESS;
                 }
             }
-            if ((ida.tg - tout) * ida.td >= 0.0)
+            if ((ida.tn - tout) * ida.hh >= 0.0)
             {
                 get_solution(ida, tout, yret, ypret);
-                tret = ida.th = tout;
+                tret = ida.tretlast = tout;
                 return SUCCESS;
             }
-            if (ida.sp)
+            if (ida.tstopset)
             {
-                if (Math.Abs(ida.tg - ida.sq) <= 100.0 * UR * (Math.Abs(ida.tg) + Math.Abs(ida.td)))
+                if (Math.Abs(ida.tn - ida.tstop) <= 100.0 * UR * (Math.Abs(ida.tn) + Math.Abs(ida.hh)))
                 {
-                    get_solution(ida, ida.sq, yret, ypret);
-                    tret = ida.th = ida.sq;
-                    ida.sp = false;
+                    get_solution(ida, ida.tstop, yret, ypret);
+                    tret = ida.tretlast = ida.tstop;
+                    ida.tstopset = false;
                     return TSTOP_RETURN;
                 }
-                if ((ida.tg + ida.td - ida.sq) * ida.td > 0.0) ida.td = (ida.sq - ida.tg) * (1.0 - 4.0 * UR);
+                if ((ida.tn + ida.hh - ida.tstop) * ida.hh > 0.0) ida.hh = (ida.tstop - ida.tn) * (1.0 - 4.0 * UR);
             }
             return CONTINUE_STEPS;
         }
@@ -197,19 +197,19 @@ namespace Tortaria.Solvers
         /// </summary>
         public static void get_solution(IDA ida, double t, double[] yret, double[] ypret)
         {
-            double[][] phi = ida.rf;
-            double[] psi = ida.rg;
-            double tfuzz = 100.0 * UR * (Math.Abs(ida.tg) + Math.Abs(ida.td));
-            if (ida.td < 0.0) tfuzz = -tfuzz;
-            double tp = ida.tg - ida.te - tfuzz;
-            if ((t - tp) * ida.td < 0.0)
+            double[][] phi = ida.phi;
+            double[] psi = ida.psi;
+            double tfuzz = 100.0 * UR * (Math.Abs(ida.tn) + Math.Abs(ida.hh));
+            if (ida.hh < 0.0) tfuzz = -tfuzz;
+            double tp = ida.tn - ida.hused - tfuzz;
+            if ((t - tp) * ida.hh < 0.0)
                 fail(SolverFailType.Ill_input, "IDAModule.get_solution",
-                     "t = " + t + " illegal. t not in interval tcur - hu = " + (ida.tg - ida.te) + " to tcur = " + ida.tg + ".");
+                     "t = " + t + " illegal. t not in interval tcur - hu = " + (ida.tn - ida.hused) + " to tcur = " + ida.tn + ".");
             int n = yret.Length;
             Array.Copy(phi[0], yret, n);
             Array.Clear(ypret, 0, n);
-            int kord = ida.ss == 0 ? 1 : ida.ss;
-            double delt = t - ida.tg;
+            int kord = ida.kused == 0 ? 1 : ida.kused;
+            double delt = t - ida.tn;
             double c = 1.0, d = 0.0, gam = delt / psi[0];
             for (int j = 1; j <= kord; j++)
             {
@@ -231,24 +231,24 @@ namespace Tortaria.Solvers
         /// </summary>
         internal static int step(IDA ida)
         {
-            double saved_t = ida.tg;
+            double saved_t = ida.tn;
             int ncf = 0, nef = 0;
-            if (ida.ud.n == 0)
+            if (ida.nst.n == 0)
             {
-                ida.sr = 1;
-                ida.ss = 0;
-                ida.te = 0.0;
-                ida.rg[0] = ida.td;
-                ida.tj = 1.0 / ida.td;
-                ida.su = 0;
-                ida.sv = 0;
+                ida.kk = 1;
+                ida.kused = 0;
+                ida.hused = 0.0;
+                ida.psi[0] = ida.hh;
+                ida.cj = 1.0 / ida.hh;
+                ida.phase = 0;
+                ida.ns = 0;
             }
             double err_k = 0.0, err_km1 = 0.0, ck;
             while (true)
             {
                 ck = set_coeffs(ida);
-                ida.tg = ida.tg + ida.td;
-                if (ida.sp && (ida.tg - ida.sq) * ida.td > 0.0) ida.tg = ida.sq;
+                ida.tn = ida.tn + ida.hh;
+                if (ida.tstopset && (ida.tn - ida.tstop) * ida.hh > 0.0) ida.tn = ida.tstop;
                 int nflag;
                 try
                 {
@@ -264,15 +264,15 @@ namespace Tortaria.Solvers
                 restore(ida, saved_t);
                 int kflag = handle_nflag(ida, nflag, err_k, ref ncf, ref nef);
                 if (kflag != PREDICT_AGAIN) return kflag;
-                if (ida.ud.n == 0)
+                if (ida.nst.n == 0)
                 {
                     // IDAReset: the first step is retried from t0 with the reduced step.
-                    ida.rg[0] = ida.td;
-                    NVector.inplace_scale(ida.tf, ida.rf[1]);
+                    ida.psi[0] = ida.hh;
+                    NVector.inplace_scale(ida.rr, ida.phi[1]);
                 }
             }
             complete_step(ida, err_k, err_km1);
-            NVector.inplace_scale(ck, ida.rt);
+            NVector.inplace_scale(ck, ida.ee);
             return SUCCESS;
         }
 
@@ -283,12 +283,12 @@ namespace Tortaria.Solvers
         /// </summary>
         internal static double set_coeffs(IDA ida)
         {
-            int kk = ida.sr;
-            double hh = ida.td;
-            double[] psi = ida.rg, alpha = ida.rh, beta = ida.ri, sigma = ida.rj, gamma = ida.rk;
-            if (hh != ida.te || kk != ida.ss) ida.sv = 0;
-            ida.sv = Math.Min(ida.sv + 1, ida.ss + 2);
-            if (kk + 1 >= ida.sv)
+            int kk = ida.kk;
+            double hh = ida.hh;
+            double[] psi = ida.psi, alpha = ida.alpha, beta = ida.beta, sigma = ida.sigma, gamma = ida.gamma;
+            if (hh != ida.hused || kk != ida.kused) ida.ns = 0;
+            ida.ns = Math.Min(ida.ns + 1, ida.kused + 2);
+            if (kk + 1 >= ida.ns)
             {
                 beta[0] = 1.0;
                 alpha[0] = 1.0;
@@ -313,24 +313,24 @@ namespace Tortaria.Solvers
                 alphas -= 1.0 / (i + 1);
                 alpha0 -= alpha[i];
             }
-            ida.tk = ida.tj;
-            ida.tj = -alphas / hh;
+            ida.cjlast = ida.cj;
+            ida.cj = -alphas / hh;
             double ck = Math.Abs(alpha[kk] + alphas - alpha0);
             ck = Math.Max(ck, alpha[kk]);
-            for (int i = ida.sv; i <= kk; i++) NVector.inplace_scale(beta[i], ida.rf[i]);
+            for (int i = ida.ns; i <= kk; i++) NVector.inplace_scale(beta[i], ida.phi[i]);
             return ck;
         }
 
         /// <summary>Predicted y and y' from the divided differences (IDAPredict).</summary>
         internal static void predict(IDA ida)
         {
-            double[] yy = ida.rn, yp = ida.ro;
-            Array.Copy(ida.rf[0], yy, yy.Length);
+            double[] yy = ida.yy, yp = ida.yp;
+            Array.Copy(ida.phi[0], yy, yy.Length);
             Array.Clear(yp, 0, yp.Length);
-            for (int j = 1; j <= ida.sr; j++)
+            for (int j = 1; j <= ida.kk; j++)
             {
-                double[] pj = ida.rf[j];
-                double g = ida.rk[j];
+                double[] pj = ida.phi[j];
+                double g = ida.gamma[j];
                 for (int i = 0; i < yy.Length; i++)
                 {
                     yy[i] += pj[i];
@@ -341,11 +341,11 @@ namespace Tortaria.Solvers
 
         static int call_res(IDA ida, double[] yy, double[] yp, double[] delta)
         {
-            ida.ue.n++;
+            ida.nre.n++;
             RecoverableRetValue r = null;
             try
             {
-                r = ida.ra.Invoke(new Tuple<double, double[], double[], double[], bool>(ida.tg, yy, yp, delta, false));
+                r = ida.res.Invoke(new Tuple<double, double[], double[], double[], bool>(ida.tn, yy, yp, delta, false));
             }
             catch (SolverFailure)
             {
@@ -364,34 +364,34 @@ namespace Tortaria.Solvers
         /// </summary>
         internal static int nls(IDA ida)
         {
-            bool setupNonNull = ida.ur.SetupNontrivial;
+            bool setupNonNull = ida.lsolver.SetupNontrivial;
             bool callSetup = false;
-            if (ida.ud.n == 0)
+            if (ida.nst.n == 0)
             {
-                ida.tl = ida.tj;
-                ida.tn = 20.0;
+                ida.cjold = ida.cj;
+                ida.ss = 20.0;
                 callSetup = setupNonNull;
             }
             if (setupNonNull)
             {
-                ida.tm = ida.tj / ida.tl;
+                ida.cjratio = ida.cj / ida.cjold;
                 double temp1 = (1.0 - XRATE) / (1.0 + XRATE);
-                if (ida.tm < temp1 || ida.tm > 1.0 / temp1) callSetup = true;
-                if (ida.tj != ida.tk) ida.tn = 100.0;
+                if (ida.cjratio < temp1 || ida.cjratio > 1.0 / temp1) callSetup = true;
+                if (ida.cj != ida.cjlast) ida.ss = 100.0;
             }
             int retval;
             while (true)
             {
                 predict(ida);
-                retval = call_res(ida, ida.rn, ida.ro, ida.rp);
+                retval = call_res(ida, ida.yy, ida.yp, ida.delta);
                 if (retval != SUCCESS) return retval;
                 if (callSetup)
                 {
-                    ida.ui.n++;
+                    ida.nsetups.n++;
                     RecoverableRetValue r = null;
                     try
                     {
-                        r = ida.ur.Setup(ida, ida.rn, ida.ro, ida.rp, ida.rv, ida.rw, ida.rt);
+                        r = ida.lsolver.Setup(ida, ida.yy, ida.yp, ida.delta, ida.tempv1, ida.tempv2, ida.ee);
                     }
                     catch (SolverFailure)
                     {
@@ -401,9 +401,9 @@ namespace Tortaria.Solvers
                     {
                         fail(SolverFailType.Lsetup_fail, "IDAModule.nls", "Linear Solver Setup() failed with:\n " + SolverUtils.get_exn_message(e));
                     }
-                    ida.tl = ida.tj;
-                    ida.tm = 1.0;
-                    ida.tn = 20.0;
+                    ida.cjold = ida.cj;
+                    ida.cjratio = 1.0;
+                    ida.ss = 20.0;
                     if (r.Tag != 0) return LSETUP_RECVR;
                 }
                 retval = newton_iter(ida);
@@ -423,19 +423,19 @@ namespace Tortaria.Solvers
         /// </summary>
         internal static int newton_iter(IDA ida)
         {
-            double[] yy = ida.rn, yp = ida.ro, delta = ida.rp, ee = ida.rt;
+            double[] yy = ida.yy, yp = ida.yp, delta = ida.delta, ee = ida.ee;
             int n = yy.Length;
             int mnewt = 0;
             double oldnrm = 0.0;
             Array.Clear(ee, 0, n);
             while (true)
             {
-                ida.uh.n++;
-                Array.Copy(delta, ida.rs, n);
+                ida.nni.n++;
+                Array.Copy(delta, ida.savres, n);
                 RecoverableRetValue r = null;
                 try
                 {
-                    r = ida.ur.Solve(ida, delta, ida.rm, yy, yp, ida.rs);
+                    r = ida.lsolver.Solve(ida, delta, ida.ewt, yy, yp, ida.savres);
                 }
                 catch (SolverFailure)
                 {
@@ -446,28 +446,28 @@ namespace Tortaria.Solvers
                     fail(SolverFailType.Lsolve_fail, "IDAModule.newton_iter", "Linear Solver Solve() failed with:\n " + SolverUtils.get_exn_message(e));
                 }
                 if (r.Tag != 0) return LSOLVE_RECVR;
-                double cj = ida.tj;
+                double cj = ida.cj;
                 for (int i = 0; i < n; i++)
                 {
                     yy[i] -= delta[i];
                     ee[i] -= delta[i];
                     yp[i] -= cj * delta[i];
                 }
-                double delnrm = wrms_norm_idmask(ida, delta, ida.rm, false);
+                double delnrm = wrms_norm_idmask(ida, delta, ida.ewt, false);
                 if (mnewt == 0)
                 {
                     oldnrm = delnrm;
-                    if (delnrm <= ida.ts) return SUCCESS;
+                    if (delnrm <= ida.toldel) return SUCCESS;
                 }
                 else
                 {
                     double rate = Math.Pow(delnrm / oldnrm, 1.0 / mnewt);
                     if (rate > RATEMAX) return NCONV_RECVR;
-                    ida.tn = rate / (1.0 - rate);
+                    ida.ss = rate / (1.0 - rate);
                 }
-                if (ida.tn * delnrm <= ida.tq) return SUCCESS;
+                if (ida.ss * delnrm <= ida.epsNewt) return SUCCESS;
                 mnewt++;
-                if (mnewt >= ida.tu) return NCONV_RECVR;
+                if (mnewt >= ida.maxcor) return NCONV_RECVR;
                 int rr = call_res(ida, yy, yp, delta);
                 if (rr != SUCCESS) return rr;
             }
@@ -480,29 +480,29 @@ namespace Tortaria.Solvers
         /// </summary>
         internal static int test_error(IDA ida, double ck, ref double err_k, ref double err_km1)
         {
-            int kk = ida.sr;
-            double[] ee = ida.rt, delta = ida.rp, sigma = ida.rj;
-            double enorm_k = wrms_norm_idmask(ida, ee, ida.rm, ida.re);
+            int kk = ida.kk;
+            double[] ee = ida.ee, delta = ida.delta, sigma = ida.sigma;
+            double enorm_k = wrms_norm_idmask(ida, ee, ida.ewt, ida.suppressalg);
             err_k = sigma[kk] * enorm_k;
             double terr_k = (kk + 1) * err_k;
-            ida.st = kk;
+            ida.knew = kk;
             if (kk > 1)
             {
-                double[] pk = ida.rf[kk];
+                double[] pk = ida.phi[kk];
                 for (int i = 0; i < ee.Length; i++) delta[i] = pk[i] + ee[i];
-                err_km1 = sigma[kk - 1] * wrms_norm_idmask(ida, delta, ida.rm, ida.re);
+                err_km1 = sigma[kk - 1] * wrms_norm_idmask(ida, delta, ida.ewt, ida.suppressalg);
                 double terr_km1 = kk * err_km1;
                 if (kk > 2)
                 {
-                    double[] pk1 = ida.rf[kk - 1];
+                    double[] pk1 = ida.phi[kk - 1];
                     for (int i = 0; i < ee.Length; i++) delta[i] = pk1[i] + delta[i];
-                    double err_km2 = sigma[kk - 2] * wrms_norm_idmask(ida, delta, ida.rm, ida.re);
+                    double err_km2 = sigma[kk - 2] * wrms_norm_idmask(ida, delta, ida.ewt, ida.suppressalg);
                     double terr_km2 = (kk - 1) * err_km2;
-                    if (Math.Max(terr_km1, terr_km2) <= terr_k) ida.st = kk - 1;
+                    if (Math.Max(terr_km1, terr_km2) <= terr_k) ida.knew = kk - 1;
                 }
                 else if (terr_km1 <= 0.5 * terr_k)
                 {
-                    ida.st = kk - 1;
+                    ida.knew = kk - 1;
                 }
             }
             return ck * enorm_k > 1.0 ? ERROR_TEST_FAIL : SUCCESS;
@@ -511,9 +511,9 @@ namespace Tortaria.Solvers
         /// <summary>Undoes a failed step attempt (IDARestore): tn, psi and phi* back to phi.</summary>
         internal static void restore(IDA ida, double saved_t)
         {
-            ida.tg = saved_t;
-            for (int j = 1; j <= ida.sr; j++) ida.rg[j - 1] = ida.rg[j] - ida.td;
-            for (int j = ida.sv; j <= ida.sr; j++) NVector.inplace_scale(1.0 / ida.ri[j], ida.rf[j]);
+            ida.tn = saved_t;
+            for (int j = 1; j <= ida.kk; j++) ida.psi[j - 1] = ida.psi[j] - ida.hh;
+            for (int j = ida.ns; j <= ida.kk; j++) NVector.inplace_scale(1.0 / ida.beta[j], ida.phi[j]);
         }
 
         /// <summary>
@@ -523,31 +523,31 @@ namespace Tortaria.Solvers
         /// </summary>
         internal static int handle_nflag(IDA ida, int nflag, double err_k, ref int ncf, ref int nef)
         {
-            ida.su = 1;
+            ida.phase = 1;
             if (nflag != ERROR_TEST_FAIL)
             {
                 ncf++;
-                ida.uf.n++;
-                ida.tf = 0.25;
-                ida.td *= ida.tf;
-                if (ncf < ida.tt) return PREDICT_AGAIN;
+                ida.ncfn.n++;
+                ida.rr = 0.25;
+                ida.hh *= ida.rr;
+                if (ncf < ida.maxncf) return PREDICT_AGAIN;
                 return nflag == RES_RECVR ? REP_RES_ERR : CONV_FAIL;
             }
             nef++;
-            ida.ug.n++;
+            ida.netf.n++;
             if (nef == 1)
             {
-                ida.sr = ida.st;
-                ida.tf = 0.9 * Math.Pow(2.0 * err_k + 0.0001, -1.0 / (ida.sr + 1));
-                ida.tf = Math.Max(0.25, Math.Min(0.9, ida.tf));
+                ida.kk = ida.knew;
+                ida.rr = 0.9 * Math.Pow(2.0 * err_k + 0.0001, -1.0 / (ida.kk + 1));
+                ida.rr = Math.Max(0.25, Math.Min(0.9, ida.rr));
             }
             else
             {
-                ida.sr = nef == 2 ? ida.st : 1;
-                ida.tf = 0.25;
+                ida.kk = nef == 2 ? ida.knew : 1;
+                ida.rr = 0.25;
             }
-            ida.td *= ida.tf;
-            return nef >= ida.tv ? ERR_FAIL : PREDICT_AGAIN;
+            ida.hh *= ida.rr;
+            return nef >= ida.maxnef ? ERR_FAIL : PREDICT_AGAIN;
         }
 
         /// <summary>
@@ -557,36 +557,36 @@ namespace Tortaria.Solvers
         /// </summary>
         internal static void complete_step(IDA ida, double err_k, double err_km1)
         {
-            ida.ud.n++;
-            int kdiff = ida.sr - ida.ss;
-            ida.ss = ida.sr;
-            ida.te = ida.td;
-            double[] ee = ida.rt;
-            double[][] phi = ida.rf;
-            if (ida.st == ida.sr - 1 || ida.sr == ida.tw) ida.su = 1;
-            if (ida.su == 0)
+            ida.nst.n++;
+            int kdiff = ida.kk - ida.kused;
+            ida.kused = ida.kk;
+            ida.hused = ida.hh;
+            double[] ee = ida.ee;
+            double[][] phi = ida.phi;
+            if (ida.knew == ida.kk - 1 || ida.kk == ida.maxord) ida.phase = 1;
+            if (ida.phase == 0)
             {
-                if (ida.ud.n > 1)
+                if (ida.nst.n > 1)
                 {
-                    ida.sr++;
-                    double hnew = 2.0 * ida.td;
-                    double tmp = Math.Abs(hnew) * ida.ty;
+                    ida.kk++;
+                    double hnew = 2.0 * ida.hh;
+                    double tmp = Math.Abs(hnew) * ida.hmax_inv;
                     if (tmp > 1.0) hnew /= tmp;
-                    ida.td = hnew;
+                    ida.hh = hnew;
                 }
             }
             else
             {
-                int kk = ida.sr;
+                int kk = ida.kk;
                 int action; // -1 lower, 0 maintain, +1 raise
                 double err_kp1 = 0.0;
-                if (ida.st == kk - 1) action = -1;
-                else if (kk == ida.tw || kk + 1 >= ida.sv || kdiff == 1) action = 0;
+                if (ida.knew == kk - 1) action = -1;
+                else if (kk == ida.maxord || kk + 1 >= ida.ns || kdiff == 1) action = 0;
                 else
                 {
-                    double[] pk1 = phi[kk + 1], tv = ida.rv;
+                    double[] pk1 = phi[kk + 1], tv = ida.tempv1;
                     for (int i = 0; i < ee.Length; i++) tv[i] = ee[i] - pk1[i];
-                    err_kp1 = wrms_norm_idmask(ida, tv, ida.rm, ida.re) / (kk + 2);
+                    err_kp1 = wrms_norm_idmask(ida, tv, ida.ewt, ida.suppressalg) / (kk + 2);
                     double terr_k = (kk + 1) * err_k;
                     double terr_kp1 = (kk + 2) * err_kp1;
                     if (kk == 1)
@@ -599,26 +599,26 @@ namespace Tortaria.Solvers
                     }
                 }
                 double err_knew;
-                if (action == 1) { ida.sr++; err_knew = err_kp1; }
-                else if (action == -1) { ida.sr--; err_knew = err_km1; }
+                if (action == 1) { ida.kk++; err_knew = err_kp1; }
+                else if (action == -1) { ida.kk--; err_knew = err_km1; }
                 else err_knew = err_k;
-                double hnew2 = ida.td;
-                ida.tf = Math.Pow(2.0 * err_knew + 0.0001, -1.0 / (ida.sr + 1));
-                if (ida.tf >= 2.0)
+                double hnew2 = ida.hh;
+                ida.rr = Math.Pow(2.0 * err_knew + 0.0001, -1.0 / (ida.kk + 1));
+                if (ida.rr >= 2.0)
                 {
-                    hnew2 = 2.0 * ida.td;
-                    double tmp = Math.Abs(hnew2) * ida.ty;
+                    hnew2 = 2.0 * ida.hh;
+                    double tmp = Math.Abs(hnew2) * ida.hmax_inv;
                     if (tmp > 1.0) hnew2 /= tmp;
                 }
-                else if (ida.tf <= 1.0)
+                else if (ida.rr <= 1.0)
                 {
-                    ida.tf = Math.Max(0.5, Math.Min(0.9, ida.tf));
-                    hnew2 = ida.td * ida.tf;
+                    ida.rr = Math.Max(0.5, Math.Min(0.9, ida.rr));
+                    hnew2 = ida.hh * ida.rr;
                 }
-                ida.td = hnew2;
+                ida.hh = hnew2;
             }
-            int kused = ida.ss;
-            if (kused < ida.tw) Array.Copy(ee, phi[kused + 1], ee.Length);
+            int kused = ida.kused;
+            if (kused < ida.maxord) Array.Copy(ee, phi[kused + 1], ee.Length);
             double[] pku = phi[kused];
             for (int i = 0; i < ee.Length; i++) pku[i] += ee[i];
             for (int j = kused - 1; j >= 0; j--)

@@ -55,35 +55,35 @@ namespace Tortaria.Solvers
             int n = y0.Length;
             var ida = new IDA
             {
-                ra = res, rc = efun, ur = lsolver, rd = null, re = false,
-                tw = MAXORD_DEFAULT, tx = MXSTEP_DEFAULT, tu = MAXCOR, tt = MAXNCF, tv = MAXNEF, tr = EPCON, ty = 0.0, sw = 0.0,
-                sh = MAXNH, si = MAXNJ, sj = MAXNIT, sm = EPICFAC * EPCON, sn = Math.Pow(Constants.UNIT_ROUNDOFF, 2.0 / 3.0), sg = false,
-                sf = InitCondOpt.YA_YDP_Init,
+                res = res, efun = efun, lsolver = lsolver, constraints = null, suppressalg = false,
+                maxord = MAXORD_DEFAULT, mxstep = MXSTEP_DEFAULT, maxcor = MAXCOR, maxncf = MAXNCF, maxnef = MAXNEF, epcon = EPCON, hmax_inv = 0.0, hin = 0.0,
+                maxnh = MAXNH, maxnj = MAXNJ, maxnit = MAXNIT, epiccon = EPICFAC * EPCON, steptol = Math.Pow(Constants.UNIT_ROUNDOFF, 2.0 / 3.0), lsoff = false,
+                icopt = InitCondOpt.YA_YDP_Init,
             };
-            int m = ida.tw + 1;
-            ida.rf = new double[m][];
-            for (int j = 0; j < m; j++) ida.rf[j] = new double[n];
-            ida.rg = new double[m];
-            ida.rh = new double[m];
-            ida.ri = new double[m];
-            ida.rj = new double[m];
-            ida.rk = new double[m];
-            ida.rm = new double[n];
-            ida.rn = new double[n];
-            ida.ro = new double[n];
-            ida.rp = new double[n];
-            ida.rq = new double[n];
-            NVector.inplace_const(1.0, ida.rq);
-            ida.rs = new double[n];
-            ida.rt = new double[n];
-            ida.rv = new double[n];
-            ida.rw = new double[n];
-            ida.rx = new double[n];
-            ida.ry = new double[n];
-            ida.rz = new double[n];
-            ida.sa = new double[n];
-            ida.sd = new double[n];
-            ida.se = new double[n];
+            int m = ida.maxord + 1;
+            ida.phi = new double[m][];
+            for (int j = 0; j < m; j++) ida.phi[j] = new double[n];
+            ida.psi = new double[m];
+            ida.alpha = new double[m];
+            ida.beta = new double[m];
+            ida.sigma = new double[m];
+            ida.gamma = new double[m];
+            ida.ewt = new double[n];
+            ida.yy = new double[n];
+            ida.yp = new double[n];
+            ida.delta = new double[n];
+            ida.id = new double[n];
+            NVector.inplace_const(1.0, ida.id);
+            ida.savres = new double[n];
+            ida.ee = new double[n];
+            ida.tempv1 = new double[n];
+            ida.tempv2 = new double[n];
+            ida.ynew = new double[n];
+            ida.ypnew = new double[n];
+            ida.delnew = new double[n];
+            ida.dtemp = new double[n];
+            ida.yy0 = new double[n];
+            ida.yp0 = new double[n];
             reinit(ida, t0, y0, yp0);
             return ida;
         }
@@ -94,33 +94,33 @@ namespace Tortaria.Solvers
         /// </summary>
         public static void reinit(IDA ida, double t0, double[] y0, double[] yp0)
         {
-            ida.tg = t0;
-            ida.th = t0;
-            Array.Copy(y0, ida.rf[0], y0.Length);
-            Array.Copy(yp0, ida.rf[1], yp0.Length);
-            ida.ud = default; ida.ue = default; ida.uf = default; ida.ug = default; ida.uh = default; ida.ui = default;
-            ida.ss = 0;
-            ida.te = 0.0;
-            ida.sk = 0;
-            ida.sp = false;
-            if (ida.us != null)
+            ida.tn = t0;
+            ida.tretlast = t0;
+            Array.Copy(y0, ida.phi[0], y0.Length);
+            Array.Copy(yp0, ida.phi[1], yp0.Length);
+            ida.nst = default; ida.nre = default; ida.ncfn = default; ida.netf = default; ida.nni = default; ida.nsetups = default;
+            ida.kused = 0;
+            ida.hused = 0.0;
+            ida.nbacktr = 0;
+            ida.tstopset = false;
+            if (ida.rootProblem != null)
             {
-                ida.us.qv = false;
-                ida.us.qw = default;
+                ida.rootProblem.qv = false;
+                ida.rootProblem.qw = default;
             }
         }
 
         /// <summary>The integration stops at tstop and does not step past it.</summary>
         public static void set_tstop(IDA ida, double tstop)
         {
-            ida.sq = tstop;
-            ida.sp = true;
+            ida.tstop = tstop;
+            ida.tstopset = true;
         }
 
         /// <summary>Sets nrtfn root functions g, whose zero crossings solve locates and stops at.</summary>
         public static void root_init(IDA ida, int nrtfn, FunZeroCrossingDelegate g)
         {
-            ida.us = nrtfn > 0 ? new RootFindProblem(g, nrtfn) : null;
+            ida.rootProblem = nrtfn > 0 ? new RootFindProblem(g, nrtfn) : null;
         }
 
         /// <summary>
@@ -129,10 +129,10 @@ namespace Tortaria.Solvers
         /// </summary>
         public static void get_consistent_ic(IDA ida, double[] yy0, double[] yp0)
         {
-            if (ida.ud.n != 0)
+            if (ida.nst.n != 0)
                 fail(SolverFailType.Ill_input, "IDAModule.get_consistent_ic", "The integration has already started.");
-            Array.Copy(ida.rf[0], yy0, yy0.Length);
-            Array.Copy(ida.rf[1], yp0, yp0.Length);
+            Array.Copy(ida.phi[0], yy0, yy0.Length);
+            Array.Copy(ida.phi[1], yp0, yp0.Length);
         }
 
         /// <summary>
@@ -142,21 +142,21 @@ namespace Tortaria.Solvers
         public static void initial_setup(IDA ida)
         {
             const string where = "IDAModule.initial_setup";
-            if (ida.re && ida.rq == null)
+            if (ida.suppressalg && ida.id == null)
                 fail(SolverFailType.Ill_input, where, "id must be set when the algebraic components are suppressed.");
             try
             {
-                FSharpFunc<double[], double[]>.InvokeFast<Unit>(ida.rc, ida.rf[0], ida.rm);
+                FSharpFunc<double[], double[]>.InvokeFast<Unit>(ida.efun, ida.phi[0], ida.ewt);
             }
             catch (Exception e)
             {
                 fail(SolverFailType.Ill_input, where, "Some initial ewt component = 0.0 illegal:\n " + SolverUtils.get_exn_message(e));
             }
-            if (ida.rd != null && !NVector.assign_constraint_mask(ida.rd.Value, ida.rf[0], ida.rw))
+            if (ida.constraints != null && !NVector.assign_constraint_mask(ida.constraints.Value, ida.phi[0], ida.tempv2))
                 fail(SolverFailType.Ill_input, where, "y0 fails to satisfy constraints.");
-            if (ida.ur == null)
+            if (ida.lsolver == null)
                 fail(SolverFailType.Ill_input, where, "No linear solver.");
-            ida.ur.Init(ida);
+            ida.lsolver.Init(ida);
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace Tortaria.Solvers
         /// </summary>
         public static double wrms_norm_idmask(IDA ida, double[] v, double[] w, bool mask)
         {
-            return mask ? NVector.wrms_norm_mask(v, w, ida.rq) : NVector.wrms_norm(v, w);
+            return mask ? NVector.wrms_norm_mask(v, w, ida.id) : NVector.wrms_norm(v, w);
         }
 
         /// <summary>

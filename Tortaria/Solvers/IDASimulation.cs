@@ -164,7 +164,7 @@ namespace Tortaria.Solvers
             {
                 double tret = t0;
                 // Just restarted at tout (an event there): the system is already at tout.
-                bool atTout = TooClose(t0, tout) && ida.nst == 0;
+                bool atTout = TooClose(t0, tout) && ida.nst.n == 0;
                 int flag = atTout ? IDAModule.SUCCESS : IDAModule.solve(ida, tout, out tret, y, yp);
                 if (flag != IDAModule.ROOT_RETURN)
                 {
