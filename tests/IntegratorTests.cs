@@ -111,7 +111,7 @@ public class IntegratorTests
         IEqualityComparer comp = LanguagePrimitives.GenericEqualityComparer;
         Assert.True(((IStructuralEquatable)a).Equals(b, comp));
         Assert.Equal(a.GetHashCode(comp), b.GetHashCode(comp));
-        b.qo[0] = 1.0;                                           // g at tlo differs
+        b.glo[0] = 1.0;                                          // g at tlo differs
         Assert.False(((IStructuralEquatable)a).Equals(b, comp));
         Assert.False(a.Equals(new RootFindProblem(other, 1)));   // other root functions
     }

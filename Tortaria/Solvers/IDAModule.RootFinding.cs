@@ -10,10 +10,10 @@ namespace Tortaria.Solvers
         static void call_g(IDA ida, double t, double[] y, double[] yp, double[] gout)
         {
             RootFindProblem r = ida.rootProblem;
-            r.qw.n++;
+            r.nge.n++;
             try
             {
-                r.ql.Invoke(new Tuple<double, double[], double[], double[]>(t, y, yp, gout));
+                r.gfun.Invoke(new Tuple<double, double[], double[], double[]>(t, y, yp, gout));
             }
             catch (SolverFailure)
             {
@@ -33,18 +33,18 @@ namespace Tortaria.Solvers
         internal static void rcheck1(IDA ida)
         {
             RootFindProblem r = ida.rootProblem;
-            Array.Clear(r.qn, 0, r.qm);
-            r.qr = ida.tn;
-            r.qu = (Math.Abs(ida.tn) + Math.Abs(ida.hh)) * UR * 100.0;
-            r.qy = false;
-            call_g(ida, r.qr, ida.phi[0], ida.phi[1], r.qo);
-            if (Array.IndexOf(r.qo, 0.0) < 0) return;
-            double smallh = Math.Max(r.qu / Math.Abs(ida.hh), 0.1) * ida.hh;
-            r.qr += smallh;
+            Array.Clear(r.iroots, 0, r.nrtfn);
+            r.tlo = ida.tn;
+            r.ttol = (Math.Abs(ida.tn) + Math.Abs(ida.hh)) * UR * 100.0;
+            r.zeroAtStart = false;
+            call_g(ida, r.tlo, ida.phi[0], ida.phi[1], r.glo);
+            if (Array.IndexOf(r.glo, 0.0) < 0) return;
+            double smallh = Math.Max(r.ttol / Math.Abs(ida.hh), 0.1) * ida.hh;
+            r.tlo += smallh;
             double[] y0 = ida.phi[0], yp0 = ida.phi[1], yy = ida.yy;
             for (int i = 0; i < yy.Length; i++) yy[i] = y0[i] + smallh * yp0[i];
-            call_g(ida, r.qr, yy, yp0, r.qo);
-            r.qy = true;
+            call_g(ida, r.tlo, yy, yp0, r.glo);
+            r.zeroAtStart = true;
         }
 
         /// <summary>
@@ -54,36 +54,36 @@ namespace Tortaria.Solvers
         internal static int rcheck2(IDA ida)
         {
             RootFindProblem r = ida.rootProblem;
-            if (!r.qv) return SUCCESS;
+            if (!r.irfnd) return SUCCESS;
             double[] yy = ida.yy, yp = ida.yp;
-            get_solution(ida, r.qr, yy, yp);
-            call_g(ida, r.qr, yy, yp, r.qo);
-            Array.Clear(r.qn, 0, r.qm);
+            get_solution(ida, r.tlo, yy, yp);
+            call_g(ida, r.tlo, yy, yp, r.glo);
+            Array.Clear(r.iroots, 0, r.nrtfn);
             bool zroot = false;
-            for (int i = 0; i < r.qm; i++)
-                if (r.qo[i] == 0.0) { zroot = true; r.qn[i] = 1; }
+            for (int i = 0; i < r.nrtfn; i++)
+                if (r.glo[i] == 0.0) { zroot = true; r.iroots[i] = 1; }
             if (!zroot) return SUCCESS;
-            r.qu = (Math.Abs(ida.tn) + Math.Abs(ida.hh)) * UR * 100.0;
-            double smallh = ida.hh > 0.0 ? r.qu : -r.qu;
-            r.qr += smallh;
-            if ((r.qr - ida.tn) * ida.hh >= 0.0)
+            r.ttol = (Math.Abs(ida.tn) + Math.Abs(ida.hh)) * UR * 100.0;
+            double smallh = ida.hh > 0.0 ? r.ttol : -r.ttol;
+            r.tlo += smallh;
+            if ((r.tlo - ida.tn) * ida.hh >= 0.0)
             {
                 double hratio = smallh / ida.hh;
                 for (int i = 0; i < yy.Length; i++) yy[i] += hratio * ida.phi[1][i];
             }
             else
             {
-                get_solution(ida, r.qr, yy, yp);
+                get_solution(ida, r.tlo, yy, yp);
             }
-            call_g(ida, r.qr, yy, yp, r.qo);
+            call_g(ida, r.tlo, yy, yp, r.glo);
             zroot = false;
-            for (int i = 0; i < r.qm; i++)
+            for (int i = 0; i < r.nrtfn; i++)
             {
-                if (r.qo[i] == 0.0)
+                if (r.glo[i] == 0.0)
                 {
-                    if (r.qn[i] == 1) return CLOSERT;
+                    if (r.iroots[i] == 1) return CLOSERT;
                     zroot = true;
-                    r.qn[i] = 1;
+                    r.iroots[i] = 1;
                 }
             }
             return zroot ? RTFOUND : SUCCESS;
@@ -96,14 +96,14 @@ namespace Tortaria.Solvers
         internal static int rcheck3(IDA ida)
         {
             RootFindProblem r = ida.rootProblem;
-            r.qs = (ida.toutc - ida.tn) * ida.hh >= 0.0 ? ida.tn : ida.toutc;
+            r.thi = (ida.toutc - ida.tn) * ida.hh >= 0.0 ? ida.tn : ida.toutc;
             double[] yy = ida.yy, yp = ida.yp;
-            get_solution(ida, r.qs, yy, yp);
-            call_g(ida, r.qs, yy, yp, r.qp);
-            r.qu = (Math.Abs(ida.tn) + Math.Abs(ida.hh)) * UR * 100.0;
+            get_solution(ida, r.thi, yy, yp);
+            call_g(ida, r.thi, yy, yp, r.ghi);
+            r.ttol = (Math.Abs(ida.tn) + Math.Abs(ida.hh)) * UR * 100.0;
             int ier = rootfind(ida);
-            r.qr = r.qt;
-            Array.Copy(r.qq, r.qo, r.qm);
+            r.tlo = r.trout;
+            Array.Copy(r.grout, r.glo, r.nrtfn);
             return ier;
         }
 
@@ -115,8 +115,8 @@ namespace Tortaria.Solvers
         internal static int rootfind(IDA ida)
         {
             RootFindProblem r = ida.rootProblem;
-            int nrtfn = r.qm;
-            double[] glo = r.qo, ghi = r.qp, grout = r.qq;
+            int nrtfn = r.nrtfn;
+            double[] glo = r.glo, ghi = r.ghi, grout = r.grout;
             int imax = 0;
             bool zroot = false, sgnchg = false;
             double maxfrac = 0.0;
@@ -131,15 +131,15 @@ namespace Tortaria.Solvers
             }
             if (!sgnchg)
             {
-                r.qt = r.qs;
+                r.trout = r.thi;
                 Array.Copy(ghi, grout, nrtfn);
                 if (!zroot) return SUCCESS;
-                for (int i = 0; i < nrtfn; i++) r.qn[i] = ghi[i] == 0.0 ? (glo[i] > 0.0 ? -1 : 1) : 0;
+                for (int i = 0; i < nrtfn; i++) r.iroots[i] = ghi[i] == 0.0 ? (glo[i] > 0.0 ? -1 : 1) : 0;
                 return RTFOUND;
             }
             double alpha = 1.0;
             int side = 0, sideprev = -1;
-            double ttol = r.qu;
+            double ttol = r.ttol;
             double[] yy = ida.yy, yp = ida.yp;
             while (true)
             {
@@ -147,7 +147,7 @@ namespace Tortaria.Solvers
                 // doubled (high side) or halved (low side) to pull tmid towards the other end.
                 if (sideprev == side) alpha = side == 2 ? alpha * 2.0 : alpha * 0.5;
                 else alpha = 1.0;
-                double tlo = r.qr, thi = r.qs;
+                double tlo = r.tlo, thi = r.thi;
                 double tmid = thi - (thi - tlo) * ghi[imax] / (ghi[imax] - alpha * glo[imax]);
                 if (Math.Abs(tmid - tlo) < 0.5 * ttol)
                 {
@@ -179,29 +179,29 @@ namespace Tortaria.Solvers
                 if (sgnchg)
                 {
                     // The sign change is in (tlo, tmid).
-                    r.qs = tmid;
+                    r.thi = tmid;
                     Array.Copy(grout, ghi, nrtfn);
                     side = 1;
-                    if (Math.Abs(r.qs - r.qr) <= ttol) break;
+                    if (Math.Abs(r.thi - r.tlo) <= ttol) break;
                     continue;
                 }
                 if (zroot)
                 {
-                    r.qs = tmid;
+                    r.thi = tmid;
                     Array.Copy(grout, ghi, nrtfn);
                     break;
                 }
                 // The sign change is in (tmid, thi).
-                r.qr = tmid;
+                r.tlo = tmid;
                 Array.Copy(grout, glo, nrtfn);
                 side = 2;
-                if (Math.Abs(r.qs - r.qr) <= ttol) break;
+                if (Math.Abs(r.thi - r.tlo) <= ttol) break;
             }
-            r.qt = r.qs;
+            r.trout = r.thi;
             for (int i = 0; i < nrtfn; i++)
             {
                 grout[i] = ghi[i];
-                r.qn[i] = (ghi[i] == 0.0 || glo[i] * ghi[i] < 0.0) ? (glo[i] > 0.0 ? -1 : 1) : 0;
+                r.iroots[i] = (ghi[i] == 0.0 || glo[i] * ghi[i] < 0.0) ? (glo[i] > 0.0 ? -1 : 1) : 0;
             }
             return RTFOUND;
         }

@@ -74,14 +74,14 @@ namespace Tortaria.Solvers
                 {
                     int ier = rcheck2(ida);
                     if (ier == CLOSERT)
-                        fail(SolverFailType.Ill_input, where, "Root found at and very near t = " + ida.rootProblem.qr + ".");
+                        fail(SolverFailType.Ill_input, where, "Root found at and very near t = " + ida.rootProblem.tlo + ".");
                     if (ier == RTFOUND)
                         return root_return(ida, out tret, yret, ypret);
                     if (Math.Abs(ida.tn - ida.tretlast) > 100.0 * UR * (Math.Abs(ida.tn) + Math.Abs(ida.hh)))
                     {
                         if (rcheck3(ida) == RTFOUND)
                             return root_return(ida, out tret, yret, ypret);
-                        ida.rootProblem.qv = false;
+                        ida.rootProblem.irfnd = false;
                     }
                 }
                 int istate = stop_test(ida, tout, ref tret, yret, ypret, true);
@@ -140,9 +140,9 @@ namespace Tortaria.Solvers
         static int root_return(IDA ida, out double tret, double[] yret, double[] ypret)
         {
             RootFindProblem r = ida.rootProblem;
-            r.qv = true;
-            r.qx.n++;
-            tret = ida.tretlast = r.qr;
+            r.irfnd = true;
+            r.nroots.n++;
+            tret = ida.tretlast = r.tlo;
             get_solution(ida, tret, yret, ypret);
             return ROOT_RETURN;
         }

@@ -105,8 +105,8 @@ namespace Tortaria.Solvers
             ida.tstopset = false;
             if (ida.rootProblem != null)
             {
-                ida.rootProblem.qv = false;
-                ida.rootProblem.qw = default;
+                ida.rootProblem.irfnd = false;
+                ida.rootProblem.nge = default;
             }
         }
 

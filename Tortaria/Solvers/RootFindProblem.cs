@@ -12,43 +12,43 @@ namespace Tortaria.Solvers
     [CompilationMapping(SourceConstructFlags.RecordType)]
     public class RootFindProblem : IEquatable<RootFindProblem>, IStructuralEquatable
     {
-        /// <summary>gfun: the root functions.</summary>
-        internal FunZeroCrossingDelegate ql;
-        /// <summary>nrtfn: number of root functions.</summary>
-        internal int qm;
-        /// <summary>iroots: per function, 0 no root, +1 rising, -1 falling through zero at the root found.</summary>
-        internal int[] qn;
-        /// <summary>glo: g at tlo.</summary>
-        internal double[] qo;
-        /// <summary>ghi: g at thi.</summary>
-        internal double[] qp;
-        /// <summary>grout: g at trout.</summary>
-        internal double[] qq;
-        /// <summary>tlo: near end of the search interval.</summary>
-        internal double qr;
-        /// <summary>thi: far end of the search interval.</summary>
-        internal double qs;
-        /// <summary>trout: the root found.</summary>
-        internal double qt;
-        /// <summary>ttol: tolerance on the root location.</summary>
-        internal double qu;
-        /// <summary>irfnd: the last return was at a root.</summary>
-        internal bool qv;
-        /// <summary>nge: evaluations of g.</summary>
-        internal Counter qw;
+        /// <summary>The root functions.</summary>
+        internal FunZeroCrossingDelegate gfun;
+        /// <summary>Number of root functions.</summary>
+        internal int nrtfn;
+        /// <summary>Per function, 0 no root, +1 rising, -1 falling through zero at the root found.</summary>
+        internal int[] iroots;
+        /// <summary>g at tlo.</summary>
+        internal double[] glo;
+        /// <summary>g at thi.</summary>
+        internal double[] ghi;
+        /// <summary>g at trout.</summary>
+        internal double[] grout;
+        /// <summary>Near end of the search interval.</summary>
+        internal double tlo;
+        /// <summary>Far end of the search interval.</summary>
+        internal double thi;
+        /// <summary>The root found.</summary>
+        internal double trout;
+        /// <summary>Tolerance on the root location.</summary>
+        internal double ttol;
+        /// <summary>The last return was at a root.</summary>
+        internal bool irfnd;
+        /// <summary>Evaluations of g.</summary>
+        internal Counter nge;
         /// <summary>Number of roots returned.</summary>
-        internal Counter qx;
+        internal Counter nroots;
         /// <summary>Some g was exactly zero at the start, so tlo was moved past it.</summary>
-        internal bool qy;
+        internal bool zeroAtStart;
 
         public RootFindProblem(FunZeroCrossingDelegate gfun, int nrtfn)
         {
-            ql = gfun;
-            qm = nrtfn;
-            qn = new int[nrtfn];
-            qo = new double[nrtfn];
-            qp = new double[nrtfn];
-            qq = new double[nrtfn];
+            this.gfun = gfun;
+            this.nrtfn = nrtfn;
+            iroots = new int[nrtfn];
+            glo = new double[nrtfn];
+            ghi = new double[nrtfn];
+            grout = new double[nrtfn];
         }
 
         public bool Equals(RootFindProblem obj) => obj is not null && RootFindProblemHelpers.StructurallyEquals(this, obj, null);

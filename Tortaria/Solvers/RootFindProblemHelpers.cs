@@ -41,8 +41,8 @@ internal static class RootFindProblemHelpers
 
   /// <summary>
   /// Folds each field into num as -1640531527 + h + (num &lt;&lt; 6) + (num &gt;&gt; 2), wrapping
-  /// on overflow, so field order changes the result. With qy true, the first step gives -1640531527
-  /// + 1 + 0 = -1640531526.
+  /// on overflow, so field order changes the result. With zeroAtStart true, the first step gives
+  /// -1640531527 + 1 + 0 = -1640531526.
   /// </summary>
   internal static int ComputeHash(IEqualityComparer comp, RootFindProblem @this, Unit unitVar)
 
@@ -50,33 +50,33 @@ internal static class RootFindProblemHelpers
 
     int num = 0;
 
-    num = -1640531527 + ((@this.qy ? 1 : 0) + ((num << 6) + (num >> 2)));
+    num = -1640531527 + ((@this.zeroAtStart ? 1 : 0) + ((num << 6) + (num >> 2)));
 
-    num = -1640531527 + (@this.qx.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+    num = -1640531527 + (@this.nroots.GetHashCode(comp) + ((num << 6) + (num >> 2)));
 
-    num = -1640531527 + (@this.qw.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+    num = -1640531527 + (@this.nge.GetHashCode(comp) + ((num << 6) + (num >> 2)));
 
-    num = -1640531527 + ((@this.qv ? 1 : 0) + ((num << 6) + (num >> 2)));
+    num = -1640531527 + ((@this.irfnd ? 1 : 0) + ((num << 6) + (num >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.qu) + ((num << 6) + (num >> 2)));
+    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.ttol) + ((num << 6) + (num >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.qt) + ((num << 6) + (num >> 2)));
+    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.trout) + ((num << 6) + (num >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.qs) + ((num << 6) + (num >> 2)));
+    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.thi) + ((num << 6) + (num >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.qr) + ((num << 6) + (num >> 2)));
+    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.tlo) + ((num << 6) + (num >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double[]>(comp, @this.qq) + ((num << 6) + (num >> 2)));
+    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double[]>(comp, @this.grout) + ((num << 6) + (num >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double[]>(comp, @this.qp) + ((num << 6) + (num >> 2)));
+    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double[]>(comp, @this.ghi) + ((num << 6) + (num >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double[]>(comp, @this.qo) + ((num << 6) + (num >> 2)));
+    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double[]>(comp, @this.glo) + ((num << 6) + (num >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<int[]>(comp, @this.qn) + ((num << 6) + (num >> 2)));
+    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<int[]>(comp, @this.iroots) + ((num << 6) + (num >> 2)));
 
-    num = -1640531527 + (@this.qm + ((num << 6) + (num >> 2)));
+    num = -1640531527 + (@this.nrtfn + ((num << 6) + (num >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FunZeroCrossingDelegate>(comp, @this.ql) + ((num << 6) + (num >> 2)));
+    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FunZeroCrossingDelegate>(comp, @this.gfun) + ((num << 6) + (num >> 2)));
 
     return num;
 
@@ -85,44 +85,44 @@ internal static class RootFindProblemHelpers
 
 
   /// <summary>
-  /// Plain == on doubles makes a NaN in qr to qu compare unequal even to NaN on the other side.
-  /// Arrays, qm and ql are compared last, the arrays and ql through comp, as ComputeHash folds them.
+  /// Plain == on doubles makes a NaN in tlo to ttol compare unequal even to NaN on the other side.
+  /// Arrays, nrtfn and gfun are compared last, the arrays and gfun through comp, as ComputeHash folds them.
   /// </summary>
   internal static bool EqualsWithComparer(RootFindProblem @this, RootFindProblem that, IEqualityComparer comp, Unit unitVar)
 
   {
 
-    if (@this.qr == that.qr)
+    if (@this.tlo == that.tlo)
 
     {
 
-      if (@this.qs == that.qs)
+      if (@this.thi == that.thi)
 
   {
 
-        if (@this.qt == that.qt)
+        if (@this.trout == that.trout)
 
         {
 
-          if (@this.qu == that.qu)
+          if (@this.ttol == that.ttol)
 
           {
 
-            if (@this.qv == that.qv)
+            if (@this.irfnd == that.irfnd)
 
             {
 
-              if (@this.qw.Equals(that.qw, comp))
+              if (@this.nge.Equals(that.nge, comp))
 
               {
 
-                if (@this.qx.Equals(that.qx, comp))
+                if (@this.nroots.Equals(that.nroots, comp))
 
                 {
 
-                  return @this.qy == that.qy && @this.qm == that.qm && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.ql, that.ql)
-                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.qn, that.qn) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.qo, that.qo)
-                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.qp, that.qp) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.qq, that.qq);
+                  return @this.zeroAtStart == that.zeroAtStart && @this.nrtfn == that.nrtfn && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.gfun, that.gfun)
+                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.iroots, that.iroots) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.glo, that.glo)
+                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.ghi, that.ghi) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.grout, that.grout);
 
                 }
 
@@ -160,9 +160,9 @@ internal static class RootFindProblemHelpers
 
   {
 
-    double num = @this.qt;
+    double num = @this.trout;
 
-    double num2 = obj.qt;
+    double num2 = obj.trout;
 
     // x != x holds only for NaN, so two NaN tolerances count as equal here, while NaN against a
     // number does not.
@@ -172,9 +172,9 @@ internal static class RootFindProblemHelpers
 
     {
 
-      num = @this.qu;
+      num = @this.ttol;
 
-      num2 = obj.qu;
+      num2 = obj.ttol;
 
       bool flag2 = num != num && num2 != num2 || num == num2;
 
@@ -182,20 +182,20 @@ internal static class RootFindProblemHelpers
 
       {
 
-        if (@this.qv == obj.qv)
+        if (@this.irfnd == obj.irfnd)
 
         {
 
-          // Only the n members of qw and qx are compared, not the whole objects.
-          if (@this.qw.n == obj.qw.n)
+          // Only the n members of nge and nroots are compared, not the whole objects.
+          if (@this.nge.n == obj.nge.n)
 
           {
 
-            if (@this.qx.n == obj.qx.n)
+            if (@this.nroots.n == obj.nroots.n)
 
             {
 
-              return @this.qy == obj.qy;
+              return @this.zeroAtStart == obj.zeroAtStart;
 
             }
 
@@ -226,25 +226,25 @@ internal static class RootFindProblemHelpers
   {
 
     // ER comparison walks the arrays element by element and treats NaN as equal to NaN.
-    if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<int[]>(@this.qn, obj.qn))
+    if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<int[]>(@this.iroots, obj.iroots))
 
     {
 
-      if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<double[]>(@this.qo, obj.qo))
+      if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<double[]>(@this.glo, obj.glo))
 
       {
 
-        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<double[]>(@this.qp, obj.qp))
+        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<double[]>(@this.ghi, obj.ghi))
 
         {
 
-          if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<double[]>(@this.qq, obj.qq))
+          if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<double[]>(@this.grout, obj.grout))
 
           {
 
-            double num = @this.qr;
+            double num = @this.tlo;
 
-            double num2 = obj.qr;
+            double num2 = obj.tlo;
 
             bool flag = num != num && num2 != num2 || num == num2;
 
@@ -252,9 +252,9 @@ internal static class RootFindProblemHelpers
 
             {
 
-              num = @this.qs;
+              num = @this.thi;
 
-              num2 = obj.qs;
+              num2 = obj.thi;
 
               bool flag2 = num != num && num2 != num2 || num == num2;
 
@@ -262,9 +262,9 @@ internal static class RootFindProblemHelpers
 
               {
 
-                // The remaining tolerances and flags are left to EqualsApprox; qm and ql, which
+                // The remaining tolerances and flags are left to EqualsApprox; nrtfn and gfun, which
                 // the hash also folds, are compared here.
-                return RootFindProblemHelpers.EqualsApprox(@this, obj, null) && @this.qm == obj.qm && Equals(@this.ql, obj.ql);
+                return RootFindProblemHelpers.EqualsApprox(@this, obj, null) && @this.nrtfn == obj.nrtfn && Equals(@this.gfun, obj.gfun);
 
               }
 
