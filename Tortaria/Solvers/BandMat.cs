@@ -6,7 +6,7 @@ namespace Tortaria.Solvers
 {
     /// <summary>
     /// A banded n x n matrix in the SUNDIALS band layout. Each column holds ldim = smu + ml + 1
-    /// values: element (i, j), 0-based, is at np[j * ldim + i - j + smu] for max(0, j - smu) &lt;= i
+    /// values: element (i, j), 0-based, is at data[j * ldim + i - j + smu] for max(0, j - smu) &lt;= i
     /// &lt;= min(n - 1, j + ml). The top smu - mu rows of every column are room for the fill-in of
     /// the LU factorization (BandMatModule.GBTRF). Equality, hash and order are those of
     /// BandMatOrdering.
@@ -15,27 +15,27 @@ namespace Tortaria.Solvers
     [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class BandMat : IEquatable<BandMat>, IStructuralEquatable, IComparable<BandMat>, IComparable, IStructuralComparable
     {
-        /// <summary>data: N columns of ldim values each</summary>
-        public double[] np;
-        /// <summary>M: number of rows</summary>
-        public int nq;
-        /// <summary>N: number of columns</summary>
-        public int nr;
-        /// <summary>ldim: column stride, smu + ml + 1</summary>
-        public int nt;
-        /// <summary>mu: upper half-bandwidth</summary>
-        public int nu;
-        /// <summary>ml: lower half-bandwidth</summary>
-        public int nv;
-        /// <summary>s_mu: storage upper half-bandwidth, mu plus the room for fill-in</summary>
-        public int nw;
-        /// <summary>ldata: length of np, N * ldim</summary>
-        public int nx;
+        /// <summary>N columns of ldim values each</summary>
+        public double[] data;
+        /// <summary>Number of rows</summary>
+        public int M;
+        /// <summary>Number of columns</summary>
+        public int N;
+        /// <summary>Column stride, smu + ml + 1</summary>
+        public int ldim;
+        /// <summary>Upper half-bandwidth</summary>
+        public int mu;
+        /// <summary>Lower half-bandwidth</summary>
+        public int ml;
+        /// <summary>Storage upper half-bandwidth, mu plus the room for fill-in</summary>
+        public int s_mu;
+        /// <summary>Length of data, N * ldim</summary>
+        public int ldata;
 
-        public BandMat(double[] np, int nq, int nr, int nt, int nu, int nv, int nw, int nx)
+        public BandMat(double[] data, int M, int N, int ldim, int mu, int ml, int s_mu, int ldata)
         {
-            this.np = np; this.nq = nq; this.nr = nr; this.nt = nt;
-            this.nu = nu; this.nv = nv; this.nw = nw; this.nx = nx;
+            this.data = data; this.M = M; this.N = N; this.ldim = ldim;
+            this.mu = mu; this.ml = ml; this.s_mu = s_mu; this.ldata = ldata;
         }
 
         public bool Equals(object obj, IEqualityComparer comp) => BandMatOrdering.IsSameExtents(this, obj, comp, null);
@@ -51,7 +51,7 @@ namespace Tortaria.Solvers
         public int CompareTo(BandMat obj)
         {
             if (obj == null) return 1;
-            int n = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, this.np, obj.np);
+            int n = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, this.data, obj.data);
             if (n != 0) return n;
             return BandMatOrdering.CompareLeadingExtents(this, obj, null);
         }
@@ -62,7 +62,7 @@ namespace Tortaria.Solvers
         {
             BandMat other = (BandMat)obj;
             if (other == null) return 1;
-            int n = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, this.np, other.np);
+            int n = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, this.data, other.data);
             if (n < 0) return n;
             return BandMatOrdering.CompareLeadingThenTrailing(this, other, n, null);
         }

@@ -5,22 +5,22 @@ using Microsoft.FSharp.Core;
 namespace Tortaria.Solvers
 {
     /// <summary>
-    /// Static helpers behind the BandMat ordering, equality and hash. Ordering reads nq, nr, nt,
-    /// nu, nv, nw and nx but never np, so a comparison of 0 does not imply equality, which also
-    /// checks np.
+    /// Static helpers behind the BandMat ordering, equality and hash. Ordering reads M, N, ldim,
+    /// mu, ml, s_mu and ldata but never data, so a comparison of 0 does not imply equality, which also
+    /// checks data.
     /// </summary>
     internal static class BandMatOrdering
     {
         /// <summary>
-        /// Breaks ties on the trailing extents nu, nv, nw, nx, in that order. Every result is -1, 0
+        /// Breaks ties on the trailing extents mu, ml, s_mu, ldata, in that order. Every result is -1, 0
         /// or 1, never a raw difference, so no subtraction can overflow. unitVar is never read;
         /// callers pass null.
         /// </summary>
         internal static int CompareExtentsWithComparer(Tortaria.Solvers.BandMat @this, Tortaria.Solvers.BandMat obj, Microsoft.FSharp.Core.Unit unitVar)
         {
             int result;
-            var value1 = @this.nu;
-            var value2 = obj.nu;
+            var value1 = @this.mu;
+            var value2 = obj.mu;
             int cmp1;
             // Uses two explicit tests instead of subtracting, so int.MinValue against int.MaxValue
             // still orders correctly.
@@ -44,8 +44,8 @@ namespace Tortaria.Solvers
             }
             else
             {
-                value2 = @this.nv;
-                var value3 = obj.nv;
+                value2 = @this.ml;
+                var value3 = obj.ml;
                 int cmp2;
                 if (value2 < value3)
                 {
@@ -66,8 +66,8 @@ namespace Tortaria.Solvers
                 }
                 else
                 {
-                    value3 = @this.nw;
-                    var value4 = obj.nw;
+                    value3 = @this.s_mu;
+                    var value4 = obj.s_mu;
                     int cmp3;
                     if (value3 < value4)
                     {
@@ -88,8 +88,8 @@ namespace Tortaria.Solvers
                     }
                     else
                     {
-                        value3 = @this.nx;
-                        value4 = obj.nx;
+                        value3 = @this.ldata;
+                        value4 = obj.ldata;
                         if (value3 < value4)
                         {
                             return -1;
@@ -104,14 +104,14 @@ namespace Tortaria.Solvers
         }
 
         /// <summary>
-        /// Compares the leading extents nq, nr, nt. Only on a full tie does it defer to the
+        /// Compares the leading extents M, N, ldim. Only on a full tie does it defer to the
         /// trailing extents, so the leading fields always outrank the trailing ones.
         /// </summary>
         internal static int CompareLeadingExtents(Tortaria.Solvers.BandMat @this, Tortaria.Solvers.BandMat obj, Microsoft.FSharp.Core.Unit unitVar)
         {
             int result;
-            var value1 = @this.nq;
-            var value2 = obj.nq;
+            var value1 = @this.M;
+            var value2 = obj.M;
             int cmp1;
             if (value1 < value2)
             {
@@ -132,8 +132,8 @@ namespace Tortaria.Solvers
             }
             else
             {
-                value2 = @this.nr;
-                var value3 = obj.nr;
+                value2 = @this.N;
+                var value3 = obj.N;
                 int cmp2;
                 if (value2 < value3)
                 {
@@ -154,8 +154,8 @@ namespace Tortaria.Solvers
                 }
                 else
                 {
-                    value3 = @this.nt;
-                    var value4 = obj.nt;
+                    value3 = @this.ldim;
+                    var value4 = obj.ldim;
                     int cmp3;
                     if (value3 < value4)
                     {
@@ -190,8 +190,8 @@ namespace Tortaria.Solvers
         internal static int CompareTrailingExtents(Tortaria.Solvers.BandMat @this, Tortaria.Solvers.BandMat objTemp, Microsoft.FSharp.Core.Unit unitVar)
         {
             int result;
-            var value1 = @this.nu;
-            var value2 = objTemp.nu;
+            var value1 = @this.mu;
+            var value2 = objTemp.mu;
             int cmp1;
             if (value1 < value2)
             {
@@ -212,8 +212,8 @@ namespace Tortaria.Solvers
             }
             else
             {
-                value2 = @this.nv;
-                var value3 = objTemp.nv;
+                value2 = @this.ml;
+                var value3 = objTemp.ml;
                 int cmp2;
                 if (value2 < value3)
                 {
@@ -234,8 +234,8 @@ namespace Tortaria.Solvers
                 }
                 else
                 {
-                    value3 = @this.nw;
-                    var value4 = objTemp.nw;
+                    value3 = @this.s_mu;
+                    var value4 = objTemp.s_mu;
                     int cmp3;
                     if (value3 < value4)
                     {
@@ -256,8 +256,8 @@ namespace Tortaria.Solvers
                     }
                     else
                     {
-                        value3 = @this.nx;
-                        value4 = objTemp.nx;
+                        value3 = @this.ldata;
+                        value4 = objTemp.ldata;
                         if (value3 < value4)
                         {
                             return -1;
@@ -285,8 +285,8 @@ namespace Tortaria.Solvers
             else
             {
                 int result;
-                var value1 = @this.nq;
-                var value2 = objTemp.nq;
+                var value1 = @this.M;
+                var value2 = objTemp.M;
                 int cmp1;
                 if (value1 < value2)
                 {
@@ -307,8 +307,8 @@ namespace Tortaria.Solvers
                 }
                 else
                 {
-                    value2 = @this.nr;
-                    var value3 = objTemp.nr;
+                    value2 = @this.N;
+                    var value3 = objTemp.N;
                     int cmp2;
                     if (value2 < value3)
                     {
@@ -329,8 +329,8 @@ namespace Tortaria.Solvers
                     }
                     else
                     {
-                        value3 = @this.nt;
-                        var value4 = objTemp.nt;
+                        value3 = @this.ldim;
+                        var value4 = objTemp.ldim;
                         int cmp3;
                         if (value3 < value4)
                         {
@@ -351,7 +351,7 @@ namespace Tortaria.Solvers
                         }
                         else
                         {
-                            // Leading fields tie, so the result comes from nu, nv, nw, nx.
+                            // Leading fields tie, so the result comes from mu, ml, s_mu, ldata.
                             return CompareTrailingExtents(@this, objTemp, null);
                         }
                     }
@@ -360,27 +360,27 @@ namespace Tortaria.Solvers
         }
 
         /// <summary>
-        /// Folds every field into one hash, including np, so it stays consistent with
+        /// Folds every field into one hash, including data, so it stays consistent with
         /// IsSameExtents: descriptors that are equal under the same comparer give equal hashes. The
-        /// fold order is nx, nw, nv, nu, nt, nr, nq, then np. Reordering these lines changes every
+        /// fold order is ldata, s_mu, ml, mu, ldim, N, M, then data. Reordering these lines changes every
         /// hash value but not correctness.
         /// </summary>
         internal static int GetExtentsHashCode(System.Collections.IEqualityComparer comp, Tortaria.Solvers.BandMat @this, Microsoft.FSharp.Core.Unit unitVar)
         {
             var hash = 0;
-            // Starting from hash 0, this step gives -1640531527 + nx. For nx = 5 that is
+            // Starting from hash 0, this step gives -1640531527 + ldata. For ldata = 5 that is
             // -1640531522. The additions and shifts wrap silently under the default unchecked
             // context. hash >> 2 is an arithmetic shift, so a negative hash keeps its sign bits.
-            hash = -1640531527 + (@this.nx + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (@this.nw + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (@this.nv + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (@this.nu + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (@this.nt + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (@this.nr + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (@this.nq + ((hash << 6) + (hash >> 2)));
-            // np is hashed through the supplied comparer rather than its own GetHashCode, matching
-            // the comparer-based equality test on np in IsSameExtents.
-            hash = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.np) + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.ldata + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.s_mu + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.ml + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.mu + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.ldim + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.N + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.M + ((hash << 6) + (hash >> 2)));
+            // data is hashed through the supplied comparer rather than its own GetHashCode, matching
+            // the comparer-based equality test on data in IsSameExtents.
+            hash = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.data) + ((hash << 6) + (hash >> 2)));
             return hash;
         }
 
@@ -395,25 +395,25 @@ namespace Tortaria.Solvers
             Tortaria.Solvers.BandMat? other = obj as Tortaria.Solvers.BandMat;
             if (other != null)
             {
-                // np is compared first and through comp, so element equality follows the caller's
+                // data is compared first and through comp, so element equality follows the caller's
                 // comparer. The int fields after it use plain ==.
-                if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.np, other.np))
+                if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.data, other.data))
                 {
-                    if (@this.nq == other.nq)
+                    if (@this.M == other.M)
                     {
-                        if (@this.nr == other.nr)
+                        if (@this.N == other.N)
                         {
-                            if (@this.nt == other.nt)
+                            if (@this.ldim == other.ldim)
                             {
-                                if (@this.nu == other.nu)
+                                if (@this.mu == other.mu)
                                 {
-                                    if (@this.nv == other.nv)
+                                    if (@this.ml == other.ml)
                                     {
-                                        if (@this.nw == other.nw)
+                                        if (@this.s_mu == other.s_mu)
                                         {
                                             // Every field before this matched, so equality now
-                                            // depends only on nx.
-                                            return @this.nx == other.nx;
+                                            // depends only on ldata.
+                                            return @this.ldata == other.ldata;
                                         }
                                         else
                                         {

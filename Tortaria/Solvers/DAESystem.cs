@@ -23,7 +23,7 @@ namespace Tortaria.Solvers
             int ldab = n - 1;
             // The storage row length used below is ldab + n, for example 2 * 3 - 1 = 5 for n = 3.
             BandMat mat = BandMatModule.create(n, nMl, nMu, ldab);
-            double[] a = mat.np;
+            double[] a = mat.data;
             for (int ii = 1; ii != n + 1; ++ii)
             {
                 for (int jj = 1; jj != n + 1; ++jj)
@@ -82,7 +82,7 @@ namespace Tortaria.Solvers
             int nMu = n - 1;
             int ldab = n - 1;
             BandMat mat = BandMatModule.create(n, nMl, nMu, ldab);
-            double[] a = mat.np;
+            double[] a = mat.data;
             for (int ii = 1; ii != n + 1; ++ii)
             {
                 for (int jj = 1; jj != n + 1; ++jj)

@@ -89,7 +89,7 @@ namespace Tortaria.Solvers {
         } else {
           // The reciprocal is taken once and used to scale every entry of the column.
           inc = 1.0 / inc;
-          double[] bv = x.Jac.ny;
+          double[] bv = x.Jac.data;
           // Column j starts at offset neq*j in the column-major storage.
           int bj = x.neq * j;
 

@@ -36,7 +36,7 @@ namespace Tortaria.Solvers
         public void Init(IDA ida)
         {
             int n = ida.phi[0].Length;
-            if (JJ == null || JJ.ny.Length != n * n)
+            if (JJ == null || JJ.data.Length != n * n)
             {
                 JJ = new DenseMat(new double[n * n], n);
                 pivots = new int[n];
@@ -51,7 +51,7 @@ namespace Tortaria.Solvers
         public RecoverableRetValue Setup(IDA ida, double[] yyp, double[] ypp, double[] rrp, double[] tmp1, double[] tmp2, double[] tmp3)
         {
             nje++;
-            Array.Clear(JJ.ny, 0, JJ.ny.Length);
+            Array.Clear(JJ.data, 0, JJ.data.Length);
             RecoverableRetValue r = jacFun.Evaluate(ida, yyp, ypp, rrp, tmp1, tmp2, tmp3);
             if (r.Tag != 0) return r;
             // A singular matrix is recoverable: the step is retried with a smaller h.

@@ -27,8 +27,8 @@ namespace Tortaria.Common.Linalg
         /// </summary>
         public static int GBTRF(BandMat A, int[] p)
         {
-            double[] a = A.np;
-            int n = A.nr, mu = A.nu, ml = A.nv, smu = A.nw, ldim = A.nt;
+            double[] a = A.data;
+            int n = A.N, mu = A.mu, ml = A.ml, smu = A.s_mu, ldim = A.ldim;
             // zero out the first smu - mu rows of each column (room for the fill-in)
             int numRows = smu - mu;
             if (numRows > 0)
@@ -101,8 +101,8 @@ namespace Tortaria.Common.Linalg
         /// </summary>
         public static void GBTRS(BandMat A, int[] p, double[] b)
         {
-            double[] a = A.np;
-            int n = A.nr, ml = A.nv, smu = A.nw, ldim = A.nt;
+            double[] a = A.data;
+            int n = A.N, ml = A.ml, smu = A.s_mu, ldim = A.ldim;
             // solve L y = P b, y stored in b
             for (int k = 0; k < n - 1; k++)
             {

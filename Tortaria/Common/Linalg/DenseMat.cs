@@ -4,22 +4,22 @@ namespace Tortaria.Common.Linalg
 {
     /// <summary>
     /// A square n x n matrix stored column by column in one array: element (i, j), 0-based, is
-    /// ny[j * n + i]. The array passed in is wrapped, not copied, so a factorization overwrites it.
+    /// data[j * n + i]. The array passed in is wrapped, not copied, so a factorization overwrites it.
     /// </summary>
     [Serializable]
     public class DenseMat
     {
         /// <summary>The column-major data, n * n values.</summary>
-        public double[] ny;
+        public double[] data;
         /// <summary>The order n of the matrix (rows = columns = ldim).</summary>
-        public int nz;
+        public int n;
 
         public DenseMat(double[] a, int n)
         {
             if (a.Length < n * n)
                 throw new ArgumentException("the data array is shorter than n * n", "a");
-            this.ny = a;
-            this.nz = n;
+            this.data = a;
+            this.n = n;
         }
     }
 
@@ -38,8 +38,8 @@ namespace Tortaria.Common.Linalg
         /// </summary>
         public static int GETRF(DenseMat A, int[] p)
         {
-            double[] a = A.ny;
-            int n = A.nz;
+            double[] a = A.data;
+            int n = A.n;
             for (int k = 0; k < n; k++)
             {
                 int ck = k * n;
@@ -83,8 +83,8 @@ namespace Tortaria.Common.Linalg
         /// </summary>
         public static void GETRS(DenseMat A, int[] p, double[] b)
         {
-            double[] a = A.ny;
-            int n = A.nz;
+            double[] a = A.data;
+            int n = A.n;
             // permute b, based on the pivot information in p
             for (int k = 0; k < n; k++)
             {
