@@ -968,12 +968,12 @@ namespace Tortaria.Solvers
                 // Throws if info belongs to a different model's metadata; its index would not be
                 // valid here.
                 info.EnsureSameMetaData(systemMetadata);
-                return this[info.pa];
+                return this[info.varIndex];
             }
             set
             {
                 info.EnsureSameMetaData(systemMetadata);
-                this[info.pa] = value;
+                this[info.varIndex] = value;
             }
         }
 
@@ -1001,7 +1001,7 @@ namespace Tortaria.Solvers
         {
             var set = new HashSet<string>(varNames);
             // Keeps varInfos in their original order; names with no matching info are ignored.
-            return Array.FindAll(varInfos, info => set.Contains(info.abc));
+            return Array.FindAll(varInfos, info => set.Contains(info.Name));
         }
 
         public void StorePreValues()

@@ -14,7 +14,7 @@ namespace Tortaria.Solvers
     public static partial class IDAModule
     {
         /// <summary>The solver log.</summary>
-        public static readonly Log abl = new Log("IDA");
+        public static readonly Log LogIDA = new Log("IDA");
 
         /// <summary>solve reached tout.</summary>
         public const int SUCCESS = 0;

@@ -5,7 +5,7 @@ namespace Tortaria.Solvers
         /// <summary>
         /// The fold step of the weighted root-mean-square norm: acc + (v * w)^2.
         /// </summary>
-        internal static double aaz(int i, double acc, double v, double w)
+        internal static double WeightedNormStep(int i, double acc, double v, double w)
         {
             double z = v * w;
             return acc + z * z;

@@ -343,7 +343,7 @@ acc = acc_;
     public static double wrms_norm_agg(double[] v, double[] weight) {
 	var z = 0.0;
 	for (var i = 0; i <= (v).Length - 1; i = i + 1) {
-	  z = aaz(i, z, (v)[i], (weight)[i]);
+	  z = WeightedNormStep(i, z, (v)[i], (weight)[i]);
 	}
 	// The guard also turns NaN from an empty v into 0.0.
 	var z_ = z / (v).Length;

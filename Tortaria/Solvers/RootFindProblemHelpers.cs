@@ -304,9 +304,9 @@ internal static class RootFindProblemHelpers
 
     RootFindProblemHelpers.StringNlsLog = new Log("StrngNLS");
 
-    IDAModule.abl.isActive = false;
+    IDAModule.LogIDA.isActive = false;
 
-    RootFindProblemHelpers.SolverLog = IDAModule.abl;
+    RootFindProblemHelpers.SolverLog = IDAModule.LogIDA;
 
   }
 

@@ -8,29 +8,27 @@ namespace Tortaria.Solvers
     [Serializable]
     public struct SimVarInfo
     {
-        internal SystemMetadata oz;
-        internal int pa;
+        internal SystemMetadata metadata;
+        internal int varIndex;
 
         public SimVarInfo(SystemMetadata metadata, int varIndex)
         {
-            oz = metadata;
-            pa = varIndex;
+            this.metadata = metadata;
+            this.varIndex = varIndex;
         }
-
-        internal int varIndex { get { return pa; } }
 
         /// <summary>
         /// The variable's name.
         /// </summary>
-        public string abc { get { return oz.GetName(pa); } }
+        public string Name { get { return metadata.GetName(varIndex); } }
 
         /// <summary>
         /// A var index is only meaningful within the metadata it came from.
         /// </summary>
         public void EnsureSameMetaData(SystemMetadata metadata)
         {
-            if (!object.ReferenceEquals(oz, metadata))
-                throw new ArgumentException("The variable '" + (oz == null ? "?" : abc) + "' belongs to another model.", "info");
+            if (!object.ReferenceEquals(this.metadata, metadata))
+                throw new ArgumentException("The variable '" + (this.metadata == null ? "?" : Name) + "' belongs to another model.", "info");
         }
     }
 }

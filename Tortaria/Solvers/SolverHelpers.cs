@@ -159,9 +159,7 @@ namespace Tortaria.Solvers
     }
     public override bool Invoke(SimVarInfo vi)
     {
-      HashSet<string> namesSet2 = this.namesSet;
-      SimVarInfo copyOfStruct = vi;
-      return namesSet2.Contains(copyOfStruct.oz.GetName(copyOfStruct.pa));
+      return namesSet.Contains(vi.Name);
     }
   }
 

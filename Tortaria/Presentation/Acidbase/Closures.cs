@@ -82,8 +82,8 @@ namespace Tortaria.Presentation.Acidbase
             public override DAESimulation Invoke(Unit _arg)
             {
                 DAESystem sys = titc.NewSystem();
-                if (ka1.oz != null) sys[ka1] = k;
-                if (At.oz != null) sys[At] = at;
+                if (ka1.metadata != null) sys[ka1] = k;
+                if (At.metadata != null) sys[At] = at;
                 sys[startTime] = TitrationStartPH;
                 DAESimulation sim = ViewModelUtils.createSimulation(sys, TitrationEndPH - TitrationStartPH, TitrationStepPH, 1e-6, new SimVarInfo[] { pHn, cB, beta });
                 SimPoint[] curve = null;
