@@ -19,31 +19,19 @@ namespace Tortaria.Solvers
   /// </summary>
   internal static Tuple<int, int> FindLastTransition(bool[] b, int ip, int nr1)
   {
-    bool g = true;
     while (true)
       if (ip < 0)
         return new Tuple<int, int>(ip, nr1);
-      else if (b[ip] == g && !b[ip + 1])
+      else if (b[ip] && !b[ip + 1])
         return new Tuple<int, int>(ip, nr1 + 1);
       else if (b[ip])
       {
-        bool[] yvdx = b;
-        int yvdx1 = ip - 1;
-        int yvdx2 = nr1 + 1;
-        int yvdx3 = yvdx1;
-        nr1 = yvdx2;
-        ip = yvdx3;
-        b = yvdx;
+        nr1 = nr1 + 1;
+        ip = ip - 1;
       }
       else
       {
-        bool[] yvdx4 = b;
-        int yvdx5 = ip - 1;
-        int yvdx6 = nr1;
-        int yvdx7 = yvdx5;
-        nr1 = yvdx6;
-        ip = yvdx7;
-        b = yvdx4;
+        ip = ip - 1;
       }
   }
 
@@ -53,17 +41,16 @@ namespace Tortaria.Solvers
   /// </summary>
   internal static bool NextBoolCombination(bool[] b, int n, int n1, Unit unitVar)
   {
-    bool[] copyOfIndexBuf = b;
-    Tuple<int, int> patternInput = FindLastTransition(b, n - 2, 1);
-    int yjjj = patternInput.Item2;
-    int yv = patternInput.Item1;
-    // A true/false pair was found: clear it, set the following yjjj flags and clear the rest up to
-    // n - 1.
-    if (yv >= 0)
+    Tuple<int, int> transition = FindLastTransition(b, n - 2, 1);
+    int trueCount = transition.Item2;
+    int pairIndex = transition.Item1;
+    // A true/false pair was found: clear it, set the following trueCount flags and clear the rest
+    // up to n - 1.
+    if (pairIndex >= 0)
     {
-      int tmp = yv + yjjj;
-      b[yv] = false;
-      int b_i = yv + 1;
+      int tmp = pairIndex + trueCount;
+      b[pairIndex] = false;
+      int b_i = pairIndex + 1;
       int end_i = tmp;
       if (end_i >= b_i)
         for (;;)
@@ -125,9 +112,9 @@ namespace Tortaria.Solvers
   internal sealed class ResidualInvoker
   {
     public readonly DAESystem DaeSystem;
-    public ResidualInvoker(DAESystem x)
+    public ResidualInvoker(DAESystem daeSystem)
     {
-      this.DaeSystem = x;
+      this.DaeSystem = daeSystem;
     }
     internal RecoverableRetValue Invoke(Tuple<double, double[], double[], double[], bool> a)
     {
@@ -139,9 +126,9 @@ namespace Tortaria.Solvers
   internal sealed class ZeroCrossingInvoker
   {
     public readonly DAESystem DaeSystem;
-    public ZeroCrossingInvoker(DAESystem x)
+    public ZeroCrossingInvoker(DAESystem daeSystem)
     {
-      this.DaeSystem = x;
+      this.DaeSystem = daeSystem;
     }
     internal void Invoke(Tuple<double, double[], double[], double[]> a)
     {
@@ -180,13 +167,13 @@ namespace Tortaria.Solvers
   {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public readonly FSharpFunc<int, Unit> Inner;
-    internal IntUnitAdapter(FSharpFunc<int, Unit> clo2)
+    internal IntUnitAdapter(FSharpFunc<int, Unit> inner)
     {
-      this.Inner = clo2;
+      this.Inner = inner;
     }
-    public override Unit Invoke(int arg20)
+    public override Unit Invoke(int value)
     {
-      return this.Inner.Invoke(arg20);
+      return this.Inner.Invoke(value);
     }
   }
 
@@ -195,14 +182,14 @@ namespace Tortaria.Solvers
   {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public readonly FSharpFunc<int, FSharpFunc<int, Unit>> Inner;
-    internal CurriedIntUnitAdapter(FSharpFunc<int, FSharpFunc<int, Unit>> clo1)
+    internal CurriedIntUnitAdapter(FSharpFunc<int, FSharpFunc<int, Unit>> inner)
     {
-      this.Inner = clo1;
+      this.Inner = inner;
     }
-    public override FSharpFunc<int, Unit> Invoke(int arg10)
+    public override FSharpFunc<int, Unit> Invoke(int value)
     {
-      FSharpFunc<int, Unit> clo2 = this.Inner.Invoke(arg10);
-      return new IntUnitAdapter(clo2);
+      FSharpFunc<int, Unit> next = this.Inner.Invoke(value);
+      return new IntUnitAdapter(next);
     }
   }
 
@@ -226,13 +213,13 @@ namespace Tortaria.Solvers
   {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public readonly FSharpFunc<int, Unit> Inner;
-    internal IntUnitDelegate(FSharpFunc<int, Unit> clo2)
+    internal IntUnitDelegate(FSharpFunc<int, Unit> inner)
     {
-      this.Inner = clo2;
+      this.Inner = inner;
     }
-    public override Unit Invoke(int arg20)
+    public override Unit Invoke(int value)
     {
-      return this.Inner.Invoke(arg20);
+      return this.Inner.Invoke(value);
     }
   }
 
@@ -241,14 +228,14 @@ namespace Tortaria.Solvers
   {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public readonly FSharpFunc<int, FSharpFunc<int, Unit>> Inner;
-    internal CurriedIntUnitDelegate(FSharpFunc<int, FSharpFunc<int, Unit>> clo1)
+    internal CurriedIntUnitDelegate(FSharpFunc<int, FSharpFunc<int, Unit>> inner)
     {
-      this.Inner = clo1;
+      this.Inner = inner;
     }
-    public override FSharpFunc<int, Unit> Invoke(int arg10)
+    public override FSharpFunc<int, Unit> Invoke(int value)
     {
-      FSharpFunc<int, Unit> clo2 = this.Inner.Invoke(arg10);
-      return new IntUnitDelegate(clo2);
+      FSharpFunc<int, Unit> next = this.Inner.Invoke(value);
+      return new IntUnitDelegate(next);
     }
   }
 
@@ -267,50 +254,47 @@ namespace Tortaria.Solvers
   /// The nominal value is a floor for the scale. For example, x = -0.01 with nominal 1 gives 1, and
   /// x = -5 gives 5.
   /// </summary>
-  internal static double MaxAbsWithNominal(double[] xx, double[] src2, int i)
+  internal static double MaxAbsWithNominal(double[] xx, double[] nominals, int i)
   {
-    double a = xx[i];
-    double b = src2[i];
-    return Math.Max(Math.Abs(a), b);
+    return Math.Max(Math.Abs(xx[i]), nominals[i]);
   }
 
-  internal static void ApplyXScaling(NLSystem @this, double[] xx)
+  internal static void ApplyXScaling(NLSystem nls, double[] xx)
   {
     // With scaling off, the factors are left as they are.
-    if (@this.useXScaling)
+    if (nls.useXScaling)
     {
-      double[] dst = @this.nls_xScaleFactors;
-      double[] src2 = @this.nls_nominals;
+      double[] dst = nls.nls_xScaleFactors;
+      double[] nominals = nls.nls_nominals;
       int n1 = dst.Length;
         for (int i = 0; i < n1; i++)
-          dst[i] = SolverHelpers.MaxAbsWithNominal(xx, src2, i);
+          dst[i] = SolverHelpers.MaxAbsWithNominal(xx, nominals, i);
     }
   }
 
   /// <summary>
   /// Extrapolation is never used on the first call, even if data exist.
   /// </summary>
-  internal static bool CanExtrapolate(NLSystem @this, bool isFirstCalled, Unit unitVar0)
+  internal static bool CanExtrapolate(NLSystem nls, bool isFirstCalled, Unit unitVar0)
   {
     if (!isFirstCalled)
-      return @this.extrList.Count > 0;
+      return nls.extrList.Count > 0;
     else
       return false;
   }
 
-  internal static double[] GetExtrapolationSolution(NLSystem @this, Unit unitVar0)
+  internal static double[] GetExtrapolationSolution(NLSystem nls, Unit unitVar0)
   {
     // When the newest entry is not a converged solution, the next older one at index 1 is used.
     // That needs two entries; with fewer, the debugger breaks and the indexer throws.
-    if (@this.isLastExtraDataNonSolution)
+    if (nls.isLastExtraDataNonSolution)
     {
-      bool cond = @this.extrList.Count >= 2;
-      if (!cond)
+      if (nls.extrList.Count < 2)
         Debugger.Break();
-      return @this.extrList[1].xs;
+      return nls.extrList[1].xs;
     }
     else
-      return @this.extrList[0].xs;
+      return nls.extrList[0].xs;
   }
 
   /// <summary>
@@ -318,9 +302,7 @@ namespace Tortaria.Solvers
   /// </summary>
   internal static double PredictStep(double[] src1, double[] src2, int i)
   {
-    double a = src1[i];
-    double b = src2[i];
-    return a + 0.1 * b;
+    return src1[i] + 0.1 * src2[i];
   }
 
   /// <summary>
@@ -328,34 +310,30 @@ namespace Tortaria.Solvers
   /// nls_x is inserted so later solves cannot change it. Otherwise an existing entry is moved to
   /// index and its buffer is overwritten, so no new array is allocated.
   /// </summary>
-  internal static void UpdateExtrapolationData(NLSystem @this, double time, int index, bool mayRotate)
+  internal static void UpdateExtrapolationData(NLSystem nls, double time, int index, bool mayRotate)
   {
-    if (mayRotate && @this.extrList.Count <= 2 && @this.actualExtrapolationIndex + 1 >= @this.extrList.Count)
+    if (mayRotate && nls.extrList.Count <= 2 && nls.actualExtrapolationIndex + 1 >= nls.extrList.Count)
     {
-      List<ExtrapolationData> collection = @this.extrList;
-      int index2 = index;
-      double timeValue = time;
-      double[] array = @this.nls_x;
-      collection.Insert(index2, new ExtrapolationData(timeValue, (double[])array.Clone()));
-      @this.actualExtrapolationIndex++;
+      nls.extrList.Insert(index, new ExtrapolationData(time, (double[])nls.nls_x.Clone()));
+      nls.actualExtrapolationIndex++;
     }
     else
     {
       if (mayRotate)
       {
         // Caps the rotation index at 2, so at most three entries are recycled.
-        if (@this.actualExtrapolationIndex < 2)
-          @this.actualExtrapolationIndex++;
-        ExtrapolationData X = @this.extrList[@this.actualExtrapolationIndex];
-        @this.extrList.RemoveAt(@this.actualExtrapolationIndex);
-        @this.extrList.Insert(index, X);
+        if (nls.actualExtrapolationIndex < 2)
+          nls.actualExtrapolationIndex++;
+        ExtrapolationData recycled = nls.extrList[nls.actualExtrapolationIndex];
+        nls.extrList.RemoveAt(nls.actualExtrapolationIndex);
+        nls.extrList.Insert(index, recycled);
       }
-      @this.extrList[index].timeValue = time;
-      double[] array2 = @this.extrList[index].xs;
-      double[] array3 = @this.nls_x;
+      nls.extrList[index].timeValue = time;
+      double[] xs = nls.extrList[index].xs;
+      double[] x = nls.nls_x;
       // BlockCopy counts bytes, hence Length * sizeof(double). The target xs must be at least as
       // long as nls_x.
-      System.Buffer.BlockCopy(array3, 0, array2, 0, array3.Length * sizeof(double));
+      System.Buffer.BlockCopy(x, 0, xs, 0, x.Length * sizeof(double));
     }
   }
 
@@ -363,26 +341,25 @@ namespace Tortaria.Solvers
   /// Each key packs the variable type in its low 4 bits and the array index above them. For
   /// example, key 0x25 is type 5, index 2.
   /// </summary>
-  internal static void FillSimVarArrays<T>(DAESystem @this, Dictionary<int, T> svs)
+  internal static void FillSimVarArrays<T>(DAESystem system, Dictionary<int, T> svs)
   {
-    DAESystem X = @this;
-    SimVarType value1 = (SimVarType)(-1);
-    T[] valueNotNull = null;
+    SimVarType lastType = (SimVarType)(-1);
+    T[] target = null;
     Dictionary<int, T>.Enumerator enumerator = svs.GetEnumerator();
     try
     {
       while (enumerator.MoveNext())
       {
         KeyValuePair<int, T> kvp = enumerator.Current;
-        SimVarType value2 = (SimVarType)(kvp.Key & 15);
+        SimVarType varType = (SimVarType)(kvp.Key & 15);
         // The target array is fetched again only when the type changes, so keys grouped by type
         // need fewer lookups. T must match the element type of that array, or the cast throws.
-        if (value2 != value1)
+        if (varType != lastType)
         {
-          value1 = value2;
-          valueNotNull = (T[])(object)X.sourceArrayFromVarType(value2);
+          lastType = varType;
+          target = (T[])system.sourceArrayFromVarType(varType);
         }
-        valueNotNull[kvp.Key >> 4] = kvp.Value;
+        target[kvp.Key >> 4] = kvp.Value;
       }
     }
     finally
@@ -399,10 +376,9 @@ namespace Tortaria.Solvers
     }
     public override bool Invoke(double a)
     {
-      double ba = a;
-      if (double.IsNaN(ba))
+      if (double.IsNaN(a))
         return true;
-      return double.IsInfinity(ba);
+      return double.IsInfinity(a);
     }
   }
 
@@ -429,12 +405,11 @@ namespace Tortaria.Solvers
     }
     public override bool Invoke(double n)
     {
-      double ba = n;
       bool a;
-      if (double.IsInfinity(ba))
+      if (double.IsInfinity(n))
         a = true;
       else
-        a = double.IsNaN(ba);
+        a = double.IsNaN(n);
       return !a;
     }
   }
