@@ -20,33 +20,21 @@ namespace Tortaria.Solvers
     {
       while (true)
         {
-          // Rounding the midpoint up keeps num above left, so the range always shrinks and right
+          // Rounding the midpoint up keeps mid above left, so the range always shrinks and right
           // never moves past an index already known to be at or above toTime.
-          int num = (left + right + 1) / 2;
-          if (num < right)
+          int mid = (left + right + 1) / 2;
+          if (mid < right)
             {
               // A time below toTime can't be the answer, so left moves up to it; right stays the
               // candidate.
-              if (tarr[num] < toTime)
+              if (tarr[mid] < toTime)
                 {
-                  double num2 = @toTime;
-                  double[] array = tarr;
-                  int num3 = num;
-                  right = right;
-                  left = num3;
-                  tarr = array;
-                  @toTime = num2;
+                  left = mid;
                   continue;
                 }
               else
                 {
-                  double num4 = @toTime;
-                  double[] array2 = tarr;
-                  int num5 = left;
-                  right = num;
-                  left = num5;
-                  tarr = array2;
-                  @toTime = num4;
+                  right = mid;
                   continue;
                 }
             }
@@ -69,48 +57,38 @@ namespace Tortaria.Solvers
       while (true)
         {
           result = (TimeAlignedValues)ts.next;
-          bool arg40;
+          bool nextStartsInRange;
           if (result != null)
             {
               // Only the first time of the next chunk is checked, which assumes chunks are in
               // ascending time order.
-              arg40 = result.ValueArray[0] <= @toTime;
+              nextStartsInRange = result.ValueArray[0] <= toTime;
             }
           else
             {
-              arg40 = false;
+              nextStartsInRange = false;
             }
-          if (!arg40)
+          if (!nextStartsInRange)
             {
               break;
             }
-          double num = @toTime;
-          int num2 = lastEndTI;
           ts = result;
-          lastEndTI = num2;
-          @toTime = num;
         }
       double[] valueArray = ts.ValueArray;
-      double num3 = @toTime;
-      double[] arg41 = valueArray;
-      double arg31 = @toTime;
-      double[] tarr = valueArray;
-      int left = 0;
-      int num6;
-      int num4 = valueArray.Length - 1;
+      int right;
+      int lastArrayIndex = valueArray.Length - 1;
       // Turns the global index into an index inside this chunk; the smaller of this and the array
       // end is the search bound.
-      int num5 = lastEndTI - ts.StartTimeIndex;
-      if (num4 < num5)
+      int lastEndIndex = lastEndTI - ts.StartTimeIndex;
+      if (lastArrayIndex < lastEndIndex)
         {
-          num6 = num4;
+          right = lastArrayIndex;
         }
       else
         {
-          num6 = num5;
+          right = lastEndIndex;
         }
-      int right = num6;
-      int val = TimeSeriesSearch.FindUpperIndex(arg31, tarr, left, right);
+      int val = TimeSeriesSearch.FindUpperIndex(toTime, valueArray, 0, right);
       // Converts the local hit back to a global time index.
       int item = ts.StartTimeIndex + val;
       return new TimePointer(item, ts);
@@ -126,21 +104,20 @@ namespace Tortaria.Solvers
         {
           throw new ArgumentNullException("array");
         }
-      int num = array.Length;
-      int[] array2 = new int[num];
-      int num2 = 0;
-      int arg_2E_0 = num - 1;
-      if (arg_2E_0 >= num2)
+      int n = array.Length;
+      int[] result = new int[n];
+      int last = n - 1;
+      if (last >= 0)
         {
-          int num3 = num2;
+          int i = 0;
           do
             {
-              array2[num3] = array[num3].VarIndex;
-              num3++;
+              result[i] = array[i].VarIndex;
+              i++;
             }
-          while (num3 != arg_2E_0 + 1);
+          while (i != last + 1);
         }
-      return array2;
+      return result;
     }
 
     /// <summary>
@@ -150,12 +127,12 @@ namespace Tortaria.Solvers
     /// </summary>
     internal static RecordedValues FindRecordedValues(SimStore x, int vidx)
     {
-      RecordedValues[] array = x.recordedValues[vidx & 15];
-      int num = vidx >> 4;
+      RecordedValues[] bucket = x.recordedValues[vidx & 15];
+      int slot = vidx >> 4;
       bool found;
-      if (num < array.Length)
+      if (slot < bucket.Length)
         {
-          found = array[num].VarIndex == vidx;
+          found = bucket[slot].VarIndex == vidx;
         }
       else
         {
@@ -163,36 +140,36 @@ namespace Tortaria.Solvers
         }
       if (found)
         {
-          return array[num];
+          return bucket[slot];
         }
-      int num2 = 0;
-      int num3 = array.Length - 1;
-      int num4 = -1;
-      // The fallback needs the bucket to be sorted by VarIndex ascending. Setting num3 to -1 ends
+      int lo = 0;
+      int hi = bucket.Length - 1;
+      int foundIndex = -1;
+      // The fallback needs the bucket to be sorted by VarIndex ascending. Setting hi to -1 ends
       // the loop on a match.
-      while (num2 <= num3)
+      while (lo <= hi)
         {
-          int num5 = num2 + ((num3 - num2) >> 1);
-          if (array[num5].VarIndex == vidx)
+          int mid = lo + ((hi - lo) >> 1);
+          if (bucket[mid].VarIndex == vidx)
             {
-              num4 = num5;
-              num3 = -1;
+              foundIndex = mid;
+              hi = -1;
             }
           else
             {
-              if (array[num5].VarIndex < vidx)
+              if (bucket[mid].VarIndex < vidx)
                 {
-                  num2 = num5 + 1;
+                  lo = mid + 1;
                 }
               else
                 {
-                  num3 = num5 - 1;
+                  hi = mid - 1;
                 }
             }
         }
-      if (num4 >= 0)
+      if (foundIndex >= 0)
         {
-          return array[num4];
+          return bucket[foundIndex];
         }
       // Reached only when vidx is absent from its bucket.
       throw new InvalidOperationException("Not able to find given varIndex.");
@@ -207,29 +184,17 @@ namespace Tortaria.Solvers
     {
       while (true)
         {
-          int num = (left + right) / 2;
-          if (left < num)
+          int mid = (left + right) / 2;
+          if (left < mid)
             {
-              if (tarr[num] <= t)
+              if (tarr[mid] <= t)
                 {
-                  double num2 = t;
-                  double[] array = tarr;
-                  int num3 = num;
-                  right = right;
-                  left = num3;
-                  tarr = array;
-                  t = num2;
+                  left = mid;
                   continue;
                 }
               else
                 {
-                  double num4 = t;
-                  double[] array2 = tarr;
-                  int num5 = left;
-                  right = num;
-                  left = num5;
-                  tarr = array2;
-                  t = num4;
+                  right = mid;
                   continue;
                 }
             }
@@ -252,21 +217,18 @@ namespace Tortaria.Solvers
           double[] valueArray = ts.ValueArray;
           if (valueArray[0] <= t)
             {
-              double arg25 = t;
-              double[] tarr = valueArray;
-              int arg16_ = 0;
-              int right = valueArray.Length - 1;
-              int left = lastEndTI - ts.StartTimeIndex;
-              int num2;
-              if (right < left)
+              int lastArrayIndex = valueArray.Length - 1;
+              int lastEndIndex = lastEndTI - ts.StartTimeIndex;
+              int right;
+              if (lastArrayIndex < lastEndIndex)
                 {
-                  num2 = right;
+                  right = lastArrayIndex;
                 }
               else
                 {
-                  num2 = left;
+                  right = lastEndIndex;
                 }
-              int val = TimeSeriesSearch.FindLowerIndex(arg25, tarr, arg16_, num2);
+              int val = TimeSeriesSearch.FindLowerIndex(t, valueArray, 0, right);
               int item = ts.StartTimeIndex + val;
               return new TimePointer(item, ts);
             }
@@ -275,11 +237,7 @@ namespace Tortaria.Solvers
             {
               break;
             }
-          double num3 = t;
-          int num4 = lastEndTI;
           ts = result;
-          lastEndTI = num4;
-          t = num3;
         }
       return new TimePointer(ts.StartTimeIndex, ts);
     }
@@ -312,11 +270,11 @@ namespace Tortaria.Solvers
 
       public override Tuple<int, RecordedValues[]> Invoke(Tuple<int, IEnumerable<int>> tupledArg)
       {
-        int item = tupledArg.Item1;
-        IEnumerable<int> item2 = tupledArg.Item2;
+        int kind = tupledArg.Item1;
+        IEnumerable<int> varIndexes = tupledArg.Item2;
         // Indexes are sorted before mapping, so each group's array is ordered by VarIndex.
         // FindRecordedValues relies on that order for its binary search.
-        return new Tuple<int, RecordedValues[]>(item, SeqModule.Map<int, RecordedValues>(new TimeSeriesSearch.RecordedValuesByIndex(Store), SeqModule.Sort<int>(item2)).ToArray<RecordedValues>());
+        return new Tuple<int, RecordedValues[]>(kind, SeqModule.Map<int, RecordedValues>(new TimeSeriesSearch.RecordedValuesByIndex(Store), SeqModule.Sort<int>(varIndexes)).ToArray<RecordedValues>());
       }
     }
 
@@ -340,18 +298,18 @@ namespace Tortaria.Solvers
     internal class AbsoluteAliasIndex : FSharpFunc<int, int>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      public SystemMetadata objectArg;
+      public SystemMetadata metadata;
 
-      internal AbsoluteAliasIndex(SystemMetadata objectArg)
+      internal AbsoluteAliasIndex(SystemMetadata metadata)
       {
-        this.objectArg = objectArg;
+        this.metadata = metadata;
       }
 
-      public override int Invoke(int arg00)
+      public override int Invoke(int aliasVarIndex)
       {
         // The absolute value is taken, so a negative alias index gives the same key as its
         // positive form.
-        return Math.Abs(objectArg.GetRecordedAliasVarIndex(arg00));
+        return Math.Abs(metadata.GetRecordedAliasVarIndex(aliasVarIndex));
       }
     }
 
