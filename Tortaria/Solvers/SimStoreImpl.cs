@@ -20,11 +20,7 @@ namespace Tortaria.Solvers {
         else {
           ValueSegment prev = seg.previous;
           if (prev != null) {
-            var ra = fromTimeIndex;
-            var rd = afterSealedTI;
             seg = prev;
-            afterSealedTI = rd;
-            fromTimeIndex = ra;
           }
           else {
             if (seg.StartTimeIndex >= afterSealedTI) {

@@ -29,16 +29,16 @@ namespace Tortaria.Solvers
     /// </summary>
     internal static void FillVarIndexes(int[] arr, int typ, int n, int startIdx)
     {
-      int arg_1D_0 = n - 1;
-      if (arg_1D_0 >= 0)
+      int last = n - 1;
+      if (last >= 0)
         {
-          int num = 0;
+          int k = 0;
           do
             {
-              arr[startIdx + num] = typ + (num << 4);
-              num++;
+              arr[startIdx + k] = typ + (k << 4);
+              k++;
             }
-          while (num != arg_1D_0 + 1);
+          while (k != last + 1);
         }
     }
 
