@@ -160,25 +160,21 @@ internal static class RootFindProblemHelpers
 
   {
 
-    double num = @this.trout;
+    double a = @this.trout;
 
-    double num2 = obj.trout;
+    double b = obj.trout;
 
     // x != x holds only for NaN, so two NaN tolerances count as equal here, while NaN against a
     // number does not.
-    bool flag = num != num && num2 != num2 || num == num2;
-
-    if (flag)
+    if (a != a && b != b || a == b)
 
     {
 
-      num = @this.ttol;
+      a = @this.ttol;
 
-      num2 = obj.ttol;
+      b = obj.ttol;
 
-      bool flag2 = num != num && num2 != num2 || num == num2;
-
-      if (flag2)
+      if (a != a && b != b || a == b)
 
       {
 
@@ -242,23 +238,19 @@ internal static class RootFindProblemHelpers
 
           {
 
-            double num = @this.tlo;
+            double a = @this.tlo;
 
-            double num2 = obj.tlo;
+            double b = obj.tlo;
 
-            bool flag = num != num && num2 != num2 || num == num2;
-
-            if (flag)
+            if (a != a && b != b || a == b)
 
             {
 
-              num = @this.thi;
+              a = @this.thi;
 
-              num2 = obj.thi;
+              b = obj.thi;
 
-              bool flag2 = num != num && num2 != num2 || num == num2;
-
-              if (flag2)
+              if (a != a && b != b || a == b)
 
               {
 

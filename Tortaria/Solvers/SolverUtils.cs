@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using static Tortaria.Common.Utils;
 using Microsoft.FSharp.Core;
-using hF=Microsoft.FSharp.Core.PrintfModule;
 namespace Tortaria.Solvers
 {
     [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Module)]
@@ -177,7 +176,7 @@ namespace Tortaria.Solvers
                 // Read the clock once so the elapsed span and the printed current time agree; with
                 // start 10:00:00 and now 10:00:02.5 the span is 00:00:02.5000000.
                 DateTime current = System.DateTime.Now;
-                FSharpFunc<string,FSharpFunc<TimeSpan,FSharpFunc<DateTime,FSharpFunc<string,Microsoft.FSharp.Core.Unit>>>> printer = hF.PrintFormatToStringThen<Microsoft.FSharp.Core.Unit,FSharpFunc<string,FSharpFunc<TimeSpan,FSharpFunc<DateTime,FSharpFunc<string,Microsoft.FSharp.Core.Unit>>>>>(new DebugLineWriter(), new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<string,FSharpFunc<TimeSpan,FSharpFunc<DateTime,FSharpFunc<string,Microsoft.FSharp.Core.Unit>>>>,Microsoft.FSharp.Core.Unit,string,Microsoft.FSharp.Core.Unit,Tuple<string,TimeSpan,DateTime,string>>("\n<<<<< %s <<<<< %A, now = %A [ %s ]"));
+                FSharpFunc<string,FSharpFunc<TimeSpan,FSharpFunc<DateTime,FSharpFunc<string,Microsoft.FSharp.Core.Unit>>>> printer = PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.Unit,FSharpFunc<string,FSharpFunc<TimeSpan,FSharpFunc<DateTime,FSharpFunc<string,Microsoft.FSharp.Core.Unit>>>>>(new DebugLineWriter(), new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<string,FSharpFunc<TimeSpan,FSharpFunc<DateTime,FSharpFunc<string,Microsoft.FSharp.Core.Unit>>>>,Microsoft.FSharp.Core.Unit,string,Microsoft.FSharp.Core.Unit,Tuple<string,TimeSpan,DateTime,string>>("\n<<<<< %s <<<<< %A, now = %A [ %s ]"));
                 // Arguments are applied in format order: label, elapsed, current time, then the
                 // caller's text.
                 return FSharpFunc<string,TimeSpan>.InvokeFast<DateTime,string,Microsoft.FSharp.Core.Unit>(new ElapsedLogFactory(printer), Label, current - now, current, s2);
@@ -200,7 +199,7 @@ namespace Tortaria.Solvers
             }
             public override c Invoke(b fmt2)
             {
-                return hF.PrintFormatToStringThen<Microsoft.FSharp.Core.Unit,c>(new ElapsedTimeLogger(Label, now), fmt2);
+                return PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.Unit,c>(new ElapsedTimeLogger(Label, now), fmt2);
             }
         }
 
@@ -215,7 +214,7 @@ namespace Tortaria.Solvers
                 // Start time is taken before the start message is printed, so formatting and
                 // writing that message count toward the elapsed time.
                 DateTime start = System.DateTime.Now;
-                FSharpFunc<string,FSharpFunc<DateTime,Microsoft.FSharp.Core.Unit>> printer = hF.PrintFormatToStringThen<Microsoft.FSharp.Core.Unit,FSharpFunc<string,FSharpFunc<DateTime,Microsoft.FSharp.Core.Unit>>>(new DebugWriter(), new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<string,FSharpFunc<DateTime,Microsoft.FSharp.Core.Unit>>,Microsoft.FSharp.Core.Unit,string,Microsoft.FSharp.Core.Unit,Tuple<string,DateTime>>("\n>>>>> %s >>>> start tic = %A"));
+                FSharpFunc<string,FSharpFunc<DateTime,Microsoft.FSharp.Core.Unit>> printer = PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.Unit,FSharpFunc<string,FSharpFunc<DateTime,Microsoft.FSharp.Core.Unit>>>(new DebugWriter(), new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<string,FSharpFunc<DateTime,Microsoft.FSharp.Core.Unit>>,Microsoft.FSharp.Core.Unit,string,Microsoft.FSharp.Core.Unit,Tuple<string,DateTime>>("\n>>>>> %s >>>> start tic = %A"));
                 FSharpFunc<string,DateTime>.InvokeFast<Microsoft.FSharp.Core.Unit>(new TimestampLogFactory(printer), s, start);
                 // Label and start travel into the stop formatter, so each tic pairs only with the
                 // toc produced from it.
@@ -234,20 +233,13 @@ namespace Tortaria.Solvers
         public static string get_exn_message(System.Exception e)
         {
             SolverFailure failure = e as SolverFailure;
-            string data0;
-            string data2;
-            // Cast on reference type, so the comparison is to null and not via an overloaded
-            // operator.
-            if ((object) failure != null)
+            if (failure != null)
             {
-                data0 = ((SolverFailure)e).Data0;
-                data2 = ((SolverFailure)e).Data2;
-                return data2 + ": " + data0;
+                return failure.Data2 + ": " + failure.Data0;
             }
             else
             {
-                System.Exception other = e;
-                return other.Message;
+                return e.Message;
             }
         }
 
@@ -258,7 +250,7 @@ namespace Tortaria.Solvers
         [Microsoft.FSharp.Core.CompilationArgumentCounts(new int[] { 1, 1, 1 })]
         public static a slvfailwithf<a,b>(SolverFailType slvFailType, string fName, Microsoft.FSharp.Core.PrintfFormat<a,Microsoft.FSharp.Core.Unit,string,b> fmt)
         {
-            return hF.PrintFormatToStringThen<b,a>(new FailWithFormatter<b>(slvFailType, fName), fmt);
+            return PrintfModule.PrintFormatToStringThen<b,a>(new FailWithFormatter<b>(slvFailType, fName), fmt);
         }
 
         /// <summary>
@@ -267,7 +259,7 @@ namespace Tortaria.Solvers
         /// </summary>
         public static a ticf<a,b,c>(Microsoft.FSharp.Core.PrintfFormat<a,Microsoft.FSharp.Core.Unit,string,FSharpFunc<b,c>> fmt) where b: Microsoft.FSharp.Core.PrintfFormat<c,Microsoft.FSharp.Core.Unit,string,Microsoft.FSharp.Core.Unit>
         {
-            return hF.PrintFormatToStringThen<FSharpFunc<b,c>,a>(new TicStarter<b,c>(), fmt);
+            return PrintfModule.PrintFormatToStringThen<FSharpFunc<b,c>,a>(new TicStarter<b,c>(), fmt);
         }
 
         /// <summary>
