@@ -169,9 +169,9 @@ namespace Tortaria.Solvers
             // The handler always throws, so this assignment never completes; the exception
             // surfaces as a Res_fail SolverFailure located in fnorm.
             object exception2=exception1 is System.Runtime.CompilerServices.RuntimeWrappedException? ((System.Runtime.CompilerServices.RuntimeWrappedException)exception1).WrappedException: exception1;
-            Exception str=(Exception)exception2;
+            Exception exn=(Exception)exception2;
             Tortaria.Solvers.SolverFailType sft=Tortaria.Solvers.SolverFailType.Res_fail;
-            resRet=PrintfModule.PrintFormatToStringThen<Tortaria.Solvers.RecoverableRetValue,FSharpFunc<string,Tortaria.Solvers.RecoverableRetValue>>(new FnormResFailHandler(sft),new PrintfFormat<FSharpFunc<string,Tortaria.Solvers.RecoverableRetValue>,Microsoft.FSharp.Core.Unit,string,Tortaria.Solvers.RecoverableRetValue,string>("User supplied res function failed in fnorm calculation with:\n %s")).Invoke(Tortaria.Solvers.SolverUtils.get_exn_message(str));
+            resRet=PrintfModule.PrintFormatToStringThen<Tortaria.Solvers.RecoverableRetValue,FSharpFunc<string,Tortaria.Solvers.RecoverableRetValue>>(new FnormResFailHandler(sft),new PrintfFormat<FSharpFunc<string,Tortaria.Solvers.RecoverableRetValue>,Microsoft.FSharp.Core.Unit,string,Tortaria.Solvers.RecoverableRetValue,string>("User supplied res function failed in fnorm calculation with:\n %s")).Invoke(Tortaria.Solvers.SolverUtils.get_exn_message(exn));
           }
           // Any non-zero tag from the residual call or from Solve becomes ICFail_recov; only
           // thrown exceptions leave as SolverFailure.
@@ -187,9 +187,9 @@ namespace Tortaria.Solvers
               resRet=ida.lsolver.Solve(ida, ida.delnew, ida.ewt, ida.ynew, ida.ypnew, ida.savres);
             }catch(Exception exception3){
               object exception4=exception3 is System.Runtime.CompilerServices.RuntimeWrappedException? ((System.Runtime.CompilerServices.RuntimeWrappedException)exception3).WrappedException: exception3;
-              Exception str=(Exception)exception4;
+              Exception exn=(Exception)exception4;
               Tortaria.Solvers.SolverFailType sft=Tortaria.Solvers.SolverFailType.Lsolve_fail;
-              resRet=PrintfModule.PrintFormatToStringThen<Tortaria.Solvers.RecoverableRetValue,FSharpFunc<string,Tortaria.Solvers.RecoverableRetValue>>(new FnormSolveFailHandler(sft),new PrintfFormat<FSharpFunc<string,Tortaria.Solvers.RecoverableRetValue>,Microsoft.FSharp.Core.Unit,string,Tortaria.Solvers.RecoverableRetValue,string>("Linear Solver Solve() failed with:\n %s")).Invoke(Tortaria.Solvers.SolverUtils.get_exn_message(str));
+              resRet=PrintfModule.PrintFormatToStringThen<Tortaria.Solvers.RecoverableRetValue,FSharpFunc<string,Tortaria.Solvers.RecoverableRetValue>>(new FnormSolveFailHandler(sft),new PrintfFormat<FSharpFunc<string,Tortaria.Solvers.RecoverableRetValue>,Microsoft.FSharp.Core.Unit,string,Tortaria.Solvers.RecoverableRetValue,string>("Linear Solver Solve() failed with:\n %s")).Invoke(Tortaria.Solvers.SolverUtils.get_exn_message(exn));
             }
             if(resRet.Tag==0){
               fnormRef.contents=Tortaria.Solvers.NVector.wrms_norm(ida.delnew,ida.ewt);
@@ -476,9 +476,9 @@ namespace Tortaria.Solvers
             resRet=ida.res.Invoke(new Tuple<double,double[],double[],double[],bool>(ida.t0, ida.yy0, ida.yp0, ida.delta, false));
           }catch(Exception exception1){
             object exception2=exception1 is System.Runtime.CompilerServices.RuntimeWrappedException? ((System.Runtime.CompilerServices.RuntimeWrappedException)exception1).WrappedException: exception1;
-            Exception str=(Exception)exception2;
+            Exception exn=(Exception)exception2;
             Tortaria.Solvers.SolverFailType sft=Tortaria.Solvers.SolverFailType.Res_fail;
-            resRet=PrintfModule.PrintFormatToStringThen<Tortaria.Solvers.RecoverableRetValue,FSharpFunc<string,Tortaria.Solvers.RecoverableRetValue>>(new NonlinearResFailHandler(sft),new PrintfFormat<FSharpFunc<string,Tortaria.Solvers.RecoverableRetValue>,Microsoft.FSharp.Core.Unit,string,Tortaria.Solvers.RecoverableRetValue,string>("user supplied res function failed in unrecoverable manner during initial condition calculation with:\n %s")).Invoke(Tortaria.Solvers.SolverUtils.get_exn_message(str));
+            resRet=PrintfModule.PrintFormatToStringThen<Tortaria.Solvers.RecoverableRetValue,FSharpFunc<string,Tortaria.Solvers.RecoverableRetValue>>(new NonlinearResFailHandler(sft),new PrintfFormat<FSharpFunc<string,Tortaria.Solvers.RecoverableRetValue>,Microsoft.FSharp.Core.Unit,string,Tortaria.Solvers.RecoverableRetValue,string>("user supplied res function failed in unrecoverable manner during initial condition calculation with:\n %s")).Invoke(Tortaria.Solvers.SolverUtils.get_exn_message(exn));
           }
           // A recoverable residual failure here is fatal and throws First_res_fail, unlike fnorm,
           // where the same tag returns ICFail_recov.
@@ -569,12 +569,12 @@ namespace Tortaria.Solvers
           IDAModule.initial_setup(ida);
           ida.icopt = icopt;
           // Verify t0 against tout1
-          double subi1=Math.Abs(tout1-ida.tn);
+          double tdist=Math.Abs(tout1-ida.tn);
           // 2.220446049250313E-16 is double machine epsilon. tout1 must lie at least
           // 2*eps*(|tn|+|tout1|) from tn, either way; e.g. tn 0 and tout1 1 need a gap above about
           // 4.4e-16. A tout1 before tn integrates backward: the step below is negated.
           double error=2d*2.220446049250313E-16*(Math.Abs(ida.tn)+Math.Abs(tout1));
-          if(subi1<error){
+          if(tdist<error){
             Tortaria.Solvers.SolverFailType sft=Tortaria.Solvers.SolverFailType.Ill_input;
             string str="tout1 too close to t0 to attempt initial condition calculation.";
             throw new Tortaria.Solvers.SolverFailure(str,sft,"IDAInitCond.calculate");
@@ -589,7 +589,7 @@ namespace Tortaria.Solvers
           Buffer.BlockCopy(src,0,dst,0,src.Length * sizeof(double));
           ida.t0=ida.tn;
           ida.sysindex=1;
-          ida.tscale=subi1;
+          ida.tscale=tdist;
           // Check the values of id if icopt == YA_YDP_Init
           InitCondOpt yaYdpInit=InitCondOpt.YA_YDP_Init;
           if(icopt.Equals(yaYdpInit,LanguagePrimitives.GenericEqualityComparer)){
@@ -608,7 +608,7 @@ namespace Tortaria.Solvers
           ida.cjratio=1d;
           ida.nbacktr=0;
           // hic starts at a thousandth of the gap, e.g. 1e-3 for tn 0 and tout1 1.
-          FSharpRef<double> hic=new FSharpRef<double>(1E-03*subi1);
+          FSharpRef<double> hic=new FSharpRef<double>(1E-03*tdist);
           double lambda=IDAModule.wrms_norm_idmask(ida, ida.yp0, ida.ewt, ida.suppressalg);
           // Caps hic so that hic*lambda is at most 0.5; e.g. hic 1e-3 and lambda 2000 give hic
           // 2.5e-4.
@@ -641,9 +641,9 @@ namespace Tortaria.Solvers
               ewtResult=FSharpFunc<double[],double[]>.InvokeFast<Microsoft.FSharp.Core.Unit>(ida.efun,ida.yy0,ida.ewt);
             }catch(Exception exception1){
               object exception2=exception1 is System.Runtime.CompilerServices.RuntimeWrappedException? ((System.Runtime.CompilerServices.RuntimeWrappedException)exception1).WrappedException: exception1;
-              Exception str=(Exception)exception2;
+              Exception exn=(Exception)exception2;
               Tortaria.Solvers.SolverFailType sft=Tortaria.Solvers.SolverFailType.Ill_input;
-              ewtResult=PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.Unit,FSharpFunc<string,Microsoft.FSharp.Core.Unit>>(new EwtFailHandler(sft),new PrintfFormat<FSharpFunc<string,Microsoft.FSharp.Core.Unit>,Microsoft.FSharp.Core.Unit,string,Microsoft.FSharp.Core.Unit,string>("EwtFn failed during initial condition calculation with:\n  %s")).Invoke(Tortaria.Solvers.SolverUtils.get_exn_message(str));
+              ewtResult=PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.Unit,FSharpFunc<string,Microsoft.FSharp.Core.Unit>>(new EwtFailHandler(sft),new PrintfFormat<FSharpFunc<string,Microsoft.FSharp.Core.Unit>,Microsoft.FSharp.Core.Unit,string,Microsoft.FSharp.Core.Unit,string>("EwtFn failed during initial condition calculation with:\n  %s")).Invoke(Tortaria.Solvers.SolverUtils.get_exn_message(exn));
             }
             dst=ida.phi[0];
             src=ida.yy0;

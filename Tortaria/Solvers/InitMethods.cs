@@ -113,9 +113,9 @@ namespace Tortaria.Solvers
                 }
             }
 
-            Tuple<int, double> x_1 = initialCenteringOptimum(initialResiduals, lambda_step, acc, maxIt, setZLeastSquare, nop, simplex, 0, lambdaIn);
-            double fvalue = x_1.Item2;
-            int xs = x_1.Item1;
+            Tuple<int, double> centering = initialCenteringOptimum(initialResiduals, lambda_step, acc, maxIt, setZLeastSquare, nop, simplex, 0, lambdaIn);
+            double fvalue = centering.Item2;
+            int xs = centering.Item1;
 
             // The final residual is taken at the vertex index returned by the centering step, with
             // lambda fixed at 1.0 rather than lambdaIn.

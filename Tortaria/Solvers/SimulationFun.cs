@@ -41,10 +41,10 @@ namespace Tortaria.Solvers {
           isDAEChanged = ds.FunDAE();
           // The checks short-circuit: relations are checked only when the DAE step reported no
           // change, and discrete changes only when neither did.
-          bool pat_2 = isDAEChanged ? true : (isRelationChanged = ds.CheckRelations());
-          bool pat_4 = pat_2 ? true : (hasDiscreteChanges = ds.CheckForDiscreteChanges());
+          bool daeOrRelationChanged = isDAEChanged ? true : (isRelationChanged = ds.CheckRelations());
+          bool anyChanged = daeOrRelationChanged ? true : (hasDiscreteChanges = ds.CheckForDiscreteChanges());
 
-          if (!pat_4) {
+          if (!anyChanged) {
             break;
           }
 
