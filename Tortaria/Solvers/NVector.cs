@@ -260,8 +260,7 @@ namespace Tortaria.Solvers {
 	var acc = acc0;
 	var n = (v).Length;
 	for (var i = 0; i <= n - 1; i = i + 1) {
-var acc_ = FSharpFunc<int, b>.InvokeFast<double, b>(f, i, acc, (v)[i]);
-acc = acc_;
+	  acc = FSharpFunc<int, b>.InvokeFast<double, b>(f, i, acc, (v)[i]);
     }
 	return acc;
       }
@@ -273,8 +272,7 @@ acc = acc_;
 	var acc = acc0;
 	var n = (v).Length;
 	for (var i = 0; i <= n - 1; i = i + 1) {
-var acc_ = FSharpFunc<int, a>.InvokeFast<b, a>(f, i, acc, (v)[i]);
-acc = acc_;
+	  acc = FSharpFunc<int, a>.InvokeFast<b, a>(f, i, acc, (v)[i]);
     }
 	return acc;
       }
@@ -289,8 +287,7 @@ acc = acc_;
 	  var acc1 = acc;
 	  var n = (arr1).Length;
 	  for (var i = 0; i <= n - 1; i = i + 1) {
-var acc_ = FSharpFunc<a, t1>.InvokeFast<t2, t3, a>(f, acc1, (arr1)[i], (arr2)[i], (arr3)[i]);
-acc1 = acc_;
+	    acc1 = FSharpFunc<a, t1>.InvokeFast<t2, t3, a>(f, acc1, (arr1)[i], (arr2)[i], (arr3)[i]);
     }
 	  return acc1;}
       }
@@ -305,8 +302,7 @@ acc1 = acc_;
 	  var acc = 0.0;
 	  var n = (arr1).Length;
 	  for (var i = 0; i <= n - 1; i = i + 1) {
-var acc_ = acc + FSharpFunc<t1, t2>.InvokeFast<double>(f, (arr1)[i], (arr2)[i]);
-acc = acc_;
+	    acc = acc + FSharpFunc<t1, t2>.InvokeFast<double>(f, (arr1)[i], (arr2)[i]);
     }
 	  return acc;}
       }
@@ -321,8 +317,7 @@ acc = acc_;
 	  var acc = 0;
 	  var n = (arr1).Length;
 	  for (var i = 0; i <= n - 1; i = i + 1) {
-var acc_ = acc + FSharpFunc<t1, t2>.InvokeFast<t3, int>(f, (arr1)[i], (arr2)[i], (arr3)[i]);
-acc = acc_;
+	    acc = acc + FSharpFunc<t1, t2>.InvokeFast<t3, int>(f, (arr1)[i], (arr2)[i], (arr3)[i]);
     }
 	  return acc;}
       }
@@ -334,8 +329,7 @@ acc = acc_;
 	var acc = acc0;
 	var n = (v1).Length;
 	for (var i = 0; i <= n - 1; i = i + 1) {
-var acc_ = FSharpFunc<int, b>.InvokeFast<double, double, b>(f, i, acc, (v1)[i], (v2)[i]);
-acc = acc_;
+	  acc = FSharpFunc<int, b>.InvokeFast<double, double, b>(f, i, acc, (v1)[i], (v2)[i]);
     }
 	return acc;
       }
@@ -377,8 +371,7 @@ acc = acc_;
 	var n = (v).Length;
 	for (var i = 0; i <= n - 1; i = i + 1) {
 double z = (v)[i] * (weight)[i];
-var acc_ = acc + (z * z);
-acc = acc_;
+acc = acc + (z * z);
     }
 	var z_ = acc / (v).Length;
 	return (z_ > 0.0) ? Math.Sqrt(z_) : 0.0;
@@ -394,8 +387,7 @@ acc = acc_;
 	for (var i = 0; i <= n - 1; i = i + 1) {
 if ((id)[i] > 0.0) {
 	  double z = (v)[i] * (weight)[i];
-	  var acc_ = acc + (z * z);
-	  acc = acc_;
+	  acc = acc + (z * z);
 	}
     }
 	var z_ = acc / (v).Length;
@@ -413,8 +405,7 @@ if ((id)[i] > 0.0) {
 	for (var i = 1; i <= n - 1; i = i + 1) {
 var r = f.Invoke((v)[i]);
 if (FSharpFunc<b, b>.InvokeFast<bool>(iff, r, mx)) {
-	  var acc_ = r;
-	  mx = acc_;
+	  mx = r;
 	}
     }
 	return mx;
@@ -429,8 +420,7 @@ if (FSharpFunc<b, b>.InvokeFast<bool>(iff, r, mx)) {
 	for (var i = 1; i <= n - 1; i = i + 1) {
 var r = (v)[i];
 if (r < mx) {
-	  var acc_ = r;
-	  mx = acc_;
+	  mx = r;
 	}
     }
 	return mx;
@@ -445,8 +435,7 @@ if (r < mx) {
 	for (var i = 1; i <= n - 1; i = i + 1) {
 var r = Math.Abs((v)[i]);
 if (r > mx) {
-	  var acc_ = r;
-	  mx = acc_;
+	  mx = r;
 	}
     }
 	return mx;
@@ -461,8 +450,7 @@ if (r > mx) {
 	for (var i = 1; i <= n - 1; i = i + 1) {
 var r = Math.Abs((v)[i]);
 if (r > mx) {
-	  var acc_ = r;
-	  mx = acc_;
+	  mx = r;
 	}
     }
 	return mx;
@@ -477,8 +465,7 @@ if (r > mx) {
 	for (var i = 1; i <= n - 1; i = i + 1) {
 var r = (v)[i];
 if (r < mx) {
-	  var acc_ = r;
-	  mx = acc_;
+	  mx = r;
 	}
     }
 	return mx;
@@ -493,8 +480,7 @@ if (r < mx) {
 	for (var i = 0; i <= n - 1; i = i + 1) {
 var r = Math.Abs((v)[i]);
 if (r > mx) {
-	  var acc_ = r;
-	  mx = acc_;
+	  mx = r;
 	}
     }
 	return mx;
@@ -513,8 +499,7 @@ var den_i = (denom)[i];
 if (den_i != 0.0) {
 	  var q = (num)[i] / den_i;
 	  if (q < min) {
-	    var acc_ = q;
-	    min = acc_;
+	    min = q;
 	  }
 	}
     }
@@ -584,8 +569,7 @@ if (den_i != 0.0) {
 	 break;
      }
      if (r) {
-	 var acc = false;
-	 feasible = acc;
+	 feasible = false;
 	 (dst)[i] = 1.0;
      }
 	}
