@@ -40,7 +40,7 @@ internal static class RootFindProblemHelpers
 
 
   /// <summary>
-  /// Folds each field into num as -1640531527 + h + (num &lt;&lt; 6) + (num &gt;&gt; 2), wrapping
+  /// Folds each field into hash as -1640531527 + h + (hash &lt;&lt; 6) + (hash &gt;&gt; 2), wrapping
   /// on overflow, so field order changes the result. With zeroAtStart true, the first step gives
   /// -1640531527 + 1 + 0 = -1640531526.
   /// </summary>
@@ -48,37 +48,37 @@ internal static class RootFindProblemHelpers
 
   {
 
-    int num = 0;
+    int hash = 0;
 
-    num = -1640531527 + ((@this.zeroAtStart ? 1 : 0) + ((num << 6) + (num >> 2)));
+    hash = -1640531527 + ((@this.zeroAtStart ? 1 : 0) + ((hash << 6) + (hash >> 2)));
 
-    num = -1640531527 + (@this.nroots.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+    hash = -1640531527 + (@this.nroots.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
 
-    num = -1640531527 + (@this.nge.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+    hash = -1640531527 + (@this.nge.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
 
-    num = -1640531527 + ((@this.irfnd ? 1 : 0) + ((num << 6) + (num >> 2)));
+    hash = -1640531527 + ((@this.irfnd ? 1 : 0) + ((hash << 6) + (hash >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.ttol) + ((num << 6) + (num >> 2)));
+    hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.ttol) + ((hash << 6) + (hash >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.trout) + ((num << 6) + (num >> 2)));
+    hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.trout) + ((hash << 6) + (hash >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.thi) + ((num << 6) + (num >> 2)));
+    hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.thi) + ((hash << 6) + (hash >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.tlo) + ((num << 6) + (num >> 2)));
+    hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.tlo) + ((hash << 6) + (hash >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double[]>(comp, @this.grout) + ((num << 6) + (num >> 2)));
+    hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double[]>(comp, @this.grout) + ((hash << 6) + (hash >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double[]>(comp, @this.ghi) + ((num << 6) + (num >> 2)));
+    hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double[]>(comp, @this.ghi) + ((hash << 6) + (hash >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double[]>(comp, @this.glo) + ((num << 6) + (num >> 2)));
+    hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double[]>(comp, @this.glo) + ((hash << 6) + (hash >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<int[]>(comp, @this.iroots) + ((num << 6) + (num >> 2)));
+    hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<int[]>(comp, @this.iroots) + ((hash << 6) + (hash >> 2)));
 
-    num = -1640531527 + (@this.nrtfn + ((num << 6) + (num >> 2)));
+    hash = -1640531527 + (@this.nrtfn + ((hash << 6) + (hash >> 2)));
 
-    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FunZeroCrossingDelegate>(comp, @this.gfun) + ((num << 6) + (num >> 2)));
+    hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FunZeroCrossingDelegate>(comp, @this.gfun) + ((hash << 6) + (hash >> 2)));
 
-    return num;
+    return hash;
 
   }
 
