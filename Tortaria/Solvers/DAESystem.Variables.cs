@@ -915,34 +915,34 @@ namespace Tortaria.Solvers
                 int ix = systemMetadata.GetRecordedIndex(varIndex, ref simVarTyp, ref isNegated);
                 // Negation is applied before storing. For int and bool the stored value is the
                 // negated one, and ints are truncated toward zero, so 2.7 is stored as 2.
-                double intVal = isNegated ? -value : value;
+                double signedValue = isNegated ? -value : value;
                 switch (simVarTyp)
                 {
                     case SimVarType.State:
-                        states[ix] = intVal;
+                        states[ix] = signedValue;
                         break;
                     case SimVarType.StateDeriv:
-                        statesDerivatives[ix] = intVal;
+                        statesDerivatives[ix] = signedValue;
                         break;
                     case SimVarType.Algebraic:
-                        algebraics[ix] = intVal;
+                        algebraics[ix] = signedValue;
                         break;
                     case SimVarType.Parameter:
-                        parameters[ix] = intVal;
+                        parameters[ix] = signedValue;
                         break;
                     case SimVarType.AlgebraicInt:
-                        algebraicsInt[ix] = (int)intVal;
+                        algebraicsInt[ix] = (int)signedValue;
                         break;
                     case SimVarType.ParameterInt:
-                        parametersInt[ix] = (int)intVal;
+                        parametersInt[ix] = (int)signedValue;
                         break;
                     case SimVarType.AlgebraicBool:
-                        // For a negated bool, intVal is -value, so a value of 0 stores true and
+                        // For a negated bool, signedValue is -value, so a value of 0 stores true and
                         // any nonzero value stores false.
-                        algebraicsBool[ix] = (isNegated) ? (intVal == 0) : (intVal != 0);
+                        algebraicsBool[ix] = (isNegated) ? (signedValue == 0) : (signedValue != 0);
                         break;
                     case SimVarType.ParameterBool:
-                        parametersBool[ix] = (isNegated) ? (intVal == 0) : (intVal != 0);
+                        parametersBool[ix] = (isNegated) ? (signedValue == 0) : (signedValue != 0);
                         break;
                     case SimVarType.AlgebraicString:
                         throw new ArgumentException("cannot convert string->double", "info");

@@ -156,9 +156,9 @@ namespace Tortaria.Solvers
             {
                 // An alias target is stored signed. Its absolute value is the recorded variable,
                 // and a negative sign makes the header return negated values.
-                var negVarIndex = metaData.aliasVarData[varIndex >> 4];
-                RecordedValues rv = TimeSeriesSearch.FindRecordedValues(this, Math.Abs(negVarIndex.target));
-                return new AliasValueHeader(rv, varIndex, negVarIndex.target < 0);
+                var alias = metaData.aliasVarData[varIndex >> 4];
+                RecordedValues rv = TimeSeriesSearch.FindRecordedValues(this, Math.Abs(alias.target));
+                return new AliasValueHeader(rv, varIndex, alias.target < 0);
             }
             // Any kind other than 11 or 12 that reaches this point stops in the debugger and then
             // falls back to the time header.
