@@ -90,7 +90,7 @@ namespace Tortaria.Solvers
 
     [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]   
     [Serializable()]
-    public delegate RecoverableRetValue FunResidualDelegate(Tuple<double, double[], double[], double[], bool> p0);
+    public delegate RecoverableRetValue FunResidualDelegate(Tuple<double, double[], double[], double[], bool> args);
     
     /// <summary>
     /// definice membru jacobianu a funkci , ktera k nima prirazuji pristup
@@ -155,7 +155,7 @@ namespace Tortaria.Solvers
         /// <summary>
         /// Sets the input value; implementations use the stored index, value and event.
         /// </summary>
-        public abstract void SetValue(double p0);
+        public abstract void SetValue(double newValue);
     }
 
    
@@ -173,11 +173,11 @@ namespace Tortaria.Solvers
     
     [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]    
     [Serializable()]    
-    public delegate int NonlinsysResidualDelegate(int p0, double[] p1, double[] p2, int p3);
+    public delegate int NonlinsysResidualDelegate(int n, double[] x, double[] f, int iflag);
     
     [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]    
     [Serializable()]    
-    public delegate void FunZeroCrossingDelegate(Tuple<double, double[], double[], double[]> p0);
+    public delegate void FunZeroCrossingDelegate(Tuple<double, double[], double[], double[]> args);
     
     // set of values sharing variable index is distinguished by ValueSegmentType
     [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]    
